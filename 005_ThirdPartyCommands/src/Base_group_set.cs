@@ -1,0 +1,67 @@
+using System;
+using System.Data.SqlClient;
+using System.Xml;
+
+namespace ThirdPartyCommands
+{
+    // ReSharper disable once InconsistentNaming
+    public sealed class Base_group_set : PartnerCommand
+    {
+
+        /// <summary>
+        /// Set by ExecuteCommand just before Execute. The procedure sees the date of the most
+        /// recent call.
+        /// </summary>
+        DateTime _effectiveDate;
+
+        public Base_group_set(string server, string database, bool windowsUser = true, string userName = "",
+            string password = "", int commandTimeout = 0) : base(server, database, windowsUser, userName,
+            password, commandTimeout)
+        {
+        }
+
+        public XmlDocument ExecuteCommand(DateTime effectiveDate)
+        {
+            _effectiveDate = effectiveDate;
+            if (CanExecute())
+            {
+                return Execute();
+            }
+
+            return null;
+        }
+
+        /// <summary>
+        /// Always true, so ExecuteCommand always returns what Execute returns.
+        /// </summary>
+        bool CanExecute()
+        {
+            return true;
+        }
+
+        public override XmlDocument CreateAndExecuteCommand(SqlConnection connection)
+        {
+            var xmlString = String.Empty;
+
+            if (Version == 1)
+            {
+                using (var command = connection.CreateCommand())
+                {
+                    command.CommandType = System.Data.CommandType.StoredProcedure;
+                    command.CommandText = "symetro.GetXML_pix_symetro_base_group_set";
+                    // AddWithValue infers SQL datetime, so a date earlier than 1753 makes the
+                    // command fail.
+                    command.Parameters.AddWithValue("@effective_date", _effectiveDate);
+                    command.Parameters.AddWithValue("@user_id", UserId);
+                    xmlString = (string)command.ExecuteScalar();
+                }
+            }
+
+            var xmlDocument = new XmlDocument
+            {
+                InnerXml = xmlString
+            };
+            return xmlDocument;
+        }
+    }
+}

@@ -1,0 +1,67 @@
+using System;
+using System.Data.SqlClient;
+using System.Xml;
+
+namespace ThirdPartyCommands
+{
+    // ReSharper disable once InconsistentNaming
+    public sealed class Exam_room : PartnerCommand
+    {
+
+        /// <summary>
+        /// Holds the effective date of the latest ExecuteCommand call. Execute passes it to the
+        /// procedure.
+        /// </summary>
+        DateTime _effectiveDate;
+
+        public Exam_room(string server, string database, bool windowsUser = true, string userName = "",
+            string password = "", int commandTimeout = 0) : base(server, database, windowsUser, userName,
+            password, commandTimeout)
+        {
+        }
+
+        public XmlDocument ExecuteCommand(DateTime effectiveDate)
+        {
+            _effectiveDate = effectiveDate;
+            if (CanExecute())
+            {
+                return Execute();
+            }
+
+            return null;
+        }
+
+        /// <summary>
+        /// No checks are made, so ExecuteCommand always returns what Execute returns.
+        /// </summary>
+        bool CanExecute()
+        {
+            return true;
+        }
+
+        public override XmlDocument CreateAndExecuteCommand(SqlConnection connection)
+        {
+            var xmlString = String.Empty;
+
+            if (Version == 1)
+            {
+                using (var command = connection.CreateCommand())
+                {
+                    command.CommandType = System.Data.CommandType.StoredProcedure;
+                    command.CommandText = "symetro.GetXML_pix_exam_room";
+                    // The DateTime maps to SQL datetime, so an effective date before 1753 fails
+                    // when the command runs.
+                    command.Parameters.AddWithValue("@effective_date", _effectiveDate);
+                    command.Parameters.AddWithValue("@user_id", UserId);
+                    xmlString = (string)command.ExecuteScalar();
+                }
+            }
+
+            var xmlDocument = new XmlDocument
+            {
+                InnerXml = xmlString
+            };
+            return xmlDocument;
+        }
+    }
+}

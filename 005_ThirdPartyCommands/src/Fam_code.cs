@@ -1,0 +1,67 @@
+using System;
+using System.Data.SqlClient;
+using System.Xml;
+
+namespace ThirdPartyCommands
+{
+    // ReSharper disable once InconsistentNaming
+    public sealed class Fam_code : PartnerCommand
+    {
+
+        /// <summary>
+        /// Set by ExecuteCommand immediately before Execute, so the query uses the latest call's
+        /// date.
+        /// </summary>
+        DateTime _effectiveDate;
+
+        public Fam_code(string server, string database, bool windowsUser = true, string userName = "",
+            string password = "", int commandTimeout = 0) : base(server, database, windowsUser, userName,
+            password, commandTimeout)
+        {
+        }
+
+        public XmlDocument ExecuteCommand(DateTime effectiveDate)
+        {
+            _effectiveDate = effectiveDate;
+            if (CanExecute())
+            {
+                return Execute();
+            }
+
+            return null;
+        }
+
+        /// <summary>
+        /// Any date is accepted, so ExecuteCommand never takes its null branch.
+        /// </summary>
+        bool CanExecute()
+        {
+            return true;
+        }
+
+        public override XmlDocument CreateAndExecuteCommand(SqlConnection connection)
+        {
+            var xmlString = String.Empty;
+
+            if (Version == 1)
+            {
+                using (var command = connection.CreateCommand())
+                {
+                    command.CommandType = System.Data.CommandType.StoredProcedure;
+                    command.CommandText = "symetro.GetXML_pix_fam_code";
+                    // AddWithValue infers SQL datetime here, so dates before 1753 fail when the
+                    // command runs.
+                    command.Parameters.AddWithValue("@effective_date", _effectiveDate);
+                    command.Parameters.AddWithValue("@user_id", UserId);
+                    xmlString = (string)command.ExecuteScalar();
+                }
+            }
+
+            var xmlDocument = new XmlDocument
+            {
+                InnerXml = xmlString
+            };
+            return xmlDocument;
+        }
+    }
+}

@@ -21,7 +21,8 @@ namespace FrogExtractorLibrary
 
         /// <summary>
         /// Runs every read command whose ExecuteCommand needs nothing beyond an effective date
-        /// (today), and writes its result as &lt;command class name&gt;.xml.
+        /// (today), and writes its result as &lt;command class name&gt;.xml;
+        /// a command that fails is reported on the console and the others still run.
         /// </summary>
         public void RunExtract()
         {
@@ -34,18 +35,18 @@ namespace FrogExtractorLibrary
                     continue;
                 object command = Activator.CreateInstance(type, Server, Database, false, UserName, Password, 0);
                 object[] arguments = execute.GetParameters().Length == 0 ? new object[0] : new object[] { DateTime.Today };
-                XmlDocument document;
                 try
                 {
-                    document = (XmlDocument)execute.Invoke(command, arguments);
+                    XmlDocument document = (XmlDocument)execute.Invoke(command, arguments);
+                    string path = Path.Combine(OutputFolder, type.Name + ".xml");
+                    document.Save(path);
+                    Console.WriteLine("Wrote " + path);
                 }
                 catch (TargetInvocationException e)
                 {
-                    throw e.InnerException;
+                    // One command that fails does not stop the others.
+                    Console.WriteLine(type.Name + " failed: " + e.InnerException.Message);
                 }
-                string path = Path.Combine(OutputFolder, type.Name + ".xml");
-                document.Save(path);
-                Console.WriteLine("Wrote " + path);
             }
         }
     }

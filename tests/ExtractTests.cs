@@ -37,7 +37,7 @@ namespace Tests
 				Assert.True(File.Exists(Path.Combine(root, "extract", "ExamsBrowseAllLevelsCommand.xml")));
 				Assert.False(File.Exists(Path.Combine(root, "extract", "Exam_room.xml")));
 				Assert.Contains("Exam_room failed: Could not find stored procedure 'symetro.GetXML_pix_exam_room'.", output);
-				Assert.Contains("symetro.GetXML_pix_exam_series @effective_date=" + DateTime.Today.ToString("yyyy-MM-dd") + "T00:00:00.000 @user_id=501", standIn.Journal);
+				Assert.Contains("symetro.GetXML_pix_exam_series @effective_date='" + DateTime.Today.ToString("yyyy-MM-dd") + "T00:00:00.000' @user_id=501", standIn.Journal);
 			}
 		}
 

@@ -35,6 +35,7 @@ namespace Tests
 		public void Dispose()
 		{
 			server.Stop();
+			Directory.Delete(DataFolder, true);
 		}
 	}
 }

@@ -1161,7 +1161,7 @@ namespace SYMETRO.Entities
 		/// The array order is the grid column order, so the name comes first, then house and
 		/// registration group, then the three UDF variants, of which at most one is visible.
 		/// </summary>
-		AbstractAttribute[] IGridAttributes.Attributes
+		public AbstractAttribute[] Attributes
 		{
 			get
 			{

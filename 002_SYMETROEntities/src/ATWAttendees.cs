@@ -35,7 +35,7 @@ namespace SYMETRO.Entities
 		/// <summary>
 		/// Adds one attendee per row, in the table's row order. An empty table adds nothing.
 		/// </summary>
-		public void Populate(DataTable data, InformationDomainEnum informationDomain)
+		public void Populate(DataTable data, InformationDomainEnum informationDomain = default(InformationDomainEnum))
 		{
 			if (data == null)
 			{

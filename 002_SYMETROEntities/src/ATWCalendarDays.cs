@@ -11,7 +11,7 @@ namespace SYMETRO.Entities
 	public class ATWCalendarDay : StudentMarksRow
 	{
 		private StringAttribute dayName;
-		private DayOfWeek dayOfWeek;
+		private System.DayOfWeek dayOfWeek;
 
 
 		#region Constructor
@@ -45,9 +45,9 @@ DayName
 
 			// Matches the row's day name against the DayOfWeek names, case-sensitively. If nothing
 			// matches, dayOfWeek keeps its default value, Sunday.
-			Array days = Enum.GetValues(typeof(DayOfWeek));
+			Array days = Enum.GetValues(typeof(System.DayOfWeek));
 
-			foreach(DayOfWeek day in days)
+			foreach(System.DayOfWeek day in days)
 			{
 				if (dayName.Value == day.ToString())
 				{

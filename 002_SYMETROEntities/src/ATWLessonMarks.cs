@@ -127,7 +127,7 @@ namespace SYMETRO.Entities
             get { return (ATWLessonMark)InnerList[index]; }
         }
 
-        int IMarks.IndexOf(MarkBase mark)
+        public int IndexOf(MarkBase mark)
         {
             return InnerList.IndexOf(mark);
         }

@@ -8,7 +8,7 @@ namespace SYMETRO.Entities
 	/// </summary>
 	public class ATWReportAttendeeDetailCollection : CollectionBase
 	{
-		public void Populate(DataTable data, InformationDomainEnum informationDomain)
+		public void Populate(DataTable data, InformationDomainEnum informationDomain = default(InformationDomainEnum))
 		{
 			// A null table leaves the list unchanged instead of throwing, unlike
 			// ATWReportAttendees.Populate.

@@ -6,7 +6,7 @@ namespace SYMETRO.Entities
 {
 	public class ATWReportAttendees: AbstractCollection
 	{
-		public void Populate(DataTable data, InformationDomainEnum informationDomain)
+		public void Populate(DataTable data, InformationDomainEnum informationDomain = default(InformationDomainEnum))
 		{
 			// A null table throws; an empty table adds nothing.
 			if(null == data)

@@ -6,7 +6,7 @@ namespace SYMETRO.Entities
 {
     public class ATWReportGroups : CollectionBase
 	{
-		public void Populate(DataTable data, InformationDomainEnum informationDomain)
+		public void Populate(DataTable data, InformationDomainEnum informationDomain = default(InformationDomainEnum))
 		{
 			if (null == data)
 			{

@@ -22,7 +22,7 @@ namespace SYMETRO.Entities
 		public CollectionChanges Changes
 		{ get { return changes; } }
 
-		public void Populate(DataTable data, InformationDomainEnum informationDomain, MarkChangedCallBack markChanged, RegisterView registerView, bool manuallyAdded)
+		public void Populate(DataTable data, InformationDomainEnum informationDomain = default(InformationDomainEnum), MarkChangedCallBack markChanged = null, RegisterView registerView = RegisterView.Current, bool manuallyAdded = false)
 		{
 			
 			if (null == data)
@@ -111,7 +111,7 @@ namespace SYMETRO.Entities
 			}
 		}
 
-		int IMarks.IndexOf(MarkBase mark)
+		public int IndexOf(MarkBase mark)
 		{
 			return InnerList.IndexOf(mark);
 		}

@@ -1,8 +1,5 @@
 using System;
 using System.Data;
-using SYMETRO.Cache;
-using SYMETRO.Entities.DocManagementEntities;
-using SYMETRO.LookupEntities;
 
 namespace SYMETRO.Entities
 {

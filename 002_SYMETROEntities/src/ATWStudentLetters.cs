@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Collections;
 using SYMETRO.Entities;
-using SYMETRO.Entities.Utility;
 
 namespace SYMETRO.Entities 
 {

@@ -3,7 +3,6 @@ using System.Data;
 using System.Collections;
 
 using SYMETRO.Entities;
-using SYMETRO.Entities.Utility;
 
 namespace SYMETRO.Entities 
 {

@@ -3,7 +3,6 @@ namespace SYMETRO.Entities
     using System;
     using System.Collections.Generic;
 
-    using SYMETRO.Entities.Attendance;
 
     /// <summary>
     /// Implementing comparer for Session Codes

@@ -5,7 +5,6 @@ namespace SYMETRO.Entities
     using System.Data;
     using System.Text;
 
-    using SYMETRO.Entities.Attendance;
 
     /// <summary>
     /// used for holding records from the sp_OMRAbsenceSheetNamesWithNames which is an
@@ -670,7 +669,13 @@ namespace SYMETRO.Entities
             /// <summary>Forename</summary>
             Forename,
             /// <summary>Surname</summary>
-            Surname
+            Surname,
+            /// <summary>Year group, ordered as Year</summary>
+            YearGroup = Year,
+            /// <summary>Preferred surname, ordered as Surname</summary>
+            PreferredSurname = Surname,
+            /// <summary>Preferred forename, ordered as Forename</summary>
+            PreferredForename = Forename
         }
 
         /// <summary>

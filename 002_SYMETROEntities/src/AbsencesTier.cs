@@ -4,7 +4,6 @@ namespace SYMETRO.Entities
     using System.Collections.Generic;
     using System.Data;
 
-    using SYMETRO.Entities.Attendance;
 
     #region AbsencesTier
 

@@ -17,6 +17,19 @@ namespace SYMETRO.Entities
         public static readonly string STR_ATTENDANCE_NOT_REQUIRED_CODE = "D";
 
         /// <summary>
+        /// The domain the cached attendance codes are loaded in.
+        /// </summary>
+        public static readonly InformationDomainEnum CODE_DOMAIN = InformationDomainEnum.ATW;
+
+        /// <summary>
+        /// Code domains, numbered as the InformationDomainEnum values of the same name.
+        /// </summary>
+        public enum CodeDomainEnum
+        {
+            ATTENDANCE = (int)InformationDomainEnum.ATTENDANCE
+        }
+
+        /// <summary>
         /// Created eagerly. Its collections stay null until Populate runs.
         /// </summary>
         static AttendanceCache instance = new AttendanceCache();
@@ -34,7 +47,7 @@ namespace SYMETRO.Entities
         private ATWAttendanceYear currentAttendanceYear = null;
         private DateTime startOfWeek = DateTime.MinValue;
         private DateTime endOfWeek = DateTime.MinValue;
-        private DayOfWeek startDayOfWeek = DayOfWeek.Monday;
+        private System.DayOfWeek startDayOfWeek = System.DayOfWeek.Monday;
         private AttendanceSetup atwSetup = null;
         private AttendanceUserSetup atwUserSetup = null;
         /// <summary>
@@ -177,7 +190,7 @@ namespace SYMETRO.Entities
             set { endOfWeek = value; }
         }
 
-        public DayOfWeek StartDayOfWeek
+        public System.DayOfWeek StartDayOfWeek
         {
             get { return startDayOfWeek; }
             set { startDayOfWeek = value; }
@@ -404,7 +417,7 @@ namespace SYMETRO.Entities
             // Sunday, 1 is Monday). A byte or short value throws InvalidCastException.
             if (data.Tables[TABLE_START_DOW].Rows.Count == 1)
             {
-                Instance.StartDayOfWeek = (DayOfWeek)data.Tables[TABLE_START_DOW].Rows[0]["start_dow"];
+                Instance.StartDayOfWeek = (System.DayOfWeek)data.Tables[TABLE_START_DOW].Rows[0]["start_dow"];
             }
             else
             {

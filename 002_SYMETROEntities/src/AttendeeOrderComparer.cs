@@ -24,6 +24,18 @@ namespace SYMETRO.Entities
 			LegalForename,
 			Forename,
 			Surname,
+			YearGroup = Year,
+			DateOfBirth = DOB,
+			PreferredSurname = Surname,
+			PreferredForename = Forename,
+			Age = DOB,
+			ORDER_BY_YEAR_GROUP = Year,
+			ORDER_BY_GENDER = Gender,
+			ORDER_BY_DATE_OF_BIRTH = DOB,
+			ORDER_BY_PREFERRED_SURNAME = Surname,
+			ORDER_BY_SURNAME = LegalSurname,
+			ORDER_BY_PREFERRED_FORENAME = Forename,
+			ORDER_BY_FORENAME = LegalForename,
 
 			
 		}

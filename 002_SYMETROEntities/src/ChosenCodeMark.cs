@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using SYMETRO.LookupEntities;
 
 namespace SYMETRO.Entities
 {
@@ -142,8 +141,8 @@ namespace SYMETRO.Entities
         /// </summary>
         public string MarkCode(string Mark)
         {
-            LookupEntities.LessonCodes lessonCodes = SYMETRO.Cache.AttendanceCache.Instance.LessonCodes;
-            LookupEntities.LessonCode lc = lessonCodes.GetExternalCodeByCode(Mark);
+            LessonCodes lessonCodes = AttendanceCache.Instance.LessonCodes;
+            LessonCode lc = lessonCodes.GetExternalCodeByCode(Mark);
 
             return lc.ExternalCode.ToString();
         }

@@ -566,7 +566,7 @@ namespace SYMETRO.Entities
     public class ConflictingLessonMarks : ListAttribute
 	{
 		private InformationDomainEnum informationDomain;
-		public ConflictingLessonMarks( InformationDomainEnum informationDomain ) : base( informationDomain )
+		public ConflictingLessonMarks( InformationDomainEnum informationDomain = default(InformationDomainEnum) ) : base( informationDomain )
 		{
 			this.informationDomain = informationDomain;
 		}

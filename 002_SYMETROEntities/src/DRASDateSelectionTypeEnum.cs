@@ -30,6 +30,8 @@ namespace SYMETRO.Entities
 		/// <summary>
 		/// fifth enum
 		/// </summary>
-		WeeksAndSessions
+		WeeksAndSessions,
+		SessionTypesAndDates = Sessions,
+		WeekOF = Weeks
 	}
 }

@@ -34,5 +34,11 @@ namespace SYMETRO.Entities
 		/// of pupils who are part-time only
 		/// </summary>
 		PartTimePupils,
+		Browsing,
+		Reporting = AnalysisReport,
+		Detailed = DetailScreen,
+		AttendanceModuleReport = ModuleReport,
+		OMRModuleReport = OMR,
+		UpdatePartTimeGroups = PartTimePupils,
 	}
 }

@@ -8,14 +8,14 @@ namespace SYMETRO.Entities
 	public class EventPersonGroupMarkAnalysiss : CollectionBase
 	{ 
 
-		public EventPersonGroupMarkAnalysiss(InformationDomainEnum informationDomain)
+		public EventPersonGroupMarkAnalysiss(InformationDomainEnum informationDomain = default(InformationDomainEnum))
 		{
 		}
 
 		/// <summary>
 		/// Appends rows, so repeated calls duplicate entries.
 		/// </summary>
-		public void Populate(DataTable data, InformationDomainEnum informationDomain)
+		public void Populate(DataTable data, InformationDomainEnum informationDomain = default(InformationDomainEnum))
 		{
 			if (data == null)
 				throw new ArgumentNullException("data");

@@ -7,14 +7,14 @@ namespace SYMETRO.Entities
 	public class EventStartGroupMarkAnalysiss : CollectionBase
 	{ 
 
-		public EventStartGroupMarkAnalysiss(InformationDomainEnum informationDomain)
+		public EventStartGroupMarkAnalysiss(InformationDomainEnum informationDomain = default(InformationDomainEnum))
 		{
 		}
 
 		/// <summary>
 		/// Appends one entry per row.
 		/// </summary>
-		public void Populate(DataTable data, InformationDomainEnum informationDomain)
+		public void Populate(DataTable data, InformationDomainEnum informationDomain = default(InformationDomainEnum))
 		{
 			if (data == null)
 				throw new ArgumentNullException("dataset is null");

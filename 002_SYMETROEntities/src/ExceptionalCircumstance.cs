@@ -1,7 +1,5 @@
 using System;
 using System.Data;
-using SYMETRO.Entities.SQL;
-using SYMETRO.EntityProcessModel;
 
 namespace SYMETRO.Entities
 {

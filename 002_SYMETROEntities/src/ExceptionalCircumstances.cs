@@ -1,6 +1,5 @@
 using System.Data;
 using System.Collections;
-using SYMETRO.Entities.SQL;
 
 namespace SYMETRO.Entities
 {

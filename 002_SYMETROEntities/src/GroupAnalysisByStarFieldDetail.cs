@@ -1,8 +1,6 @@
 using System;
 using System.Data;
 using System.Collections;
-using SYMETRO.Entities.SQL;
-using SYMETRO.EntityProcessModel;
 
 
 namespace SYMETRO.Entities

@@ -1,6 +1,4 @@
-using SYMETRO.Entities.SQL;
 using System.Collections;
-using SYMETRO.EntityProcessModel;
 
 namespace SYMETRO.Entities {
     /// <summary>

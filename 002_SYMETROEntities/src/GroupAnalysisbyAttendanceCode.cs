@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Collections;
-using SYMETRO.Entities.SQL;
 
 namespace SYMETRO.Entities
 {

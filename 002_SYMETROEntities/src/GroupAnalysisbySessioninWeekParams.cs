@@ -1,4 +1,3 @@
-using SYMETRO.Entities.SQL;
 
 namespace SYMETRO.Entities {
     /// <summary>

@@ -1,8 +1,6 @@
 using System;
 using SYMETRO.Entities;
 
-using SYMETRO.Entities.SQL;
-using SYMETRO.EntityProcessModel;
 
 namespace SYMETRO.Entities {
     public class GroupLessonMarksByCategoryParams : ATWReportParams

@@ -1,5 +1,4 @@
 using System.Data;
-using SYMETRO.Entities.SQL;
 using SYMETRO.Entities;
 
 namespace SYMETRO.Entities

@@ -113,7 +113,7 @@ namespace SYMETRO.Entities
 		/// <summary>
 		/// Appends one marksheet per row, in table order, to any that are already held.
 		/// </summary>
-		public void Populate( DataTable data, InformationDomainEnum informationDomain ) 
+		public void Populate( DataTable data, InformationDomainEnum informationDomain = default(InformationDomainEnum) ) 
 		{
 			if( data == null ) 
 			{

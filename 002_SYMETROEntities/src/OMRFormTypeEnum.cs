@@ -43,6 +43,19 @@ namespace SYMETRO.Entities
 		/// <summary>
 		/// type: Less OMR
 		/// </summary>
-		LessOMR
+		LessOMR,
+		DalsalioRegPrint,
+		DalsalioAdvPrint,
+		DalsalioRegNosSheetPrint,
+		DalsalioAbsPrint,
+		DalsalioAbsPrint5,
+		DalsalioAbsPrint6,
+		DalsalioAbsPrint7,
+		WeeklyAttendanceSingleSession,
+		WeeklyAttendanceMultiSession,
+		MedicalWeeklyAttendanceSingleSession,
+		MedicalWeeklyAttendanceMultiSession,
+		UnknownSheetFormat,
+		RegistrationMultiSession
 	}
 }

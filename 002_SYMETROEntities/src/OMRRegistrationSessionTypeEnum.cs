@@ -13,6 +13,7 @@ namespace SYMETRO.Entities
 		/// <summary>
 		/// type: Additional
 		/// </summary>
-		Additional 
+		Additional,
+		AdditionalSession = Additional
 	}
 }

@@ -7,7 +7,7 @@ namespace SYMETRO.Entities
 	/// <summary>
 	/// A session that can be read from a scanned sheet.
 	/// </summary>
-	public class OMRSession: SYMETRO.Entities.EntityDataSetMapper.IGetAttributes
+	public class OMRSession: EntityDataSetMapper.IGetAttributes
 	{
 		private IntegerAttribute sessionID;
 		private IntegerAttribute eventInstanceID;

@@ -9,6 +9,11 @@ namespace SYMETRO.Entities
 		/// UnexplainedAbsenceMark treats every value other than Session as a lesson.
 		/// </summary>
 		Session,
-		Lesson
+		Lesson,
+		SESSION = Session,
+		LESSON = Lesson,
+		SESSION_MARK = Session,
+		LESSON_MARK = Lesson,
+		DayAbsence
 	}
 }

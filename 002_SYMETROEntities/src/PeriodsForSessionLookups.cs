@@ -1,8 +1,6 @@
 using System;
 using System.Data;
 
-using Telsania.SchoolMIS.Core;
-using Telsania.SchoolMIS.BaseEntities;
 
 namespace SYMETRO.Entities
 {

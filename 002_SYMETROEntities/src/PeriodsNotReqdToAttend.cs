@@ -1,8 +1,6 @@
 using System;
 using System.Data;
 
-using Telsania.SchoolMIS.Core;
-using Telsania.SchoolMIS.BaseEntities;
 
 namespace SYMETRO.Entities
 {
@@ -34,9 +32,9 @@ namespace SYMETRO.Entities
 			{
 				throw new ArgumentNullException("row");
 			}
-			personId=new Telsania.SchoolMIS.Core.IntegerAttribute(informationDomain);
-			eventInstanceId = new Telsania.SchoolMIS.Core.IntegerAttribute(informationDomain);
-			eventStart = new Telsania.SchoolMIS.Core.DateTimeAttribute(informationDomain);
+			personId=new IntegerAttribute(informationDomain);
+			eventInstanceId = new IntegerAttribute(informationDomain);
+			eventStart = new DateTimeAttribute(informationDomain);
 			// Column names must match the result set exactly. The properties below have no
 			// setters, but the attributes they return can still be changed.
 			SqlBinding.BindAttribute(row, "person_id", personId);

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 
-using Telsania.SchoolMIS.Core;
 
 namespace SYMETRO.Entities
 {

@@ -12,7 +12,8 @@ namespace SYMETRO.Entities {
       Year,
       Gender,
       DOB,
-      Name
+      Name,
+      YearGroup = Year
     };
 
     ArrayList arr;

@@ -13,6 +13,7 @@ namespace SYMETRO.Entities
 		/// <summary>
 		/// termly report
 		/// </summary>
-		Termly
+		Termly,
+		SummaryByTerm = Termly
 	}
 }

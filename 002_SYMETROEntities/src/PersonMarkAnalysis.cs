@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 
-using Telsania.SchoolMIS.Core;
 
 namespace SYMETRO.Entities
 {

@@ -1,7 +1,5 @@
 using System.Data;
 
-using Telsania.SchoolMIS.Core;
-using Telsania.SchoolMIS.BaseEntities;
 
 namespace SYMETRO.Entities
 {

@@ -1,5 +1,4 @@
 using System.Data;
-using Telsania.SchoolMIS.Core;
 
 namespace SYMETRO.Entities
 {

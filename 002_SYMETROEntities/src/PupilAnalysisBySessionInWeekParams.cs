@@ -1,4 +1,3 @@
-using Telsania.SchoolMIS.Core;
 
 namespace SYMETRO.Entities
 {

@@ -1,7 +1,5 @@
 using System.Data;
 using System.Collections;
-using SYMETRO.AttendanceCore;
-using SYMETRO.CommonCore;
 
 namespace SYMETRO.Entities
 {
@@ -72,7 +70,7 @@ namespace SYMETRO.Entities
         /// <summary>
         /// Creates empty attributes only. Use the DataRow constructor to load values.
         /// </summary>
-        public PupilDaySessionMark(SYMETRO.CommonCore.InformationDomainEnum informationDomain)
+        public PupilDaySessionMark(InformationDomainEnum informationDomain)
         {
             createAttributes(informationDomain);
         }

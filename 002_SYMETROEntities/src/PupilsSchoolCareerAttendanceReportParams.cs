@@ -1,6 +1,4 @@
 using System;
-using SYMETRO.CommonCore;
-using SYMETRO.AttendanceCore;
 
 namespace SYMETRO.Entities
 {

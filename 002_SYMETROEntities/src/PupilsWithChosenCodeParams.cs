@@ -1,6 +1,4 @@
-using SYMETRO.CommonCore;
 using System.Collections;
-using SYMETRO.AttendanceCore;
 
 namespace SYMETRO.Entities
 {

@@ -1,5 +1,4 @@
 using System.Data;
-using SYMETRO.CommonCore;
 
 namespace SYMETRO.Entities
 {

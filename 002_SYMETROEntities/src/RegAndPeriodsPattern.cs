@@ -1,7 +1,5 @@
 using System;
 using System.Collections;
-using SYMETRO.CommonCore;
-using SYMETRO.AttendanceCore;
 
 using System.Data;
 
@@ -18,7 +16,7 @@ namespace SYMETRO.Entities
    * 
    * The marking is exposed as an attribute the attendance screen can template against.
    */
-    public class RegAndPeriodsPattern : SYMETRO.AttendanceCore.IGridCellAttributes, IGridAttributes
+    public class RegAndPeriodsPattern : IGridCellAttributes, IGridAttributes
     {
         /// <summary>
         /// These three codes are the only values that IsValidValue and lengthofValidExternalCode

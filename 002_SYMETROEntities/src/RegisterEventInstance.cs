@@ -228,7 +228,7 @@ namespace SYMETRO.Entities
 		}
 
 
-		StringAttribute IGridColumnBandAttributes.BandingAttribute
+		public StringAttribute BandingAttribute
 		{
 			get
 			{

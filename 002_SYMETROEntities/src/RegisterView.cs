@@ -16,6 +16,14 @@ namespace SYMETRO.Entities
 		/// <summary>
 		/// selects or sets Current data - not History or Future
 		/// </summary>
-		Current
+		Current,
+		/// <summary>
+		/// Views of the current data: a register, a grid, a session-based view, or marks to
+		/// inform a choice.
+		/// </summary>
+		Register = Current,
+		Grid = Current,
+		SessionBasedView = Current,
+		Inform = Current
 	}
 }

@@ -12,6 +12,19 @@ namespace SYMETRO.Entities
 		Atleast,
 		Exactly,
 		LessThan,
-		Between
+		Between,
+		All = Any,
+		AnyMark = Any,
+		AllValues = Any,
+		AtLeast = Atleast,
+		GreaterThan = Atleast,
+		ExactlyAt = Exactly,
+		EqualTo = Exactly,
+		Less_Than = LessThan,
+		reportValueRangEnum_Any = Any,
+		reportValueRangEnum_AtLeast = Atleast,
+		reportValueRangEnum_Exactly = Exactly,
+		reportValueRangEnum_LessThan = LessThan,
+		reportValueRangEnum_Between = Between
 	}
 }

@@ -134,9 +134,9 @@ namespace SYMETRO.Entities
         /// The cast maps 0 to Sunday through 6 to Saturday. Any other stored value gives an unnamed
         /// DayOfWeek and does not throw.
         /// </summary>
-        public DayOfWeek SysDow
+        public System.DayOfWeek SysDow
         {
-            get { return (DayOfWeek)dow.Value; }
+            get { return (System.DayOfWeek)dow.Value; }
         }
 		public bool SessionInUse
 		{

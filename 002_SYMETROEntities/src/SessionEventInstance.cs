@@ -183,7 +183,7 @@ namespace SYMETRO.Entities
 
         private Hashtable _sessionEventInstances = new Hashtable();
 
-        public SessionEventInstances(InformationDomainEnum informationDomain)
+        public SessionEventInstances(InformationDomainEnum informationDomain = default(InformationDomainEnum))
         {
             this.informationDomain = informationDomain;
         }

@@ -34,10 +34,10 @@ namespace SYMETRO.Entities
 			this.clash = new BoolAttribute(informationDomain);
 			this.reqdToAttend = new BoolAttribute(informationDomain);
 
-			base.SqlBinding.BindAttribute(row, "period_date", this.PeriodDateAttribute);
-			base.SqlBinding.BindAttribute(row, "event_description", eventDesc);
-			base.SqlBinding.BindAttribute(row, "is_clash", ClashAttribute);
-			base.SqlBinding.BindAttribute(row, "reqd_to_attend", ReqdToAttendAttribute);
+			SqlBinding.BindAttribute(row, "period_date", this.PeriodDateAttribute);
+			SqlBinding.BindAttribute(row, "event_description", eventDesc);
+			SqlBinding.BindAttribute(row, "is_clash", ClashAttribute);
+			SqlBinding.BindAttribute(row, "reqd_to_attend", ReqdToAttendAttribute);
 			this.MarkAttribute.ReadOnly = true;
 		}
 
@@ -82,27 +82,27 @@ namespace SYMETRO.Entities
 			{
 				throw new ArgumentNullException("row");
 			}
-			base.SqlBinding.BindAttribute(row, "base_group_id", base.BaseGroupIDAttribute);
-			base.SqlBinding.BindAttribute(row, "class_description", base.BaseGroupNameAttribute);
-			base.SqlBinding.BindAttribute(row, "teacher_id", base.TeacherIDAttribute);
-			base.SqlBinding.BindAttribute(row, "room_id", base.RoomIDAttribute);
-			base.SqlBinding.BindAttribute(row, "room_name", base.RoomNameAttribute);
-			base.SqlBinding.BindAttribute(row, "teacher_name", base.TeacherNameAttribute);
-			base.SqlBinding.BindAttribute(row, "person_id", base.PersonIDAttribute);
-			base.SqlBinding.BindAttribute(row, "event_instance_id", base.EventInstanceIDAttribute);
-			base.SqlBinding.BindAttribute(row, "mark", base.MarkAttribute);
-			base.SqlBinding.BindAttribute(row, "comment", base.CommentsAttribute);
-			base.SqlBinding.BindAttribute(row, "stat_comment", base.StatCommentsAttribute);
-			base.SqlBinding.BindAttribute(row, "minutes_late", base.MinutesLateAttribute);
-			base.SqlBinding.BindAttribute(row, "event_start", base.EventStartAttribute);
-			base.SqlBinding.BindAttribute(row, "event_end", base.EventEndAttribute);
-			base.SqlBinding.BindAttribute(row, "class_period_id", base.ClassPeriodIDAttribute);
-			base.SqlBinding.BindAttribute(row, "period", base.PeriodAttribute);
-			base.SqlBinding.BindAttribute(row, "LinkedSessionType", this.LinkedSessionTypeAttribute);
-			base.SqlBinding.BindAttribute(row, "bestquality_mark", this.BestQualityMarkAttribute);
+			SqlBinding.BindAttribute(row, "base_group_id", base.BaseGroupIDAttribute);
+			SqlBinding.BindAttribute(row, "class_description", base.BaseGroupNameAttribute);
+			SqlBinding.BindAttribute(row, "teacher_id", base.TeacherIDAttribute);
+			SqlBinding.BindAttribute(row, "room_id", base.RoomIDAttribute);
+			SqlBinding.BindAttribute(row, "room_name", base.RoomNameAttribute);
+			SqlBinding.BindAttribute(row, "teacher_name", base.TeacherNameAttribute);
+			SqlBinding.BindAttribute(row, "person_id", base.PersonIDAttribute);
+			SqlBinding.BindAttribute(row, "event_instance_id", base.EventInstanceIDAttribute);
+			SqlBinding.BindAttribute(row, "mark", base.MarkAttribute);
+			SqlBinding.BindAttribute(row, "comment", base.CommentsAttribute);
+			SqlBinding.BindAttribute(row, "stat_comment", base.StatCommentsAttribute);
+			SqlBinding.BindAttribute(row, "minutes_late", base.MinutesLateAttribute);
+			SqlBinding.BindAttribute(row, "event_start", base.EventStartAttribute);
+			SqlBinding.BindAttribute(row, "event_end", base.EventEndAttribute);
+			SqlBinding.BindAttribute(row, "class_period_id", base.ClassPeriodIDAttribute);
+			SqlBinding.BindAttribute(row, "period", base.PeriodAttribute);
+			SqlBinding.BindAttribute(row, "LinkedSessionType", this.LinkedSessionTypeAttribute);
+			SqlBinding.BindAttribute(row, "bestquality_mark", this.BestQualityMarkAttribute);
 			if(row.Table.Columns.Contains("PXSiteType"))
 			{
-				base.SqlBinding.BindAttribute(row, "PXSiteType", this.PxSiteTypeAttribute);
+				SqlBinding.BindAttribute(row, "PXSiteType", this.PxSiteTypeAttribute);
 			}
 			
 			this.ConfigureAttributes();

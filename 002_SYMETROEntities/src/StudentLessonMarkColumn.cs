@@ -10,7 +10,7 @@ namespace SYMETRO.Entities
 		#region Fields
 		IntegerAttribute ID;
 		StringAttribute	periodColumnName;
-		DayOfWeek dayOfWeek;
+		System.DayOfWeek dayOfWeek;
 		StringAttribute bandText;
 		InformationDomainEnum informationDomain;
 		#endregion Fields
@@ -32,7 +32,7 @@ namespace SYMETRO.Entities
 		/// <summary>
 		/// The band text is the day name, so DayOfWeek.Monday gives "Monday".
 		/// </summary>
-		public StudentLessonMarkColumn(int columnID, string columnName, InformationDomainEnum informationDomain, DayOfWeek dayOfWeek) : this (columnID, columnName, informationDomain)
+		public StudentLessonMarkColumn(int columnID, string columnName, InformationDomainEnum informationDomain, System.DayOfWeek dayOfWeek) : this (columnID, columnName, informationDomain)
 		{
 			this.dayOfWeek = dayOfWeek;
 			this.bandText.Value = this.dayOfWeek.ToString();
@@ -51,7 +51,7 @@ namespace SYMETRO.Entities
 		/// <summary>
 		/// Changing the day later does not change the band text.
 		/// </summary>
-		public DayOfWeek DayOfWeek
+		public System.DayOfWeek DayOfWeek
 		{
 			get {return this.dayOfWeek;}
 			set {this.dayOfWeek = value;}

@@ -25,7 +25,7 @@ namespace SYMETRO.Entities
 		#endregion Fields
 
 		#region Constructors
-		public StudentLessonMarkColumns(InformationDomainEnum informationDomain)
+		public StudentLessonMarkColumns(InformationDomainEnum informationDomain = default(InformationDomainEnum))
 		{
 			this.informationDomain = informationDomain;
 		}
@@ -37,7 +37,7 @@ namespace SYMETRO.Entities
 				new StudentLessonMarkColumn(this.nextID++, columnName, this.informationDomain)
 				);
 		}
-		public void Add(string columnName, DayOfWeek dayOfWeek)
+		public void Add(string columnName, System.DayOfWeek dayOfWeek)
 		{
 			this.InnerList.Add(
 				new StudentLessonMarkColumn(this.nextID++, columnName, this.informationDomain, dayOfWeek)
@@ -93,7 +93,7 @@ namespace SYMETRO.Entities
 			}
 		}
 
-		public StudentLessonMarkColumn this[DayOfWeek sysDOW, string colName]
+		public StudentLessonMarkColumn this[System.DayOfWeek sysDOW, string colName]
 		{
 			get 
 			{
@@ -208,7 +208,7 @@ namespace SYMETRO.Entities
 		/// Returns a new collection sharing the same column objects. It has its own cursor and no
 		/// bands.
 		/// </summary>
-		public StudentLessonMarkColumns this[DayOfWeek sysDOW]
+		public StudentLessonMarkColumns this[System.DayOfWeek sysDOW]
 		{
 			get 
 			{

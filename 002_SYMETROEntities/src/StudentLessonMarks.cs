@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 
-using SYMETRO.DataAccess;
 
 
 namespace SYMETRO.Entities
@@ -16,7 +15,7 @@ namespace SYMETRO.Entities
     /// Collection of lesson marks that also records which marks have been edited since the last
     /// commit or undo. That record drives the invalid-code messages and the XML sent back.
     /// </summary>
-    public class StudentLessonMarks : ReadOnlyCollectionBase, IMarks
+    public class StudentLessonMarks : ReadOnlyCollectionBase, IMarks, IDisposable
     {
         private ArrayList changes = new ArrayList();
         private InformationDomainEnum informationDomain;
@@ -545,7 +544,7 @@ namespace SYMETRO.Entities
 
         #region PeriodType enum
 
-        public enum PeriodType { SESSION, LESSON }
+        public enum PeriodType { SESSION, LESSON, Session = SESSION, Lesson = LESSON }
 
         public PeriodType PerType { get { return perType; } }
 

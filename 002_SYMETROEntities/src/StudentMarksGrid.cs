@@ -1,6 +1,5 @@
 using System.Collections;
 
-using SYMETRO.DataAccess;
 
 namespace SYMETRO.Entities
 {

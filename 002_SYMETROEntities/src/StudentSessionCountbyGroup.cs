@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 
-using SYMETRO.DataAccess;
 
 namespace SYMETRO.Entities
 {
@@ -70,7 +69,7 @@ namespace SYMETRO.Entities
         public StringAttribute SessionCodesAttribute { get { return m_SessionCodes; } }
         #endregion
 
-        public StudentSessionCountbyGroup(InformationDomainEnum informationDomain)
+        public StudentSessionCountbyGroup(InformationDomainEnum informationDomain = default(InformationDomainEnum))
         {
             // Both constructors call createAttributes, so the value properties never read a null
             // attribute.

@@ -12,7 +12,7 @@ namespace SYMETRO.Entities
         {
         }
 
-        public void Populate(DataTable data, InformationDomainEnum informationDomain)
+        public void Populate(DataTable data, InformationDomainEnum informationDomain = default(InformationDomainEnum))
         {
             // A null table leaves the collection unchanged, where the marks collections throw
             // instead. Rows are appended as they come, with no check for duplicates.

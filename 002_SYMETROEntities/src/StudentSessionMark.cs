@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Xml;
 
-using SYMETRO.DataAccess;
 
 namespace SYMETRO.Entities
 {

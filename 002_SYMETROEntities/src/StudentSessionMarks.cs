@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 
-using SYMETRO.DataAccess;
 
 namespace SYMETRO.Entities
 {
@@ -15,7 +14,7 @@ namespace SYMETRO.Entities
     /// Session counterpart of StudentLessonMarks, with the same change tracking, validation lists
     /// and all-or-nothing serialisation.
     /// </summary>
-    public class StudentSessionMarks : CollectionBase, IMarks
+    public class StudentSessionMarks : CollectionBase, IMarks, IDisposable
     {
         #region Private fields
         private ArrayList changes = new ArrayList();

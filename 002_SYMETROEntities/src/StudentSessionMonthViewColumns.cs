@@ -8,7 +8,7 @@ namespace SYMETRO.Entities
     /// </summary>
     public class StudentSessionMonthViewColumns : CollectionBase
     {
-        public StudentSessionMonthViewColumns(DayOfWeek startDOW)
+        public StudentSessionMonthViewColumns(System.DayOfWeek startDOW)
         {
             InnerList.Clear();
             // 37 columns cover any month layout: the highest column the indexer looks up is day 31
@@ -16,18 +16,18 @@ namespace SYMETRO.Entities
             for (int i = 0; i < 37; i++)
             {
                 int dayOfWeek = (int)IntToDayOfWeek(i % 7, startDOW);
-                InnerList.Add(new StudentSessionMonthViewColumn(i, ((DayOfWeek)dayOfWeek).ToString().Substring(0, 1), InformationDomainEnum.AttendanceMarking));
+                InnerList.Add(new StudentSessionMonthViewColumn(i, ((System.DayOfWeek)dayOfWeek).ToString().Substring(0, 1), InformationDomainEnum.AttendanceMarking));
             }
         }
 
-        private int DayOfWeekToInt(DayOfWeek dayOfWeek, DayOfWeek startDOW)
+        private int DayOfWeekToInt(System.DayOfWeek dayOfWeek, System.DayOfWeek startDOW)
         {
             return (7 + (int)dayOfWeek - (int)startDOW) % 7;
         }
 
-        private DayOfWeek IntToDayOfWeek(int dayNumber, DayOfWeek startDOW)
+        private System.DayOfWeek IntToDayOfWeek(int dayNumber, System.DayOfWeek startDOW)
         {
-            return (DayOfWeek)(((int)dayNumber + (int)startDOW) % 7);
+            return (System.DayOfWeek)(((int)dayNumber + (int)startDOW) % 7);
         }
 
         public static DateTime MonthStartDate(DateTime date)
@@ -35,7 +35,7 @@ namespace SYMETRO.Entities
             return new DateTime(date.Year, date.Month, 1);
         }
 
-        public StudentSessionMonthViewColumn this[DateTime sessionDate,DayOfWeek startDOW]
+        public StudentSessionMonthViewColumn this[DateTime sessionDate,System.DayOfWeek startDOW]
         {
             get 
             {

@@ -19,7 +19,7 @@ namespace SYMETRO.Entities
 		public GetColumnAttributeDelegate GetColumnAttribute;
 		private ATWAttendee _attendee;
 
-		public UnexplainedAbsenceInstance(InformationDomainEnum informationDomain, PeriodEventType _typeOfMark)
+		public UnexplainedAbsenceInstance(InformationDomainEnum informationDomain = default(InformationDomainEnum), PeriodEventType _typeOfMark = PeriodEventType.Session)
 		{
 			_marks = new Marks();
 

@@ -18,6 +18,12 @@ namespace SYMETRO.Entities
 		/// <summary>
 		/// The Combind Session AND Lesson levels
 		/// </summary>
-		viewSessionsLessons
+		viewSessionsLessons,
+
+		Sessions = viewSessions,
+		Session = viewSessions,
+		Lessons = viewLessons,
+		Lesson = viewLessons,
+		PerLesson = viewLessons
 	}
 }

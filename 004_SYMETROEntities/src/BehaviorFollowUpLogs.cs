@@ -78,6 +78,10 @@ namespace SYMETRO.Entities
     /// </summary>
     public class BehaviourFollowupLogs : ListAttribute
     {
+        public BehaviourFollowupLogs() : base(default(InformationDomainEnum))
+        {
+        }
+
         public BehaviourFollowupLogs(InformationDomainEnum informationDomain)
             : base(informationDomain)
         {

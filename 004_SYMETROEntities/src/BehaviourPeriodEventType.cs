@@ -1,5 +1,3 @@
-using SYMETRO.Entities.Cache;
-using SYMETRO.Entities.Validation;
 
 namespace SYMETRO.Entities
 {   

@@ -2,11 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 
-using SYMETRO.Entities.BaseInterfaces;
-using SYMETRO.Entities.DocManagement;
-using SYMETRO.Entities.Cache;
-using SYMETRO.Entities.Validation;
-using SYMETRO.Entities.InformationManagement;
 
 namespace SYMETRO.Entities
 {
@@ -281,7 +276,7 @@ namespace SYMETRO.Entities
         /// <summary>
         /// Bounded by the dates the database can hold.
         /// </summary>
-        private DateTimeAttribute m_ReviewDateTime = new DateTimeAttribute(Cache.Cache.DBMinDate, Cache.Cache.DBMaxDate, InformationDomainEnum.DocumentReview);
+        private DateTimeAttribute m_ReviewDateTime = new DateTimeAttribute(Cache.DBMinDate, Cache.DBMaxDate, InformationDomainEnum.DocumentReview);
 
         /// <summary>
         /// Lengths run from 0 to the column size. An empty string passes, so these fields are
@@ -370,7 +365,7 @@ namespace SYMETRO.Entities
             m_ReviewDateTime.Required = true;
 
             m_ReviewDateTime.Value = DateTime.Today;
-            m_Venue.Value = Cache.Cache.CurrentSchool.SchoolName;
+            m_Venue.Value = Cache.CurrentSchool.SchoolName;
 
             // New reviews start as planned meetings; the code must exist in the SEN review status
             // cache.
@@ -501,7 +496,7 @@ namespace SYMETRO.Entities
         /// <returns>True if valid otherwise false.</returns>
         public bool Valid()
         {
-            string validationRequiredMessage = Cache.Cache.UserInterfaceLabel("{0} is required.");
+            string validationRequiredMessage = Cache.UserInterfaceLabel("{0} is required.");
 
             ValidationErrors.Clear();
 
@@ -512,7 +507,7 @@ namespace SYMETRO.Entities
             // Organiser
             if (null == m_Organiser || m_Organiser.PersonID == 0)
             {
-                string formattedMessage = String.Format(validationRequiredMessage, Cache.Cache.UserInterfaceLabel("Organiser"));
+                string formattedMessage = String.Format(validationRequiredMessage, Cache.UserInterfaceLabel("Organiser"));
                 // Not tied to any attribute, so the error has an empty name and a null source.
                 ValidationErrors.Add(new ValidationError(formattedMessage, "", null));
             }

@@ -20,6 +20,10 @@ namespace SYMETRO.Entities
         /// <summary>
         /// To be Deleted
         /// </summary>
-        Deleted
+        Deleted,
+        /// <summary>
+        /// Data has been updated
+        /// </summary>
+        Changed = Updated
     }
 }

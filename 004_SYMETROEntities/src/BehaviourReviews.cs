@@ -2,9 +2,6 @@ using System;
 using System.Collections;
 using System.Data;
 
-using SYMETRO.Entities.Cache;
-using SYMETRO.Entities.Validation;
-using SYMETRO.Entities.InformationManagement;
 
 namespace SYMETRO.Entities
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Data;
-using SYMETRO.Entities.Helpers;
 
 namespace SYMETRO.Entities
 {

@@ -113,7 +113,7 @@ namespace SYMETRO.Entities
 		}
 		public void ClearChangeFlags()
 		{
-			ClearChangeFlags( this );
+			AbstractAttribute.ClearChangeFlags( this );
 			this.Targets.ClearChangeFlag();
             this.ReportClasses.ClearChangeFlag();
             this.TargetClasses.ClearChangeFlag();
@@ -122,7 +122,7 @@ namespace SYMETRO.Entities
 
 		public bool Changed()
 		{
-			bool changes = Changed( this );
+			bool changes = AbstractAttribute.Changed( this );
 			changes = changes || this.Targets.Changed();
             changes = changes || this.ReportClasses.Changed();
             changes = changes || this.TargetClasses.Changed();
@@ -132,7 +132,7 @@ namespace SYMETRO.Entities
 
 		public void UndoChanges()
 		{
-			UndoChanges(this);
+			AbstractAttribute.UndoChanges(this);
             this.Targets.UndoChanges();
 			this.ReportClasses.UndoChanges();
             this.TargetClasses.UndoChanges();
@@ -146,7 +146,7 @@ namespace SYMETRO.Entities
 			// Errors are rebuilt on every call, so earlier messages never linger after a fix.
 			this.errors.Clear();
 
-			bool valid = Valid(this, errors);
+			bool valid = AbstractAttribute.Valid(this, errors);
 			if (this.student == null || this.student.PersonID <= 0)
 				errors.Add(new ValidationError("Please select a Student", "", null));
 			valid = valid || this.Targets.Valid();

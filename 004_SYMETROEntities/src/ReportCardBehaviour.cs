@@ -97,12 +97,12 @@ namespace SYMETRO.Entities
 
 		public override void ClearChangeFlags()
 		{
-			ClearChangeFlags( this );
+			AbstractAttribute.ClearChangeFlags( this );
 			state = EntityStatusEnum.Unchanged;
 		}
 		public override bool Changed()
 		{
-			return Changed( this ) || state != EntityStatusEnum.Unchanged;
+			return AbstractAttribute.Changed( this ) || state != EntityStatusEnum.Unchanged;
 		}
 		public override bool Valid()
 		{
@@ -110,13 +110,13 @@ namespace SYMETRO.Entities
 			// Deleted links are not validated, so bad data on a row being removed never blocks
 			// saving.
 			if(state != EntityStatusEnum.Deleted)
-				Valid(this, errors);
+				AbstractAttribute.Valid(this, errors);
 
 			return errors.Count == 0;
 		}
 		public override void UndoChanges()
 		{
-			UndoChanges( this );
+			AbstractAttribute.UndoChanges( this );
 			state = EntityStatusEnum.Unchanged;
 		}
 

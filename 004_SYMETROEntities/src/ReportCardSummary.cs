@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Data;
-using Header;
 using System.Resources;
 
 namespace SYMETRO.Entities

@@ -2,8 +2,6 @@ using System;
 using System.Data;
 
 
-using SYMETRO.Entities.Cache;
-using SYMETRO.Entities.Validation;
 
 namespace SYMETRO.Entities
 {
@@ -20,9 +18,9 @@ namespace SYMETRO.Entities
         /// </summary>
         public ValidationErrors ValidationErrors = new ValidationErrors();
 
-        private IntegerAttribute m_ReviewID = new IntegerAttribute(SYMETRO.Entities.InformationManagement.InformationDomainEnum.DocumentReview);
-        private BoolAttribute attended = new BoolAttribute(SYMETRO.Entities.InformationManagement.InformationDomainEnum.DocumentReview);
-        private StringAttribute m_StudentLinkType = new StringAttribute(0, 32, SYMETRO.Entities.InformationManagement.InformationDomainEnum.DocumentReview);
+        private IntegerAttribute m_ReviewID = new IntegerAttribute(InformationDomainEnum.DocumentReview);
+        private BoolAttribute attended = new BoolAttribute(InformationDomainEnum.DocumentReview);
+        private StringAttribute m_StudentLinkType = new StringAttribute(0, 32, InformationDomainEnum.DocumentReview);
 
         #endregion
 
@@ -185,7 +183,7 @@ namespace SYMETRO.Entities
             // cleared.
             base.Valid();
 
-            string validationRequiredMessage = Cache.Cache.UserInterfaceLabel("{0} is required.");
+            string validationRequiredMessage = Cache.UserInterfaceLabel("{0} is required.");
 
             ValidationErrors.Clear();
 

@@ -1,0 +1,14 @@
+using System.Data;
+
+namespace SYMETRO.Entities
+{
+	/// <summary>
+	/// An achievement type.
+	/// </summary>
+	public class PosBehaviourType : ExtendedDataLookup
+	{
+		public PosBehaviourType(DataRow row) : base(row)
+		{
+		}
+	}
+}

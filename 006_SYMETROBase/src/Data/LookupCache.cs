@@ -1,0 +1,24 @@
+using System.Data;
+using System.Runtime.CompilerServices;
+using SYMETRO.Processes;
+
+namespace SYMETRO.Entities
+{
+	public static partial class LookupCache
+	{
+		/// <summary>
+		/// Loads the general lookups of the signed-in user and marks the cache initialised.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		[DatabaseCommandCreator.DatabaseCommand("symetro.sys_pix_Lookup_Cache_Populate")]
+		public static void Populate()
+		{
+			using (IDbCommand command = new DatabaseCommandCreator().createDatabaseCommandFromAttribute())
+			{
+				DatabaseCommandCreator.addCommandParameter(command, "@user_id", Cache.CurrentUser.UserID);
+				Cache.CurrentDatabase.ExecuteNoResult(command);
+			}
+			Initialised = true;
+		}
+	}
+}

@@ -1,0 +1,18 @@
+using System;
+
+namespace SYMETRO.Entities
+{
+	/// <summary>
+	/// Names the data dictionary entry that describes a class or field.
+	/// </summary>
+	[AttributeUsage(AttributeTargets.Class | AttributeTargets.Field)]
+	public class DataDictionaryAttribute : Attribute
+	{
+		private string entry;
+
+		public DataDictionaryAttribute(string entry)
+		{
+			this.entry = entry;
+		}
+	}
+}

@@ -1,0 +1,10 @@
+namespace SYMETRO.Entities
+{
+	/// <summary>
+	/// A lookup entity that can be switched off.
+	/// </summary>
+	public interface IIDCodeDescriptionInactiveEntity
+	{
+		bool Active { get; }
+	}
+}

@@ -1,0 +1,45 @@
+namespace SYMETRO.Entities
+{
+	/// <summary>
+	/// One failed validation rule: the message, the entity it was found in and the attribute or
+	/// object at fault.
+	/// </summary>
+	public class ValidationError
+	{
+		private string message;
+		private string entity;
+		private object source;
+
+		public ValidationError()
+		{
+		}
+
+		public ValidationError(string message)
+		{
+			this.message = message;
+		}
+
+		public ValidationError(string message, string entity, object source)
+		{
+			this.message = message;
+			this.entity = entity;
+			this.source = source;
+		}
+
+		public string Message
+		{
+			get { return message; }
+			set { message = value; }
+		}
+
+		public string Entity
+		{
+			get { return entity; }
+		}
+
+		public object Source
+		{
+			get { return source; }
+		}
+	}
+}

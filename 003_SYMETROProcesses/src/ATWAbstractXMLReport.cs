@@ -3,7 +3,6 @@ using System.Xml;
 using System.Xml.Xsl;
 
 using SYMETRO.Entities;
-using SYMETRO.Session;
 
 using SYMETRO.XMLServices;
 

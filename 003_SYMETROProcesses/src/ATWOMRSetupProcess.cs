@@ -4,7 +4,6 @@ using System.Data;
 using SYMETRO.Entities;
 
 
-using SYMETRO.XMLServices;
 
 namespace SYMETRO.Processes
 {

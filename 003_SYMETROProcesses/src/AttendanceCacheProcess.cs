@@ -115,7 +115,7 @@ namespace SYMETRO.Processes
 			}
 		}
 
-        public DayOfWeek StartDayOfWeek
+        public System.DayOfWeek StartDayOfWeek
         {
             get
             {
@@ -209,11 +209,11 @@ namespace SYMETRO.Processes
                     // value is cast straight to DayOfWeek, so 0 is Sunday.
                     if (ds.Tables[TABLE_START_DOW].Rows.Count == 1)
                     {
-                        AttendanceCache.Instance.StartDayOfWeek = (DayOfWeek)(int)ds.Tables[TABLE_START_DOW].Rows[0]["start_dow"];
+                        AttendanceCache.Instance.StartDayOfWeek = (System.DayOfWeek)(int)ds.Tables[TABLE_START_DOW].Rows[0]["start_dow"];
                     }
                     else
                     {
-                        AttendanceCache.Instance.StartDayOfWeek = DayOfWeek.Monday;
+                        AttendanceCache.Instance.StartDayOfWeek = System.DayOfWeek.Monday;
                     }
 
                     // Reasons for change mark

@@ -8,7 +8,6 @@ using System.Reflection;
 using SYMETRO.Entities;
 
 
-using SYMETRO.XMLServices;
 
 namespace SYMETRO.Processes
 {

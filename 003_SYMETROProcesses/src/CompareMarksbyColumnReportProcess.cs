@@ -4,7 +4,6 @@ using System.Xml;
 using System.Xml.Xsl;
 using System.Reflection;
 using SYMETRO.Entities;
-using SYMETRO.XMLServices;
 
 namespace SYMETRO.Processes
 {

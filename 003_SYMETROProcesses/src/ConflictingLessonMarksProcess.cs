@@ -6,10 +6,8 @@ using System.Reflection;
 using System.Xml.Xsl;
 using System.Resources;
 
-using CDBNETClasses;
 using SYMETRO.XMLServices;
 using SYMETRO.Entities;
-using DatabaseCommandCreator;
 
 namespace SYMETRO.Processes
 {

@@ -12,7 +12,6 @@ namespace SYMETRO.Processes
 	using SYMETRO.Entities;
 	using SYMETRO.XMLServices;
 
-	using DatabaseCommandCreator;
 
 
 	/// <summary>

@@ -6,8 +6,6 @@ using System.Resources;
 using System.Xml;
 using System.Xml.Xsl;
 
-using CDBNETClasses;
-using DatabaseCommandCreator;
 
 using SYMETRO.Entities;
 using SYMETRO.XMLServices;

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 
 using SYMETRO.Entities;
-using SYMETRO.Data.Utility;
 
 
 namespace SYMETRO.Processes

@@ -5,7 +5,6 @@ using System.Text;
 using System.Data.SqlClient;
 using System.Collections.Generic;
 using SYMETRO.Entities;
-using XMLServices;
 using System.Runtime.CompilerServices;
 
 namespace SYMETRO.Processes

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Xml;
 
-using DatabaseCommandCreator = SYMETRO.Utilities.DatabaseCommandCreator;
 using SYMETRO.Entities;
 using SYMETRO.XMLServices;
 using System.Xml.Xsl;

@@ -1,15 +1,11 @@
 using System;
 using System.Data;
-using DatabaseCommandCreator = SYMETRO.Utilities.DatabaseCommandCreator;
 using Cache = SYMETRO.Entities.Cache;
-using PersonnelCache = SYMETRO.Entities.PersonnelCache;
 
 using SYMETRO.Entities;
 
 using SYMETRO.Entities.DinnerMoney;
 
-using MealListItem = SYMETRO.Entities.ListItem;
-using QuickNoteDateInterval = SYMETRO.Entities.DateInterval;
 using System.Collections;
 
 namespace SYMETRO.Processes

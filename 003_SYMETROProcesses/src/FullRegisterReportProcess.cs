@@ -9,10 +9,7 @@ using System.Xml.Xsl;
 using SYMETRO.XMLServices;
 
 using SYMETRO.Entities;
-using SYMETRO.Entities.LookupDataEntities;
 
-using SYMETRO.Processes.Tools.ObfuscationAttributes;
-using SYMETRO.Processes.AttendanceProcesses.Tools;
 
 namespace SYMETRO.Processes
 {

@@ -5,7 +5,6 @@ using System.Reflection;
 using System.Xml;
 using System.Xml.Xsl;
 using SYMETRO.Entities;
-using DatabaseCommandCreator;
 
 namespace SYMETRO.Processes
 {
@@ -98,14 +97,14 @@ namespace SYMETRO.Processes
 				selectCommand.CommandTimeout = 500;
 				// When the date range is null, xmlDateRange stays null and is passed as the scope
 				// parameter as it is.
-				DatabaseCommandCreator.DatabaseCommandCreator.addCommandParameter(selectCommand, "@scope_xml", xmlDateRange);
-				DatabaseCommandCreator.DatabaseCommandCreator.addCommandParameter(selectCommand, "@ShowBoysGirlsSeparate", m_ReportParams.ShowBoysandGirlsSeperately);
-				DatabaseCommandCreator.DatabaseCommandCreator.addCommandParameter(selectCommand, "@Shownumbers", m_ReportParams.ShowDataAsNumbers);
-				DatabaseCommandCreator.DatabaseCommandCreator.addCommandParameter(selectCommand, "@StartSession", m_ReportParams.StartSessionType);
-				DatabaseCommandCreator.DatabaseCommandCreator.addCommandParameter(selectCommand, "@EndSession", m_ReportParams.EndSessionType);
-				DatabaseCommandCreator.DatabaseCommandCreator.addCommandParameter(selectCommand, "@selectedCode1", m_ReportParams.SelectedCode1);
-				DatabaseCommandCreator.DatabaseCommandCreator.addCommandParameter(selectCommand, "@selectedCode2", m_ReportParams.SelectedCode2);
-				DatabaseCommandCreator.DatabaseCommandCreator.addCommandParameter(selectCommand, "@starfields_xml", m_ReportParams.StarFieldsXML);
+				DatabaseCommandCreator.addCommandParameter(selectCommand, "@scope_xml", xmlDateRange);
+				DatabaseCommandCreator.addCommandParameter(selectCommand, "@ShowBoysGirlsSeparate", m_ReportParams.ShowBoysandGirlsSeperately);
+				DatabaseCommandCreator.addCommandParameter(selectCommand, "@Shownumbers", m_ReportParams.ShowDataAsNumbers);
+				DatabaseCommandCreator.addCommandParameter(selectCommand, "@StartSession", m_ReportParams.StartSessionType);
+				DatabaseCommandCreator.addCommandParameter(selectCommand, "@EndSession", m_ReportParams.EndSessionType);
+				DatabaseCommandCreator.addCommandParameter(selectCommand, "@selectedCode1", m_ReportParams.SelectedCode1);
+				DatabaseCommandCreator.addCommandParameter(selectCommand, "@selectedCode2", m_ReportParams.SelectedCode2);
+				DatabaseCommandCreator.addCommandParameter(selectCommand, "@starfields_xml", m_ReportParams.StarFieldsXML);
 				using (DataSet dataSet = Cache.CurrentDatabase.RetrieveDataSet(selectCommand))
 				{
 					int pupilCount;
@@ -257,11 +256,11 @@ namespace SYMETRO.Processes
 				using (System.Data.IDbCommand selectCommand = this.createDatabaseCommandFromAttribute())
 				{
 					selectCommand.CommandType = CommandType.StoredProcedure;
-					DatabaseCommandCreator.DatabaseCommandCreator.addCommandParameter(selectCommand, "@start_date", dateRange.StartDate);
-					DatabaseCommandCreator.DatabaseCommandCreator.addCommandParameter(selectCommand, "@end_date", dateRange.EndDate);
+					DatabaseCommandCreator.addCommandParameter(selectCommand, "@start_date", dateRange.StartDate);
+					DatabaseCommandCreator.addCommandParameter(selectCommand, "@end_date", dateRange.EndDate);
 					// The value 1 asks the shared criteria procedure for the vulnerability
 					// grouping.
-					DatabaseCommandCreator.DatabaseCommandCreator.addCommandParameter(selectCommand, "@group_by_vulnerability", 1);
+					DatabaseCommandCreator.addCommandParameter(selectCommand, "@group_by_vulnerability", 1);
 					
 					using (DataSet dataSet = Cache.CurrentDatabase.RetrieveDataSet(selectCommand))
 					{

@@ -8,9 +8,7 @@ namespace SYMETRO.Processes{
 	using System.Runtime.CompilerServices;
 
 	using SYMETRO.Entities;
-	using BasicProcessHandler;
 
-	using SYMETRO.Processes.Reports;
 
 	/// <summary>
 	/// Report process for the group session summary. Populate must run before GenerateXml, and

@@ -6,7 +6,6 @@ using System.Xml;
 using System.Xml.Xsl;
 
 using SYMETRO.Entities;
-using SYMETRO.XMLServices;
 
 namespace SYMETRO.Processes
 {

@@ -6,10 +6,7 @@ using System.Reflection;
 using System.IO;
 using System.Xml.Xsl;
 using SYMETRO.Entities;
-using SYMETRO.Entities.Live;
 using SYMETRO.Processes;
-using DatabaseCommandCreator;
-using Management.IO.XML;
 using System.Xml.XPath;
 
 namespace SYMETRO.Processes

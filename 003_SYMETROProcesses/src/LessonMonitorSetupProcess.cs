@@ -7,7 +7,6 @@ using System.Runtime.CompilerServices;
 
 using SYMETRO.Entities;
 
-using DatabaseTransaction = ValviRel.SYMETRO.CDP10.BasicServices.DatabaseTransaction;
 
 namespace SYMETRO.Processes
 {

@@ -1,5 +1,4 @@
 using SYMETRO.Entities;
-using SYMETRO.Entities.Attendance;
 using System;
 using System.Data;
 using System.IO;

@@ -7,7 +7,6 @@ using System.Reflection;
 using System.Xml;
 using System.Xml.Xsl;
 
-using SYMETRO.Utilities;
 using SYMETRO.Entities;
 
 namespace SYMETRO.Processes

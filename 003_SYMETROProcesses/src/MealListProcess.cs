@@ -8,7 +8,7 @@ using System.Xml;
 using System.Xml.Xsl;
 using SYMETRO.Entities;
 using SYMETRO.Entities.DinnerMoney;
-using SYMETRO.XMLServices;
+using Cache = SYMETRO.Entities.Cache;
 
 namespace SYMETRO.Processes
 {

@@ -6,7 +6,6 @@ using System.Xml.Xsl;
 using System.IO;
 using System.Text;
 
-using DatabaseCommandCreator;
 
 using SYMETRO.Entities;
 using SYMETRO.XMLServices;

@@ -5,10 +5,8 @@ using System.Xml;
 using System.Xml.Xsl;
 using System.IO;
 
-using DatabaseCommandCreator;
 
 using SYMETRO.Entities;
-using SYMETRO.XMLServices;
 
 
 namespace SYMETRO.Processes

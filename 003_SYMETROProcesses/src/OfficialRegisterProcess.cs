@@ -8,7 +8,6 @@ namespace SYMETRO.Processes
     using System.Data.SqlClient;
     using System.Reflection;
     using System.Collections;
-    using DatabaseCommandCreator;
     using System.Runtime.CompilerServices;
     using SYMETRO.Entities;
 
@@ -435,7 +434,7 @@ namespace SYMETRO.Processes
 				// pattern uses neither Saturday nor Sunday and that day is a Saturday or Sunday. A
 				// range that starts on a Saturday loses x=0 and x=1, so column 0 is the Monday.
 				// Weekend days later in the range are still written, but flagged with Display.
-				if (iSSaturdayOrSundayInUse() == false && (x == 0 || x == 1) && (m_ReportParams.DateRange.StartDate.AddDays(x).DayOfWeek == DayOfWeek.Saturday || m_ReportParams.DateRange.StartDate.AddDays(x).DayOfWeek == DayOfWeek.Sunday))
+				if (iSSaturdayOrSundayInUse() == false && (x == 0 || x == 1) && (m_ReportParams.DateRange.StartDate.AddDays(x).DayOfWeek == System.DayOfWeek.Saturday || m_ReportParams.DateRange.StartDate.AddDays(x).DayOfWeek == System.DayOfWeek.Sunday))
 				{
 					continue;
 				}
@@ -448,7 +447,7 @@ namespace SYMETRO.Processes
 				// All three branches give the same result. Display is "False" only for a Saturday
 				// or Sunday when the weekend is not in use, and "True" in every other case. The
 				// day totals repeat this logic, so their columns match.
-				if (iSSaturdayOrSundayInUse() == false && (m_ReportParams.DateRange.StartDate.AddDays(x).DayOfWeek == DayOfWeek.Saturday || m_ReportParams.DateRange.StartDate.AddDays(x).DayOfWeek == DayOfWeek.Sunday))
+				if (iSSaturdayOrSundayInUse() == false && (m_ReportParams.DateRange.StartDate.AddDays(x).DayOfWeek == System.DayOfWeek.Saturday || m_ReportParams.DateRange.StartDate.AddDays(x).DayOfWeek == System.DayOfWeek.Sunday))
 				{
 					writer.WriteAttributeString("Display",iSSaturdayOrSundayInUse().ToString());
 				}
@@ -753,7 +752,7 @@ namespace SYMETRO.Processes
 			
 			for(int x=0; x <= m_ReportParams.DateRange.EndDate.Subtract(m_ReportParams.DateRange.StartDate).Days; x++)
 			{
-				if (iSSaturdayOrSundayInUse() == false && (x == 0 || x == 1) && (m_ReportParams.DateRange.StartDate.AddDays(x).DayOfWeek == DayOfWeek.Saturday || m_ReportParams.DateRange.StartDate.AddDays(x).DayOfWeek == DayOfWeek.Sunday))
+				if (iSSaturdayOrSundayInUse() == false && (x == 0 || x == 1) && (m_ReportParams.DateRange.StartDate.AddDays(x).DayOfWeek == System.DayOfWeek.Saturday || m_ReportParams.DateRange.StartDate.AddDays(x).DayOfWeek == System.DayOfWeek.Sunday))
 				{
 					continue;
 				}
@@ -769,7 +768,7 @@ namespace SYMETRO.Processes
 						writer.WriteStartElement("Column");
 						writer.WriteAttributeString("Date",d);
 						writer.WriteAttributeString("AMMarkCount",summary.PresentCount.ToString());
-						if (iSSaturdayOrSundayInUse() == false && (m_ReportParams.DateRange.StartDate.AddDays(x).DayOfWeek == DayOfWeek.Saturday || m_ReportParams.DateRange.StartDate.AddDays(x).DayOfWeek == DayOfWeek.Sunday))
+						if (iSSaturdayOrSundayInUse() == false && (m_ReportParams.DateRange.StartDate.AddDays(x).DayOfWeek == System.DayOfWeek.Saturday || m_ReportParams.DateRange.StartDate.AddDays(x).DayOfWeek == System.DayOfWeek.Sunday))
 						{
 							writer.WriteAttributeString("Display",iSSaturdayOrSundayInUse().ToString());
 						}
@@ -792,7 +791,7 @@ namespace SYMETRO.Processes
 					writer.WriteStartElement("Column");
 					writer.WriteAttributeString("Date",d);
 					writer.WriteAttributeString("AMMarkCount","0");
-					if (iSSaturdayOrSundayInUse() == false && (m_ReportParams.DateRange.StartDate.AddDays(x).DayOfWeek == DayOfWeek.Saturday || m_ReportParams.DateRange.StartDate.AddDays(x).DayOfWeek == DayOfWeek.Sunday))
+					if (iSSaturdayOrSundayInUse() == false && (m_ReportParams.DateRange.StartDate.AddDays(x).DayOfWeek == System.DayOfWeek.Saturday || m_ReportParams.DateRange.StartDate.AddDays(x).DayOfWeek == System.DayOfWeek.Sunday))
 					{
 						writer.WriteAttributeString("Display",iSSaturdayOrSundayInUse().ToString());
 					}
@@ -826,7 +825,7 @@ namespace SYMETRO.Processes
 			// column for column.
 			for(int x=0; x <= m_ReportParams.DateRange.EndDate.Subtract(m_ReportParams.DateRange.StartDate).Days; x++)
 			{
-				if (iSSaturdayOrSundayInUse() == false && (x == 0 || x == 1) && (m_ReportParams.DateRange.StartDate.AddDays(x).DayOfWeek == DayOfWeek.Saturday || m_ReportParams.DateRange.StartDate.AddDays(x).DayOfWeek == DayOfWeek.Sunday))
+				if (iSSaturdayOrSundayInUse() == false && (x == 0 || x == 1) && (m_ReportParams.DateRange.StartDate.AddDays(x).DayOfWeek == System.DayOfWeek.Saturday || m_ReportParams.DateRange.StartDate.AddDays(x).DayOfWeek == System.DayOfWeek.Sunday))
 				{
 					continue;
 				}
@@ -843,7 +842,7 @@ namespace SYMETRO.Processes
 						writer.WriteStartElement("Column");
 						writer.WriteAttributeString("Date",d);
 						writer.WriteAttributeString("PMMarkCount", summary.PresentCount.ToString());
-						if (iSSaturdayOrSundayInUse() == false && (m_ReportParams.DateRange.StartDate.AddDays(x).DayOfWeek == DayOfWeek.Saturday || m_ReportParams.DateRange.StartDate.AddDays(x).DayOfWeek == DayOfWeek.Sunday))
+						if (iSSaturdayOrSundayInUse() == false && (m_ReportParams.DateRange.StartDate.AddDays(x).DayOfWeek == System.DayOfWeek.Saturday || m_ReportParams.DateRange.StartDate.AddDays(x).DayOfWeek == System.DayOfWeek.Sunday))
 						{
 							writer.WriteAttributeString("Display",iSSaturdayOrSundayInUse().ToString());
 						}
@@ -866,7 +865,7 @@ namespace SYMETRO.Processes
 					writer.WriteStartElement("Column");
 					writer.WriteAttributeString("Date",d);
 					writer.WriteAttributeString("PMMarkCount","0");
-					if (iSSaturdayOrSundayInUse() == false && (m_ReportParams.DateRange.StartDate.AddDays(x).DayOfWeek == DayOfWeek.Saturday || m_ReportParams.DateRange.StartDate.AddDays(x).DayOfWeek == DayOfWeek.Sunday))
+					if (iSSaturdayOrSundayInUse() == false && (m_ReportParams.DateRange.StartDate.AddDays(x).DayOfWeek == System.DayOfWeek.Saturday || m_ReportParams.DateRange.StartDate.AddDays(x).DayOfWeek == System.DayOfWeek.Sunday))
 					{
 						writer.WriteAttributeString("Display",iSSaturdayOrSundayInUse().ToString());
 					}

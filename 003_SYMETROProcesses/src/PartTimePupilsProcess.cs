@@ -6,17 +6,8 @@ using System.Reflection;
 using System.Text;
 
 using SYMETRO.Entities;
-using SYMETRO.XMLServices;
-using DatabaseCommandCreator;
 
 using SYMETRO.Processes;
-using SYMETRO.UserOptionsEntities;
-using SYMETRO.LookupProcesses;
-using SYMETRO.AttendanceEntities;
-using BaseInterfaces;
-using SYMETRO.GroupEntities;
-using SYMETRO.DinnerMoneyEntities;
-using UserMessageEvents;
 
 #endregion Using Directives
 

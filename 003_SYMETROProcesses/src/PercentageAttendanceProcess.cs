@@ -7,14 +7,9 @@ using System.Reflection;
 using System.Text;
 using System.Xml;
 using System.Xml.Xsl;
-using SYMETRO.DataSources;
 using SYMETRO.Entities;
-using BaseInterfaces;
-using DatabaseCommandCreator;
-using SYMETRO.GroupEntities;
 using SYMETRO.Processes;
 using SYMETRO.XMLServices;
-using UserMessageEvents;
 #endregion
 
 namespace SYMETRO.Processes

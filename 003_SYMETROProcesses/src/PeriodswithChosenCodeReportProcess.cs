@@ -6,8 +6,6 @@ using System.Xml.Xsl;
 using System.IO;
 
 using SYMETRO.Entities;
-using DatabaseCommandCreator;
-using MapsAndChildMaps;
 
 namespace SYMETRO.Processes
 {
@@ -67,14 +65,14 @@ namespace SYMETRO.Processes
                 // Add the parameters from the date range.
                 cmd.CommandType = CommandType.StoredProcedure;
                 cmd.CommandTimeout = 500;
-                DatabaseCommandCreator.DatabaseCommandCreator.addCommandParameter(cmd, "@scope_xml", scopeXML);
+                DatabaseCommandCreator.addCommandParameter(cmd, "@scope_xml", scopeXML);
                 // The store procedure is sent the three value-range parameters for every range
                 // type, including Any, which needs no bounds.
-                DatabaseCommandCreator.DatabaseCommandCreator.addCommandParameter(cmd, "@codes_xml", _reportParams.CodesXMLAttribute.Value);         
+                DatabaseCommandCreator.addCommandParameter(cmd, "@codes_xml", _reportParams.CodesXMLAttribute.Value);         
 
-                DatabaseCommandCreator.DatabaseCommandCreator.addCommandParameter(cmd, "@value_range", _reportParams.ValueRange);            
-                DatabaseCommandCreator.DatabaseCommandCreator.addCommandParameter(cmd, "@value_range_min", _reportParams.ValueRangeMin);
-                DatabaseCommandCreator.DatabaseCommandCreator.addCommandParameter(cmd, "@value_range_max", _reportParams.ValueRangeMax);
+                DatabaseCommandCreator.addCommandParameter(cmd, "@value_range", _reportParams.ValueRange);            
+                DatabaseCommandCreator.addCommandParameter(cmd, "@value_range_min", _reportParams.ValueRangeMin);
+                DatabaseCommandCreator.addCommandParameter(cmd, "@value_range_max", _reportParams.ValueRangeMax);
 
 
 

@@ -6,7 +6,6 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text;
 using System.Xml.Xsl;
-using DatabaseCommandCreator;
 using SYMETRO.Entities;
 using System.Xml;
 using System.IO;

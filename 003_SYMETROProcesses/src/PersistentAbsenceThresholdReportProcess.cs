@@ -11,7 +11,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 
 using SYMETRO.Entities;
-using Utility;
 
 namespace SYMETRO.Processes
 {
@@ -358,7 +357,7 @@ namespace SYMETRO.Processes
             table.Columns.Add("id");
             table.Columns.Add("code");
 
-            AttendanceWatchGroupsList userGroups = reportParams.DateRange.SelectedBrowserGroups;
+            var userGroups = reportParams.DateRange.SelectedBrowserGroups;
 
             // add the groups to the table
             foreach (ATWBaseGroup group in userGroups)

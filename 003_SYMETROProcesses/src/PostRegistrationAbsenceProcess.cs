@@ -6,8 +6,6 @@ using System.Xml.Xsl;
 using System.IO;
 
 using SYMETRO.Entities;
-using DatabaseCommandCreator;
-using MapsAndChildMaps;
 
 
 namespace SYMETRO.Processes{
@@ -72,7 +70,7 @@ namespace SYMETRO.Processes{
                 // Add the parameters from the date range.
                 cmd.CommandType = CommandType.StoredProcedure;
                 cmd.CommandTimeout = 500;
-                DatabaseCommandCreator.DatabaseCommandCreator.addCommandParameter(cmd, "@scope_xml", scopeXml);
+                DatabaseCommandCreator.addCommandParameter(cmd, "@scope_xml", scopeXml);
 
                 using (DataSet dataSet = Cache.CurrentDatabase.RetrieveDataSet(cmd))
                 {

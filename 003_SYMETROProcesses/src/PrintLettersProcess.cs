@@ -2,13 +2,10 @@ using System;
 using System.IO;
 using System.Data;
 using System.Text;
-using DatabaseCommandCreator;
 using SYMETRO.Entities;
-using SYMETRO.XMLServices.Entities;
 using System.Collections.Generic;
 using System.Linq;
 using SYMETRO.Utilities;
-using SYMETRO.UserMessageEvents;
 using Microsoft.Win32;
 
 namespace SYMETRO.Processes

@@ -5,10 +5,8 @@ using System.Data;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 
-using SYMETRO.XMLServices;
 using SYMETRO.Entities;
 using SYMETRO.Processes;
-using SYMETRO.Processes.Properties;
 
 namespace SYMETRO.Processes
 {

@@ -9,7 +9,6 @@ using System.Xml.Xsl;
 
 using SYMETRO.Entities;
 using SYMETRO.Processes;
-using DatabaseCommandCreator;
 
 namespace SYMETRO.Processes
 {

@@ -7,7 +7,6 @@ using SYMETRO.Entities;
 using System.IO;
 using System.Reflection;
 using System.Runtime.CompilerServices;
-using SYMETRO.Entities.Calendar;
 
 namespace SYMETRO.Processes
 {

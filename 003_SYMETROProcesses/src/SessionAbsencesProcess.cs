@@ -7,7 +7,6 @@ using System.Reflection;
 
 using SYMETRO.Entities;
 using SYMETRO.XMLServices;
-using DatabaseCommandCreator;
 
 namespace SYMETRO.Processes
 {

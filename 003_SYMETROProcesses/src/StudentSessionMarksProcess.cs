@@ -8,7 +8,6 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using SYMETRO.Entities;
 using SYMETRO.XMLServices;
-using DatabaseCommandCreator;
 using SYMETRO.Processes;
 
 namespace SYMETRO.Processes
@@ -135,8 +134,8 @@ namespace SYMETRO.Processes
 			{
 				// Set any parameters
 				command.CommandType = CommandType.StoredProcedure;
-				DatabaseCommandCreator.DatabaseCommandCreator.addCommandParameter(command, "@student_id", studentId);
-				DatabaseCommandCreator.DatabaseCommandCreator.addCommandParameter(command, "@todays_date", todaysDate);
+				DatabaseCommandCreator.addCommandParameter(command, "@student_id", studentId);
+				DatabaseCommandCreator.addCommandParameter(command, "@todays_date", todaysDate);
 				
 				// Earlier collections are cleared before the new load so that values from a
 				// previous student cannot mix with the ones about to be loaded on this shared
@@ -256,7 +255,7 @@ namespace SYMETRO.Processes
 			monthViewMarks = new StudentSessionMonthViewMarks();
 			// The first session event sets the weekday the month columns start from, so an empty
 			// session events table throws here.
-			DayOfWeek dayOfWeek = sessionEvents[0].SysDow;
+			System.DayOfWeek dayOfWeek = sessionEvents[0].SysDow;
 			monthViewColumns = new StudentSessionMonthViewColumns(dayOfWeek);
 
 

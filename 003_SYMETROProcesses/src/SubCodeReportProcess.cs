@@ -7,7 +7,6 @@ using System.Xml.Xsl;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using SYMETRO.Entities;
-using SYMETRO.Cache;
 using SYMETRO.XMLServices;
 
 namespace SYMETRO.Processes

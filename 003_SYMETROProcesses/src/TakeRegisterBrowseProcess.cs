@@ -1,11 +1,7 @@
 using System;
 using System.Data;
 
-using SYMETRO.Filing;
 using SYMETRO.Entities;
-using SYMETRO.DBAccess;
-using SYMETRO.SystemProcesses;
-using DatabaseCommandCreator;
 using SYMETRO.Processes;
 using System.Runtime.CompilerServices;
 
@@ -92,12 +88,12 @@ namespace SYMETRO.Processes
 			{
 				// Set any parameters on the command
 				command.CommandType = CommandType.StoredProcedure;
-				DatabaseCommandCreator.DatabaseCommandCreator.addCommandParameter(command, "@person_id", personId);
-				DatabaseCommandCreator.DatabaseCommandCreator.addCommandParameter(command, "@effective_date", effectiveDate);
+				DatabaseCommandCreator.addCommandParameter(command, "@person_id", personId);
+				DatabaseCommandCreator.addCommandParameter(command, "@effective_date", effectiveDate);
 				// The licence flag is sent as 1 or 0. Without the lesson licence, the lookups
 				// below ask for sessions only and leave out cover.
-				DatabaseCommandCreator.DatabaseCommandCreator.addCommandParameter(command, "@lm_licence_applied", lessonMonitorLicence ? 1 : 0);
-                DatabaseCommandCreator.DatabaseCommandCreator.addCommandParameter(command, "@data_for_home_page", 0, ParameterDirection.Input);
+				DatabaseCommandCreator.addCommandParameter(command, "@lm_licence_applied", lessonMonitorLicence ? 1 : 0);
+                DatabaseCommandCreator.addCommandParameter(command, "@data_for_home_page", 0, ParameterDirection.Input);
 				
 				using (DataSet set = Cache.CurrentDatabase.RetrieveDataSet(command))
 				{
@@ -126,12 +122,12 @@ namespace SYMETRO.Processes
 			using (IDbCommand command = createDatabaseCommandFromAttribute())
 			{
 				command.CommandType = CommandType.StoredProcedure;
-				DatabaseCommandCreator.DatabaseCommandCreator.addCommandParameter(command, "@effective_date", effectiveDate);
-				DatabaseCommandCreator.DatabaseCommandCreator.addCommandParameter(command, "@display_only_sessions", lessonMonitorLicence ? 0 : 1);
+				DatabaseCommandCreator.addCommandParameter(command, "@effective_date", effectiveDate);
+				DatabaseCommandCreator.addCommandParameter(command, "@display_only_sessions", lessonMonitorLicence ? 0 : 1);
 				// The tier is sent only when one is cached, so with no tier the procedure's
 				// default for that parameter applies.
 				if(GroupCache.CurrentTier!=null)
-					DatabaseCommandCreator.DatabaseCommandCreator.addCommandParameter(command, "@tier_id", GroupCache.CurrentTier.BaseGroupID);
+					DatabaseCommandCreator.addCommandParameter(command, "@tier_id", GroupCache.CurrentTier.BaseGroupID);
 
 				using (DataTable table = Cache.CurrentDatabase.RetrieveDataTable(command))
 				{
@@ -175,21 +171,21 @@ namespace SYMETRO.Processes
 				{
 					forename = string.Format("{0}%", forename);
 				}
-				DatabaseCommandCreator.DatabaseCommandCreator.addCommandParameter(dbCmd, "@surname", surname);
-				DatabaseCommandCreator.DatabaseCommandCreator.addCommandParameter(dbCmd, "@forename", forename);
+				DatabaseCommandCreator.addCommandParameter(dbCmd, "@surname", surname);
+				DatabaseCommandCreator.addCommandParameter(dbCmd, "@forename", forename);
 
 				if(lookupPeriod!=null)
-					DatabaseCommandCreator.DatabaseCommandCreator.addCommandParameter(dbCmd, "@class_period_id", lookupPeriod.ID);
+					DatabaseCommandCreator.addCommandParameter(dbCmd, "@class_period_id", lookupPeriod.ID);
 				else
-					DatabaseCommandCreator.DatabaseCommandCreator.addCommandParameter(dbCmd, "@class_period_id", System.DBNull.Value);
+					DatabaseCommandCreator.addCommandParameter(dbCmd, "@class_period_id", System.DBNull.Value);
 
-				DatabaseCommandCreator.DatabaseCommandCreator.addCommandParameter(dbCmd, "@effective_date", effectiveDate);
-				DatabaseCommandCreator.DatabaseCommandCreator.addCommandParameter(dbCmd, "@display_only_sessions", lessonMonitorLicence ? 0 : 1);
-				DatabaseCommandCreator.DatabaseCommandCreator.addCommandParameter(dbCmd, "@cover", lessonMonitorLicence ? 1 : 0);
+				DatabaseCommandCreator.addCommandParameter(dbCmd, "@effective_date", effectiveDate);
+				DatabaseCommandCreator.addCommandParameter(dbCmd, "@display_only_sessions", lessonMonitorLicence ? 0 : 1);
+				DatabaseCommandCreator.addCommandParameter(dbCmd, "@cover", lessonMonitorLicence ? 1 : 0);
 				
 				if(currentTier != null)
 				{
-					DatabaseCommandCreator.DatabaseCommandCreator.addCommandParameter(dbCmd, "@tier_id", currentTier.BaseGroupID);
+					DatabaseCommandCreator.addCommandParameter(dbCmd, "@tier_id", currentTier.BaseGroupID);
 				}
 				
 				using (DataTable table = Cache.CurrentDatabase.RetrieveDataTable(dbCmd))

@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Security.Policy;
 using SYMETRO.Entities.DinnerMoney;
+using Cache = SYMETRO.Entities.Cache;
 
 namespace SYMETRO.Processes
 {

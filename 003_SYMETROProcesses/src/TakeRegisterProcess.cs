@@ -6,7 +6,6 @@ namespace SYMETRO.Processes
 	using System.Data;
 	using System.Linq;
 
-	using DatabaseCommandCreator;
 
 	using SYMETRO.Entities;
 	using SYMETRO.Entities.DinnerMoney;

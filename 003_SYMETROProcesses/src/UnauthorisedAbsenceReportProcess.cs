@@ -5,10 +5,7 @@ using System.Reflection;
 using System.IO;
 using System.Data;
 using System.Runtime.CompilerServices;
-using EM.Connectivity;
-using EM.Utilities;
 using SYMETRO.Entities;
-using EM.Xml;
 
 namespace SYMETRO.Processes
 {

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Data;
 using SYMETRO.Entities;
-using DatabaseCommandCreator;
 using System.Xml;
 using System.Xml.Xsl;
 using System.Reflection;

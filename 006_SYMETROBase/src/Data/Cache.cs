@@ -20,8 +20,8 @@ namespace SYMETRO.Entities
 		private const int TABLE_PROCESSES = 3;
 		private const int TABLE_INFORMATION_DOMAINS = 4;
 
-		private static Dictionary<string, bool> processesAvailable = new Dictionary<string, bool>(StringComparer.OrdinalIgnoreCase);
-		private static Dictionary<string, bool> processesVisible = new Dictionary<string, bool>(StringComparer.OrdinalIgnoreCase);
+		private static Dictionary<string, bool> processesAvailable = new Dictionary<string, bool>();
+		private static Dictionary<string, bool> processesVisible = new Dictionary<string, bool>();
 
 		/// <summary>
 		/// Raised by StatusMessage with the message and its kind, for the host to show.
@@ -71,7 +71,7 @@ namespace SYMETRO.Entities
 		/// <summary>
 		/// Signs in to database on server as user and loads what the cache serves, then the system
 		/// configuration and the document management lookups. A wrong user or password fails the
-		/// sign-in with the server's error, and the cache stays as it was.
+		/// sign-in with the server's error before anything is loaded.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		[DatabaseCommandCreator.DatabaseCommand("symetro.sys_pix_SignIn_Cache_Populate")]
@@ -94,12 +94,12 @@ namespace SYMETRO.Entities
 			NameValueCollection settings = new NameValueCollection();
 			foreach (DataRow row in data.Tables[TABLE_SETTINGS].Rows)
 				settings[row["setting_name"].ToString()] = row["setting_value"].ToString();
-			processesAvailable.Clear();
-			processesVisible.Clear();
+			Dictionary<string, bool> available = new Dictionary<string, bool>(StringComparer.OrdinalIgnoreCase);
+			Dictionary<string, bool> visible = new Dictionary<string, bool>(StringComparer.OrdinalIgnoreCase);
 			foreach (DataRow row in data.Tables[TABLE_PROCESSES].Rows)
 			{
-				processesAvailable[row["process_name"].ToString()] = Convert.ToBoolean(row["available"]);
-				processesVisible[row["process_name"].ToString()] = Convert.ToBoolean(row["visible"]);
+				available[row["process_name"].ToString()] = Convert.ToBoolean(row["available"]);
+				visible[row["process_name"].ToString()] = Convert.ToBoolean(row["visible"]);
 			}
 
 			CurrentUser = new User(Convert.ToInt32(userRow["user_id"]), Convert.ToInt32(userRow["person_id"]),
@@ -107,6 +107,8 @@ namespace SYMETRO.Entities
 			CurrentSchool = new School(schoolRow["school_name"].ToString(),
 				(RegionEnum)Enum.Parse(typeof(RegionEnum), schoolRow["region"].ToString(), true));
 			Settings = settings;
+			processesAvailable = available;
+			processesVisible = visible;
 			InformationDomains = new InformationDomainRights(data.Tables[TABLE_INFORMATION_DOMAINS]);
 			CurrentDatabase = signedIn;
 			// The configuration and the document lookups are read by entities that no process

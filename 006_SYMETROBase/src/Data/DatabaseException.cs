@@ -28,7 +28,7 @@ namespace SYMETRO.Entities
 		/// The registered exception for this SQL error number and message, or null when none is
 		/// registered for it.
 		/// </summary>
-		public static DatabaseException Create(int errorNumber, string message)
+		internal static DatabaseException Create(int errorNumber, string message)
 		{
 			foreach (Type type in registeredDatabaseExceptions)
 			{

@@ -1,4 +1,3 @@
-using System;
 using SYMETRO.Utilities;
 
 namespace SYMETROExtractorLibAdvance

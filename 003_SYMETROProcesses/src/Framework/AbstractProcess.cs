@@ -5,7 +5,7 @@ namespace SYMETRO.Processes
 	/// <summary>
 	/// Base of the processes that load and save one piece of the attendance set-up or marks.
 	/// </summary>
-	public abstract class AbstractProcess : ProcessBase, IDisposable
+	public abstract class AbstractProcess : ProcessBase
 	{
 		/// <summary>
 		/// The user's wildcards in a search text as SQL LIKE wildcards: Cache.WildcardAny becomes

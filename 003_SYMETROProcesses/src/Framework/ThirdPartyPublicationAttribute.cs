@@ -21,16 +21,8 @@ namespace SYMETRO.Processes
 			PUBLIC
 		}
 
-		private readonly enumType publication;
-
 		public ThirdPartyPublicationAttribute(enumType publication)
 		{
-			this.publication = publication;
-		}
-
-		public enumType Publication
-		{
-			get { return publication; }
 		}
 	}
 }

@@ -1,4 +1,3 @@
-using System;
 using System.Data.SqlClient;
 
 namespace ThirdPartyCommands.Infrastructure

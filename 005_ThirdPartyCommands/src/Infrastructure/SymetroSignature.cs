@@ -1,4 +1,3 @@
-using System;
 using ThirdPartyCommands.Interfaces;
 
 namespace ThirdPartyCommands.Infrastructure

@@ -1,5 +1,3 @@
-using System;
-
 namespace ThirdPartyCommands.Interfaces
 {
     /// <summary>

@@ -8,7 +8,7 @@ namespace SYMETRO.Entities
 	/// and its base classes (named after the fields, base class fields first), or attributes
 	/// added one by one (named by their Description).
 	/// </summary>
-	public class AttributesCollection : IEnumerable
+	public class AttributesCollection
 	{
 		private ArrayList attributes = new ArrayList();
 		private ArrayList names = new ArrayList();

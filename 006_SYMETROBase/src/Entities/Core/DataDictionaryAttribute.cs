@@ -8,11 +8,8 @@ namespace SYMETRO.Entities
 	[AttributeUsage(AttributeTargets.Class | AttributeTargets.Field)]
 	public class DataDictionaryAttribute : Attribute
 	{
-		private string entry;
-
 		public DataDictionaryAttribute(string entry)
 		{
-			this.entry = entry;
 		}
 	}
 }

@@ -6,20 +6,9 @@ namespace SYMETRO.Entities
 	/// </summary>
 	public class EntityCollectionAttribute : AbstractAttribute
 	{
-		private AbstractCollectionReference validValues;
-
 		public EntityCollectionAttribute(InformationDomainEnum informationDomain, AbstractCollectionReference validValues)
 			: base(informationDomain)
 		{
-			this.validValues = validValues;
-		}
-
-		/// <summary>
-		/// The collection of entities the linked collection may be chosen from.
-		/// </summary>
-		public object ValidValues
-		{
-			get { return validValues(); }
 		}
 	}
 }

@@ -7,8 +7,6 @@ namespace SYMETRO.Entities
 	public class ValidationError
 	{
 		private string message;
-		private string entity;
-		private object source;
 
 		public ValidationError()
 		{
@@ -22,24 +20,12 @@ namespace SYMETRO.Entities
 		public ValidationError(string message, string entity, object source)
 		{
 			this.message = message;
-			this.entity = entity;
-			this.source = source;
 		}
 
 		public string Message
 		{
 			get { return message; }
 			set { message = value; }
-		}
-
-		public string Entity
-		{
-			get { return entity; }
-		}
-
-		public object Source
-		{
-			get { return source; }
 		}
 	}
 }

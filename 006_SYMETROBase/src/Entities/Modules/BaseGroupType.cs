@@ -5,16 +5,8 @@ namespace SYMETRO.Entities
 	/// </summary>
 	public class BaseGroupType
 	{
-		private readonly BaseGroupTypeEnum type;
-
 		public BaseGroupType(BaseGroupTypeEnum type)
 		{
-			this.type = type;
-		}
-
-		public BaseGroupTypeEnum Type
-		{
-			get { return type; }
 		}
 	}
 }

@@ -6,7 +6,7 @@ namespace SYMETRO.Entities
 	/// The entities a new document is linked to: a given entity and the entity the document is
 	/// made for.
 	/// </summary>
-	public class DocumentLinkedEntitys : IEnumerable
+	public class DocumentLinkedEntitys
 	{
 		private readonly DocumentLinkedEntity entity;
 		private readonly IDocumentLinkedEntity owner;

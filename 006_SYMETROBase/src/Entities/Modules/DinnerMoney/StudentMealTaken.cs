@@ -38,7 +38,6 @@ namespace SYMETRO.Entities.DinnerMoney
 		public StudentMealType MealType
 		{
 			get { return mealType.Value as StudentMealType; }
-			set { mealType.Value = value; }
 		}
 
 		public bool Changed()

@@ -1,4 +1,3 @@
-using System;
 using System.Data;
 
 namespace SYMETRO.Entities.DinnerMoney

@@ -2,6 +2,11 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using Xunit;
+
+// Mono's runtime crashes now and then when the test classes run in parallel; Cache is
+// process-wide as well, so the tests run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Tests
 {

@@ -57,11 +57,22 @@ namespace SqlServerStandIn
 					var client = listener.AcceptTcpClient();
 					client.NoDelay = true;
 					lock (gate) clients.Add(client);
-					new Thread(() => new Connection(this, client).Run()) { IsBackground = true }.Start();
+					new Thread(() => serve(client)) { IsBackground = true }.Start();
 				}
 			}
 			catch (SocketException) { }
 			catch (ObjectDisposedException) { }
+			// Stop can close the listener before the first accept.
+			catch (InvalidOperationException) { }
+		}
+
+		private void serve(TcpClient client)
+		{
+			Connection connection;
+			// Stop may close the client before its thread starts.
+			try { connection = new Connection(this, client); }
+			catch (InvalidOperationException) { return; }
+			connection.Run();
 		}
 
 		internal void Closed(TcpClient client) { lock (gate) clients.Remove(client); }

@@ -2,17 +2,19 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Data;
+using System.Data.SqlTypes;
 using System.Runtime.CompilerServices;
 using SYMETRO.Processes;
 
 namespace SYMETRO.Entities
 {
 	/// <summary>
-	/// The database side of the cache: the host signs in once, which opens the database and
-	/// loads the signed-in user, the school, the settings, the processes the user may use and the
-	/// information domains the user may see.
+	/// The cache of the session: the host signs in once, which opens the database and loads the
+	/// signed-in user, the school, the settings, the processes the user may use and the
+	/// information domains the user may see; with the date limits of the database and the region
+	/// checks that the school's settings answer.
 	/// </summary>
-	public static partial class Cache
+	public static class Cache
 	{
 		private const int TABLE_USER = 0;
 		private const int TABLE_SCHOOL = 1;
@@ -207,6 +209,54 @@ namespace SYMETRO.Entities
 			{
 				return viewPermitted.Contains(domain);
 			}
+		}
+
+		/// <summary>
+		/// The earliest date the database can store (1753-01-01).
+		/// </summary>
+		public static System.DateTime DBMinDate
+		{
+			get { return SqlDateTime.MinValue.Value; }
+		}
+
+		/// <summary>
+		/// The latest date the database can store (9999-12-31 23:59:59.997).
+		/// </summary>
+		public static System.DateTime DBMaxDate
+		{
+			get { return SqlDateTime.MaxValue.Value; }
+		}
+
+		/// <summary>
+		/// The text the user interface shows for label. The labels are written in the language
+		/// shown, so the text is the label itself.
+		/// </summary>
+		public static string UserInterfaceLabel(string label)
+		{
+			return label;
+		}
+
+		/// <summary>
+		/// True when the school's region allows attendance codes beyond the statutory set: the
+		/// setting AttendanceCodeExtension is "T".
+		/// </summary>
+		public static bool RegionCheckForAttendanceCodeExtension
+		{
+			get { return settingIsTrue("AttendanceCodeExtension"); }
+		}
+
+		/// <summary>
+		/// True when the school's region requires a statutory explanation for absences: the
+		/// setting StatutoryExplanation is "T".
+		/// </summary>
+		public static bool RegionCheckForStatutoryExplanation
+		{
+			get { return settingIsTrue("StatutoryExplanation"); }
+		}
+
+		private static bool settingIsTrue(string name)
+		{
+			return Settings != null && Settings[name] == "T";
 		}
 	}
 }

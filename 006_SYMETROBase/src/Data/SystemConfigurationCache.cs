@@ -1,11 +1,29 @@
+using System;
 using System.Data;
 using System.Runtime.CompilerServices;
 using SYMETRO.Processes;
 
 namespace SYMETRO.Entities
 {
-	public static partial class SystemConfigurationCache
+	/// <summary>
+	/// The system configuration of the school: its locale (ENG, WALES, NI, ...) and whether it is
+	/// an independent school. Empty until Populate has run.
+	/// </summary>
+	public static class SystemConfigurationCache
 	{
+		public static string LocaleCode { get; private set; } = string.Empty;
+
+		public static bool IsIndependentSchool { get; private set; }
+
+		/// <summary>
+		/// Reads the columns locale_code and is_independent_school of the configuration row.
+		/// </summary>
+		public static void Populate(DataRow configuration)
+		{
+			LocaleCode = configuration["locale_code"].ToString();
+			IsIndependentSchool = Convert.ToBoolean(configuration["is_independent_school"]);
+		}
+
 		/// <summary>
 		/// Loads the school's system configuration (one row).
 		/// </summary>

@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 
 namespace SYMETRO.Entities
@@ -41,13 +42,7 @@ namespace SYMETRO.Entities
 		/// </summary>
 		public IIDCodeDescriptionEntity ItemByCode(string code)
 		{
-			foreach (object item in InnerList)
-			{
-				IIDCodeDescriptionEntity entity = item as IIDCodeDescriptionEntity;
-				if (entity != null && entity.Code == code)
-					return entity;
-			}
-			return null;
+			return first(entity => entity.Code == code);
 		}
 
 		/// <summary>
@@ -55,10 +50,15 @@ namespace SYMETRO.Entities
 		/// </summary>
 		public IIDCodeDescriptionEntity ItemByDescription(string description)
 		{
+			return first(entity => entity.Description == description);
+		}
+
+		private IIDCodeDescriptionEntity first(Func<IIDCodeDescriptionEntity, bool> match)
+		{
 			foreach (object item in InnerList)
 			{
 				IIDCodeDescriptionEntity entity = item as IIDCodeDescriptionEntity;
-				if (entity != null && entity.Description == description)
+				if (entity != null && match(entity))
 					return entity;
 			}
 			return null;

@@ -4,9 +4,15 @@ using SYMETRO.Processes;
 
 namespace SYMETRO.Entities
 {
-	public static partial class PerformanceCache
+	/// <summary>
+	/// The performance module data: the assessment module of the school, whose ID is null until
+	/// Populate has found one.
+	/// </summary>
+	public static class PerformanceCache
 	{
 		private static bool loaded;
+
+		public static ExtendedDataLookup AMModule { get; private set; } = new ExtendedDataLookup();
 
 		/// <summary>
 		/// Loads the school's assessment module, unless it is loaded already and no reload is
@@ -26,6 +32,16 @@ namespace SYMETRO.Entities
 				}
 			}
 			loaded = true;
+		}
+
+		/// <summary>
+		/// Takes the assessment module from the first row (id, code, description, active), or none
+		/// when the table is empty.
+		/// </summary>
+		public static void Populate(DataTable modules)
+		{
+			AMModule = modules.Rows.Count == 0 ? new ExtendedDataLookup()
+				: new ExtendedDataLookup(modules.Rows[0]);
 		}
 	}
 }

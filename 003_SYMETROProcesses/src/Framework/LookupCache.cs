@@ -4,26 +4,26 @@ using SYMETRO.Processes;
 
 namespace SYMETRO.Entities
 {
-	public static partial class PerformanceUserOptionsCache
+	/// <summary>
+	/// The general lookups; Initialised tells whether they have been loaded.
+	/// </summary>
+	public static class LookupCache
 	{
+		public static bool Initialised { get; private set; }
+
 		/// <summary>
-		/// Loads the signed-in user's performance options; a user without a row keeps them off.
+		/// Loads the general lookups of the signed-in user and marks the cache initialised.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		[DatabaseCommandCreator.DatabaseCommand("symetro.asm_pix_UserOptions_Load")]
+		[DatabaseCommandCreator.DatabaseCommand("symetro.sys_pix_Lookup_Cache_Populate")]
 		public static void Populate()
 		{
 			using (IDbCommand command = new DatabaseCommandCreator().createDatabaseCommandFromAttribute())
 			{
 				DatabaseCommandCreator.addCommandParameter(command, "@user_id", Cache.CurrentUser.UserID);
-				using (DataTable options = Cache.CurrentDatabase.RetrieveDataTable(command))
-				{
-					if (options.Rows.Count == 0)
-						UserOption = new UserOption();
-					else
-						Populate(options.Rows[0]);
-				}
+				Cache.CurrentDatabase.ExecuteNoResult(command);
 			}
+			Initialised = true;
 		}
 	}
 }

@@ -1,0 +1,62 @@
+using System;
+using System.Collections;
+using SYMETRO.Entities;
+using SYMETRO.Processes;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// Attendance reports of batch B, run on the sample school as the host drives them.
+	/// </summary>
+	public class BatchBTests
+	{
+		[Fact]
+		public void CommentsArePrintedPerGroupAndPupilOrForEachChosenPupil()
+		{
+			using (Reports.School())
+			{
+				Page page = Reports.Run(ATWReportEnum.CommentsReport, "2026-11-23", "2026-12-06", "REGGRP", report =>
+				{
+					var options = (CommentsReportParams)report.ReportParams;
+					options.Sessions = true;
+					options.TeacherID = 301;
+				});
+				Assert.Equal("J Smith", page.Value("//Parameter/@SupervisorName"));
+				Assert.Equal("Orthodontist, letter seen", page.Value("//BaseGroup[@BaseGroupID='111']/StudentDetails[@PersonIDAttribute='1004']/Comments/@Comment"));
+				Assert.Equal("25/11/2026", page.Value("//BaseGroup[@BaseGroupID='110']/StudentDetails[@PersonIDAttribute='1002']/Comments/@EventStart"));
+				Assert.Contains("<td>Collected by parent at break</td>", page.Html);
+
+				// Chosen pupils: one block under the scope's name, each pupil with all of their comments.
+				page = Reports.Run(ATWReportEnum.CommentsReport, "2026-11-23", "2026-12-06", "INDIVL");
+				Assert.Equal("0", page.Value("//Header/BaseGroup/@BaseGroupID"));
+				Assert.Equal(2, page.Xml.SelectNodes("//BaseGroup/StudentDetails[@PersonIDAttribute='1001']/Comments").Count);
+				Assert.Equal("All Staff", page.Value("//Parameter/@SupervisorName"));
+				Assert.Contains("<td>Arrived without a book</td>", page.Html);
+			}
+		}
+
+		[Fact]
+		public void StatutoryExplanationsArePrintedForTheChosenCodes()
+		{
+			using (Reports.School())
+			{
+				Page page = Reports.Run(ATWReportEnum.StatutoryExplanationReport, "2026-11-23", "2026-12-06", "REGGRP", report =>
+				{
+					var options = (StatExplanationReportParams)report.ReportParams;
+					options.Sessions = true;
+					options.TeacherID = 302;
+					var codes = new ArrayList();
+					foreach (string code in new[] { "I", "M", "C" })
+						codes.Add(AttendanceCache.Instance.SessionCodes.GetCodeByExternalCode(code));
+					options.CodesXml = options.ToXML(codes);
+				});
+				Assert.Equal("Medical/dental appointment", page.Value("//Parameter/Codes/Code[@Code='M']/@CodeDescription"));
+				Assert.Equal("M Jones", page.Value("//Parameter/@SupervisorName"));
+				Assert.Equal(2, page.Xml.SelectNodes("//BaseGroup[@BaseGroupID='110']/StudentDetails/Statutory_Explanations[@Code='I']").Count);
+				Assert.Equal("PM", page.Value("//BaseGroup[@BaseGroupID='111']/StudentDetails[@PersonIDAttribute='1003']/Statutory_Explanations/@PeriodNumber"));
+				Assert.Contains("<td>Grandparent funeral, agreed by head</td>", page.Html);
+			}
+		}
+	}
+}

@@ -58,5 +58,45 @@ namespace Tests
 				Assert.Contains("<td>Grandparent funeral, agreed by head</td>", page.Html);
 			}
 		}
+
+		[Fact]
+		public void TheIndividualRegisterLaysEachPupilsMarksOutWeekByWeek()
+		{
+			using (Reports.School())
+			{
+				Page page = Reports.Run(ATWReportEnum.IndividualRegister, "2026-11-23", "2026-12-06", "REGGRP", report =>
+				{
+					var options = (IndividualStudentReportParams)report.ReportParams;
+					options.ShowAnalysis = true;
+					options.ShowKeyToCodes = true;
+				});
+				string ben = "//StudentDetail[@PersonIDAttribute='1002']";
+				Assert.Equal("SESSION", page.Value(ben + "/LessonWeekViewMarks/CalendarWeek[1]/WeekColumn[@IDAttribute='3']/@PeriodTypeAttribute"));
+				Assert.Equal("+", page.Value(ben + "/LessonWeekViewMarks/CalendarWeek[2]/WeekColumn[@IDAttribute='8']/@AttendanceMark"));
+				Assert.Equal("\u25A1", page.Value("//StudentDetail[@PersonIDAttribute='1004']/LessonWeekViewMarks/CalendarWeek[1]/WeekColumn[@IDAttribute='2']/@AttendanceMark"));
+				Assert.Equal("P", page.Value("//WeekCols/weekCol[@IDAttribute='3']/@PeriodColumnNameAttribute"));
+				Assert.Equal("2", page.Value("//StudentDetail[@PersonIDAttribute='1004']/@Missing_Marks"));
+				Assert.Equal(2, page.Xml.SelectNodes(ben + "/LessonSummary/Row").Count);
+				Assert.Equal("75.0", page.Value(ben + "/SessionSummary/Row/@Percent"));
+				Assert.Equal("More than one mark", page.Value("//KeyToCodes/Keycode/*[@code='+']/@description"));
+				Assert.Contains("<td>7A/En1</td>", page.Html);
+			}
+		}
+
+		[Fact]
+		public void TheFullRegisterLaysEachGroupsMarksOutDayByDay()
+		{
+			using (Reports.School())
+			{
+				Page page = Reports.Run(ATWReportEnum.FullRegisterReport, "2026-11-23", "2026-12-06", "REGGRP");
+				Assert.Equal("Tuesday 01/12", page.Value("//CalendarDates/CalendarDate[@ID='7']/@Description"));
+				string eve = "//BaseGroup[@BaseGroupID='112']/StudentDetail[@PersonIDAttribute='1005']";
+				Assert.Equal("M", page.Value(eve + "/Column[@IDAttribute='36']/@AttendanceMark"));
+				Assert.Equal("A", page.Value(eve + "/Column[@IDAttribute='36']/@PeriodColumnNameAttribute"));
+				Assert.Equal("+", page.Value("//BaseGroup[@BaseGroupID='110']/StudentDetail[@PersonIDAttribute='1002']/Column[@IDAttribute='38']/@AttendanceMark"));
+				Assert.Equal("P", page.Value("//Columns/Column[@IDAttribute='37']/@PeriodColumnNameAttribute"));
+				Assert.Contains("<th colspan=\"6\">7: Tuesday 01/12</th>", page.Html);
+			}
+		}
 	}
 }

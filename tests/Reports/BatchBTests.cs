@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.IO;
 using SYMETRO.Entities;
 using SYMETRO.Processes;
 using Xunit;
@@ -97,6 +98,44 @@ namespace Tests
 				Assert.Equal("P", page.Value("//Columns/Column[@IDAttribute='37']/@PeriodColumnNameAttribute"));
 				Assert.Contains("<th colspan=\"6\">7: Tuesday 01/12</th>", page.Html);
 			}
+		}
+
+		[Fact]
+		public void GroupAnalysisByCodeCountsEachCodePerGroupForAllPupilsOrForBoysAndGirlsApart()
+		{
+			using (var school = Reports.School())
+			{
+				Page page = Reports.Run(ATWReportEnum.GroupAnalysisbyCodeReport, "2026-11-23", "2026-12-06", "REGGRP");
+				Assert.Equal("Reg Group 7A+7B+8A", page.Value("//Parameters/@ScopeType"));
+				Assert.Equal("2", page.Value("//GroupsMale/Group[@GroupName='8A']/GroupMark[@Code='G']/@MarkValue"));
+				Assert.Equal("0", page.Value("//GroupsMale/Group[@GroupName='7B']/GroupMark[@Code='N']/@MarkValue"));
+				Assert.Equal("54", page.Value("//GroupTotalsMale/GroupTotalMale[@Code='/']/@Totals"));
+				Assert.Contains("<td>Reg Group 7A+7B+8A</td>", page.Html);
+
+				// Boys and girls apart (the procedure then answers with 13 result sets), as percentages, with the key.
+				UseOwnAnswer(school, "symetro.att_pix_Group_Analysis_by_Code_Report");
+				page = Reports.Run(ATWReportEnum.GroupAnalysisbyCodeReport, "2026-11-23", "2026-12-06", "REGGRP", report =>
+				{
+					var options = (GroupReportParams)report.ReportParams;
+					options.ShowGirlsandBoysSeperately = true;
+					options.ShowPercentages = true;
+					options.ShowKeyToCodes = true;
+				});
+				Assert.Equal("10.526", page.Value("//GroupsMale/Group[@GroupName='8A']/GroupMark[@Code='G']/@MarkValue"));
+				Assert.Equal("10.000", page.Value("//GroupsFemale/Group[@GroupName='7A']/GroupMark[@Code='I']/@MarkValue"));
+				Assert.Equal("0", page.Value("//Parameters/@MissingMarksFemale"));
+				Assert.Equal(5, page.Xml.SelectNodes("//KeyToCodes/Keycode").Count);
+				Assert.Contains("<h2>Girls</h2>", page.Html);
+			}
+		}
+
+		/// <summary>
+		/// Puts the procedure's answer from tests/data/boysandgirls in place of the sample school's.
+		/// </summary>
+		private static void UseOwnAnswer(StandIn school, string procedure)
+		{
+			File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "boysandgirls", procedure + ".xml"),
+				Path.Combine(school.DataFolder, procedure + ".xml"), true);
 		}
 	}
 }

@@ -129,6 +129,62 @@ namespace Tests
 			}
 		}
 
+		[Fact]
+		public void GroupAnalysisByStarFieldShowsEachCategoryOfEachGroupAsPercentagesOrAsNumbersForBoysAndGirls()
+		{
+			using (var school = Reports.School())
+			{
+				Action<ATWAbstractXMLReport> fsm = report =>
+				{
+					var options = (GroupAnalysisByStarFieldReportParams)report.ReportParams;
+					options.StarTypeCode = "FSM";
+					options.StartSessionType = options.StartSessions.FindSessionEventID(1).AMPM;
+					options.EndSessionType = options.EndSessions.FindSessionEventID(3).AMPM;
+					options.SelectedCode1 = "I";
+					options.SelectedCode2 = "N";
+				};
+				Page page = Reports.Run(ATWReportEnum.GroupAnalysisbySTARField, "2026-11-23", "2026-12-06", "REGGRP", fsm);
+				string sevenA = "//Groups/Group[GroupName='7A']";
+				Assert.Equal("90.0", page.Value(sevenA + "/GroupInformation[StarGroupCode='All pupils']/Attendances"));
+				Assert.Equal("10.0", page.Value(sevenA + "/GroupInformation[StarGroupCode='FSM']/Unauthorised"));
+				Assert.Equal("1", page.Value(sevenA + "/Missing"));
+				Assert.Equal("I", page.Value("//Parameters/Code1"));
+				Assert.Contains("<td>Not FSM</td>", page.Html);
+
+				UseOwnAnswer(school, "symetro.att_pix_Group_Analysis_by_Star_Field");
+				page = Reports.Run(ATWReportEnum.GroupAnalysisbySTARField, "2026-11-23", "2026-12-06", "REGGRP", report =>
+				{
+					fsm(report);
+					var options = (GroupAnalysisByStarFieldReportParams)report.ReportParams;
+					options.ShowBoysandGirlsSeperately = true;
+					options.ShowDataAsNumbers = true;
+				});
+				Assert.Equal("2", page.Value(sevenA + "/GirlsInformation[StarGroupCode='All pupils']/ExtraCodeOne"));
+				Assert.Equal("2", page.Value(sevenA + "/BoysInformation[StarGroupCode='FSM']/ExtraCodeTwo"));
+				Assert.Equal("0", page.Value(sevenA + "/GirlsMissingMarks"));
+				Assert.Equal("1", page.Value(sevenA + "/BoysMissingMarks"));
+				Assert.Contains("<td>Boys</td>", page.Html);
+			}
+		}
+
+		[Fact]
+		public void GroupAnalysisByVulnerabilityShowsEachVulnerableGroupOfEachGroup()
+		{
+			using (Reports.School())
+			{
+				Page page = Reports.Run(ATWReportEnum.GroupAnalysisbyVulnerability, "2026-11-23", "2026-12-06", "REGGRP", report =>
+				{
+					var options = (GroupAnalysisByStarFieldReportParams)report.ReportParams;
+					options.SelectedCode1 = "";
+					options.SelectedCode2 = "N";
+				});
+				Assert.Equal("10.00", page.Value("//Groups/Group[GroupName='7B']/GroupInformation[StarGroupCode='CLA']/Authorised"));
+				Assert.Equal("15.79", page.Value("//Groups/Group[GroupName='8A']/GroupInformation[StarGroupCode='SEN']/Unauthorised"));
+				Assert.Equal("N", page.Value("//Parameters/Code1"));
+				Assert.Contains("<td>CLA</td>", page.Html);
+			}
+		}
+
 		/// <summary>
 		/// Puts the procedure's answer from tests/data/boysandgirls in place of the sample school's.
 		/// </summary>

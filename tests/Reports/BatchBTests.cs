@@ -185,6 +185,36 @@ namespace Tests
 			}
 		}
 
+		[Fact]
+		public void GroupAnalysisByAttendanceCategoryTotalsSessionsOrLessonsPerGroup()
+		{
+			using (var school = Reports.School())
+			{
+				Page page = Reports.Run(ATWReportEnum.GroupLessonReportByCategory, "2026-11-23", "2026-12-06", "REGGRP");
+				Assert.Equal("7A+7B+8A", page.Value("//SelectedBrowserGroups/@BrowserGroups"));
+				Assert.Equal("86.8", page.Value("//GroupType[@Type='Girls']/Group[@BaseGroupID='112']/@PercentAttend"));
+				Assert.Equal("88.1", page.Value("//GroupType/GrandTotals/@TotalPercentPresent"));
+				Assert.Equal("Missing marks have been ignored", page.Value("//GroupType/MissingMarks/@MissingMarkCount"));
+				Assert.Contains("<h2>All pupils</h2>", page.Html);
+
+				Action<ATWAbstractXMLReport> lessons = report => ((GroupLessonMarksByCategoryParams)report.ReportParams).ViewType = ViewTypeEnum.Lesson;
+				page = Reports.Run(ATWReportEnum.GroupLessonReportByCategory, "2026-11-23", "2026-12-06", "REGGRP", lessons);
+				Assert.Equal("72", page.Value("//BaseGroups/BaseGroup[@BaseGroupID='110']/@Present"));
+				Assert.Equal("4", page.Value("//GrandTotals/@TotalLate"));
+				Assert.Equal("Missing marks have been ignored", page.Value("//MissingMark[@BaseGroupID='111']/@MissingMarks"));
+				Assert.Equal("", page.Value("//MissingMark[@BaseGroupID='110']/@MissingMarks"));
+				Assert.Contains("<th>Count AEA as present</th>", page.Html);
+
+				UseOwnAnswer(school, "symetro.att_pix_group_analysis_by_attendance_category");
+				page = Reports.Run(ATWReportEnum.GroupLessonReportByCategory, "2026-11-23", "2026-12-06", "REGGRP",
+					report => ((GroupLessonMarksByCategoryParams)report.ReportParams).ShowBoysGirlsSeparate = true);
+				Assert.Equal("15.8", page.Value("//GroupType[@Type='Boys']/Group[@BaseGroupID='112']/@PercentUnauthorised"));
+				Assert.Equal("Missing marks have been ignored", page.Value("//GroupType[@Type='Boys']/MissingMarks/@MissingMarkCount"));
+				Assert.Equal("", page.Value("//GroupType[@Type='Girls']/MissingMarks/@MissingMarkCount"));
+				Assert.Contains("<h2>Boys</h2>", page.Html);
+			}
+		}
+
 		/// <summary>
 		/// Puts the procedure's answer from tests/data/boysandgirls in place of the sample school's.
 		/// </summary>

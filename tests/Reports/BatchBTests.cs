@@ -215,6 +215,33 @@ namespace Tests
 			}
 		}
 
+		[Fact]
+		public void HistoryOfChangesNamesEachPupilAndSessionOnceAndFollowsTheChosenRegisters()
+		{
+			using (Reports.School())
+			{
+				Page page = Reports.Run(ATWReportEnum.HistoryOfChanges, "2026-11-23", "2026-12-06", "REGGRP");
+				string ben = "//BaseGroup[@BaseGroupID='110']/History";
+				Assert.Equal("Ben Brown", page.Value(ben + "[1]/@ChosenNameAttribute"));
+				Assert.Equal("", page.Value(ben + "[2]/@ChosenNameAttribute"));
+				Assert.Equal("", page.Value(ben + "[2]/@RegisterDate"));
+				Assert.Equal("Late information from parent", page.Value(ben + "[1]/@Reason"));
+				Assert.Equal(" ", page.Value(ben + "[3]/@Reason"));
+				Assert.Contains("<td>Include changes from 'N' mark: Yes</td>", page.Html);
+
+				page = Reports.Run(ATWReportEnum.HistoryOfChanges, "2026-11-23", "2026-12-06", "REGGRP", report =>
+				{
+					var options = (HistoryOfChangesReportParams)report.ReportParams;
+					options.SessionsandLessons = true;
+					options.IncludeN = false;
+				});
+				Assert.Equal("Sessions and Lessons", page.Value("//Parameter/@SessionLesson"));
+				Assert.Equal("7A/Ma1", page.Value("//History[@PersonIDAttribute='1001']/@Class"));
+				Assert.Equal("Ben Brown", page.Value("//History[@PersonIDAttribute='1002']/@ChosenNameAttribute"));
+				Assert.Contains("<td>Include changes from 'N' mark: No</td>", page.Html);
+			}
+		}
+
 		/// <summary>
 		/// Puts the procedure's answer from tests/data/boysandgirls in place of the sample school's.
 		/// </summary>

@@ -242,6 +242,32 @@ namespace Tests
 			}
 		}
 
+		[Fact]
+		public void TheIndividualAttendanceSummaryShowsEachPupilsSubjectsAndWhenAskedSessionsAndLates()
+		{
+			using (Reports.School())
+			{
+				Page page = Reports.Run(ATWReportEnum.IndividualAttendanceSummary, "2026-11-23", "2026-12-06", "INDIVL");
+				Assert.Equal("95.00", page.Value("//StudentDetail[@PersonID='1001']/Lessons/Row[@Subject='MA']/@Percentage"));
+				Assert.Null(page.Value("//StudentDetail/Lessons/Row/@Lates"));
+				Assert.Null(page.Value("//StudentDetail/Sessions"));
+
+				IndividualAttendanceSummaryReportParams options = null;
+				page = Reports.Run(ATWReportEnum.IndividualAttendanceSummary, "2026-11-23", "2026-12-06", "INDIVL", report =>
+				{
+					options = (IndividualAttendanceSummaryReportParams)report.ReportParams;
+					options.ShowLates = true;
+					options.ShowSession = true;
+					options.CountAEA = true;
+				});
+				Assert.Equal("90.00", page.Value("//StudentDetail[@PersonID='1004']/Lessons/Row[@Subject='MA']/@Percentage"));
+				Assert.Equal("80.00", page.Value("//StudentDetail[@PersonID='1002']/Sessions/Row[@SessionType='PM']/@Percentage"));
+				Assert.Equal("1", page.Value("//StudentDetail[@PersonID='1002']/Sessions/Row[@SessionType='AM']/@Lates"));
+				Assert.True(options.Missing_Marks_Exists);
+				Assert.Contains("<th>Lates</th>", page.Html);
+			}
+		}
+
 		/// <summary>
 		/// Puts the procedure's answer from tests/data/boysandgirls in place of the sample school's.
 		/// </summary>

@@ -75,6 +75,9 @@ namespace SYMETRO.Processes
 			IIDEntity entity = value as IIDEntity;
 			if (entity != null)
 				value = entity.ID;
+			IIDCodeDescriptionEntity codeEntity = value as IIDCodeDescriptionEntity;
+			if (codeEntity != null)
+				value = codeEntity.ID;
 			SqlParameter parameter = new SqlParameter(name, value ?? DBNull.Value);
 			if (value is DataTable)
 				parameter.SqlDbType = SqlDbType.Structured;

@@ -161,5 +161,88 @@ namespace Tests
 				Assert.Equal("attendance", archived.UserNameAttribute.Value);
 			}
 		}
+
+		[Fact]
+		public void TheSchoolWorkingDaysAreSavedAndAnImpossibleCountRefused()
+		{
+			using (var standIn = Reports.School())
+			{
+				var workingDays = new SetSchoolWorkingDaysProcess();
+				AcademicYear current = new AcademicYearCache().ItemCurrent();
+				Assert.Equal("2026/2027", current.Description);
+				var year = new IntegerAttribute(InformationDomainEnum.Unknown) { Value = current.ID };
+				workingDays.GetSchoolWorkingDays(year);
+				Assert.Equal(2, workingDays.SchoolWorkingDays.Value.Count);
+				SchoolWorkingDay year7 = workingDays.SchoolWorkingDays.ObjectAtIndex(0);
+				Assert.Equal("Year 7", year7.YearDescription);
+
+				// a term has at most 366 days: nothing is sent
+				year7.FirstTerm = 400;
+				Assert.False(workingDays.Valid());
+				Assert.False(workingDays.SaveDetails(year));
+				Assert.DoesNotContain("att_pix_india_save_school_working_days", standIn.Journal);
+
+				year7.FirstTerm = 70;
+				Assert.True(workingDays.SaveDetails(year));
+				Assert.Contains("BEGIN TRANSACTION\nsymetro.att_pix_india_save_school_working_days @AcadYearId=21 @working_days='<data>"
+					+ "<row acadyear_event_instance_id=\"21\" year_id=\"100\" Term1_working_days=\"70\" Term2_working_days=\"58\" /></data>'\nCOMMIT TRANSACTION\n", standIn.Journal);
+			}
+		}
+
+		[Fact]
+		public void APeriodIsMappedToASessionAndEveryLaterOneLikeIt()
+		{
+			using (var standIn = Reports.School())
+			{
+				var periods = new SelectPeriodsForSessionsSetupProcess();
+				periods.Populate(new DateTime(2026, 11, 23), new DateTime(2026, 12, 1));
+				Assert.Equal(8, periods.PeriodsForSessionsCollection.Value.Count);
+
+				// the periods offered for Monday afternoon are those of its day
+				periods.GetPeriodsForSession(4002);
+				AbstractCollection monday = periods.getPeriodsForSessionsCollection();
+				Assert.Equal(4, monday.Count);
+				string period3 = ((PeriodsForSessionLookup)monday[2]).Code;
+				Assert.Equal("13:45 - 14:45   Period 3", period3);
+
+				PeriodsForSession mondayPM = periods.PeriodsForSessionsCollection[1];
+				mondayPM.MappedPeriodDescriptionAttribute.Value = period3;
+				periods.MapPeriod(4002);
+				// the next Monday afternoon takes the period of its own day; Tuesday does not change
+				Assert.Equal(5023, periods.PeriodsForSessionsCollection[5].MappedEventInstanceIDAttribute.Value);
+				Assert.True(periods.PeriodsForSessionsCollection[3].MappedEventInstanceIDAttribute.IsNull);
+
+				// a description no period has leaves the session unmapped
+				PeriodsForSession tuesdayAM = periods.PeriodsForSessionsCollection[2];
+				tuesdayAM.MappedPeriodDescriptionAttribute.Value = "08:00 - 08:30   Breakfast";
+				periods.UpdateMappingPeriod(4003);
+				Assert.True(tuesdayAM.MappedEventInstanceIDAttribute.IsNull);
+				Assert.Equal("", tuesdayAM.MappedPeriodDescriptionAttribute.Value);
+
+				Assert.True(periods.Changed());
+				periods.Save();
+				// Tuesday morning goes without a period
+				Assert.Contains("symetro.att_pix_select_periods_for_sessions_save @periods_for_sessions_xml='<data>"
+					+ "<row AttSessionID=\"701\" PeriodEventInstanceID=\"5003\" /><row AttSessionID=\"702\" /><row AttSessionID=\"711\" PeriodEventInstanceID=\"5023\" /></data>'\nCOMMIT TRANSACTION\n", standIn.Journal);
+			}
+		}
+
+		[Fact]
+		public void AGroupsRegisterConfigurationIsSaved()
+		{
+			using (var standIn = Reports.School())
+			{
+				var configure = new UserGroupConfigure();
+				configure.Populate("<categories />", "<groups><group id=\"110\" /></groups>");
+				Assert.Equal(2, configure.GroupMarksheetsDetails.Count);
+				Assert.Equal("Year 7 English reading", configure.GroupMarksheetsDetails[1].Description);
+				// neither an assessment module nor exams: every module's marksheets
+				Assert.Contains("symetro.asm_pix_MarksheetBrowse_Populate @template_name='' @user_id=203 @module_id=0 @category_XML='<categories />' ", standIn.Journal);
+
+				configure.Save(110, "<configuration default=\"REG\"><tab marksheet_id=\"31\" /></configuration>");
+				Assert.Contains("BEGIN TRANSACTION\nsymetro.att_pix_Group_configuration_save @user_id=3 @base_group_id=110 "
+					+ "@configurationXML='<configuration default=\"REG\"><tab marksheet_id=\"31\" /></configuration>'\nCOMMIT TRANSACTION\n", standIn.Journal);
+			}
+		}
 	}
 }

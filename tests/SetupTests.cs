@@ -244,5 +244,113 @@ namespace Tests
 					+ "@configurationXML='<configuration default=\"REG\"><tab marksheet_id=\"31\" /></configuration>'\nCOMMIT TRANSACTION\n", standIn.Journal);
 			}
 		}
+
+		[Fact]
+		public void TheLessonMonitorSetupIsSavedAndPrinted()
+		{
+			using (var standIn = Reports.School())
+			{
+				var monitor = new LessonMonitorSetupProcess();
+				monitor.PopulateTTModels();
+				Assert.True(monitor.TimetableModels[0].Current);
+				monitor.Populate(new DateTime(2026, 11, 30));
+				monitor.ClearChangeFlags();
+				// period names give the columns
+				Assert.Equal("3", monitor.TTPeriods[2].PeriodColumnName);
+				Assert.Equal(0, monitor.ValidateRegPattern());
+
+				// Monday's morning register moves from period 1 to period 2
+				monitor.RegAndPeriods[0].AttendanceMark.Value = "";
+				monitor.RegAndPeriods[1].AttendanceMark.Value = "A";
+				Assert.True(monitor.Changed());
+				Assert.Equal(0, monitor.Save(1, true));
+				Assert.Contains("symetro.att_pix_save_lesson_monitor_setup_options @CopyLessonMarksAM=1 @CopyLessonMarksPM=0 @SessionAutoupdateAM=1 @SessionAutoupdatePM=1 "
+					+ "@SessionAutoupdateValueAM='N' @SessionAutoupdateValuePM='N' @ReasonForAbsence=1 @EarliestAM=1 @EarliestPM=0 @RegAndPeriodsPatternXML='<data>"
+					+ "<row event_id=\"901\" session_link=\"\" am_pm=\"1\" linkChanged=\"1\" am_pmChanged=\"0\" />"
+					+ "<row event_id=\"902\" session_link=\"A\" am_pm=\"1\" linkChanged=\"1\" am_pmChanged=\"0\" />"
+					+ "<row event_id=\"903\" session_link=\"P\" am_pm=\"2\" linkChanged=\"0\" am_pmChanged=\"0\" />", standIn.Journal);
+				Assert.Contains("</data>' @TTModelID=1 @CurrentModel=1 @AllowNullRoom=0 @CopySessionBMark=0 @CopySessionDMark=0 @LimitCopyLessonToSession=0\nCOMMIT TRANSACTION\n", standIn.Journal);
+
+				Page page = Print(monitor);
+				Assert.Equal("Monday", page.Value("//Day[1]/@DayName"));
+				// the links as loaded
+				Assert.Equal("A", page.Value("//Day[1]/PeriodPattern[1]/@SessionLink"));
+				Assert.Equal("P", page.Value("//Day[1]/PeriodPattern[3]/@AMPM"));
+				Assert.Equal("TRUE", page.Value("//Parameter/@CopyAM"));
+				Assert.Contains("<td>Tuesday</td>", page.Html);
+			}
+		}
+
+		[Fact]
+		public void ARegisterPatternThatBreaksTheRulesIsNotSaved()
+		{
+			using (var standIn = Reports.School())
+			{
+				var monitor = new LessonMonitorSetupProcess();
+				monitor.Populate(new DateTime(2026, 11, 30));
+				RegAndPeriodsPattern period1 = monitor.RegAndPeriods[0], period3 = monitor.RegAndPeriods[2], period4 = monitor.RegAndPeriods[3];
+
+				period1.AttendanceMark.Value = "";
+				Assert.Equal(LessonMonitorSetupProcess.NO_AM_SESSION_LINK, monitor.Save(1, true));
+				// the morning register taken in an afternoon period, after the afternoon one
+				period4.AttendanceMark.Value = "A";
+				Assert.Equal(LessonMonitorSetupProcess.AM_LINK_AFTER_PM, monitor.Save(1, true));
+				period4.AttendanceMark.Value = "";
+				period1.AttendanceMark.Value = "A";
+				period1.AMPMAttribute.Value = 2;
+				Assert.Equal(LessonMonitorSetupProcess.NO_AM_LINK_TO_AM_SESSION, monitor.Save(1, true));
+				period1.AMPMAttribute.Value = 1;
+				// nothing to copy to when the afternoon register is the end of the day
+				period3.AttendanceMark.Value = "N";
+				monitor.LessonMSetup.CopyLessonMarksPMAttribute.Value = true;
+				Assert.Equal(LessonMonitorSetupProcess.CANNOT_COPY_REG_IS_END_OF_DAY, monitor.Save(1, true));
+				monitor.RegAndPeriods[1].AttendanceMark.Value = "A";
+				monitor.LessonMSetup.CopyLessonMarksPMAttribute.Value = false;
+				Assert.Equal(LessonMonitorSetupProcess.MORE_THAN_ONE_AM_LINK, monitor.Save(1, true));
+				Assert.DoesNotContain("att_pix_save_lesson_monitor_setup_options", standIn.Journal);
+			}
+		}
+
+		[Fact]
+		public void PupilsJoinTheEarliestMarkScheme()
+		{
+			using (var standIn = Reports.School())
+			{
+				var monitor = new LessonMonitorSetupProcess();
+				monitor.PopulateEarliestMarks(Attendance.Program.DateRange(new DateTime(2026, 11, 30), new DateTime(2026, 12, 4), "REGGRP"));
+				monitor.EarliestMarksClearChangeFlags();
+				Assert.Equal(6, monitor.FilteredEarliestMarkMembers.Value.Count);
+				monitor.Filter(LessonMonitorSetupProcess.FilterStudents.Checked);
+				Assert.Equal(2, monitor.FilteredEarliestMarkMembers.Value.Count);
+
+				monitor.Filter(LessonMonitorSetupProcess.FilterStudents.Unchecked);
+				var ben = (EarliestMark)monitor.FilteredEarliestMarkMembers.Value[0];
+				ben.InEarliestMark = true;
+				Assert.True(monitor.EarliestMarksChanged());
+				monitor.SaveEarliestMarks();
+				Assert.Contains("BEGIN TRANSACTION\nsymetro.att_pix_save_earliest_marks_options @EarliestMarkSchemeMembersXML='<data><row person_id=\"1002\" in_EarliestMark=\"1\" /></data>'\nCOMMIT TRANSACTION\n", standIn.Journal);
+			}
+		}
+
+		/// <summary>
+		/// The process's report as the client prints it: its XML under one root element through its
+		/// first stylesheet.
+		/// </summary>
+		private static Page Print(SYMETRO.XMLServices.IXmlReport report)
+		{
+			var xml = new StringWriter();
+			var writer = new XmlTextWriter(xml);
+			writer.WriteStartElement("Report");
+			report.GenerateXml(writer);
+			writer.WriteEndElement();
+			writer.Flush();
+			var page = new Page { Xml = new XmlDocument() };
+			page.Xml.LoadXml(xml.ToString());
+			report.PredefinedReports();
+			var html = new StringWriter();
+			report.PredefinedReport(0).Transform(page.Xml, null, html, null);
+			page.Html = html.ToString();
+			return page;
+		}
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.IO;
 using System.Linq;
 using System.Xml;
@@ -351,6 +352,66 @@ namespace Tests
 			report.PredefinedReport(0).Transform(page.Xml, null, html, null);
 			page.Html = html.ToString();
 			return page;
+		}
+
+		[Fact]
+		public void APupilBecomesPartTimeOnWeekdayMornings()
+		{
+			using (var standIn = Reports.School())
+			{
+				// the weekly sessions, each numbered by its day as the part-time grid reads them
+				Edit(standIn, "symetro.att_pix_load_weekly_pattern", 0, row => row["sort_order"] = (int)row["dow"] - 1);
+				DateRangeAndScope dan = Scope(DRASScopeTypeEnum.UpdatePartTimeGroups, "INDIVL", 1004);
+				var partTime = new PartTimePupilsProcess();
+				partTime.Populate(dan);
+				Assert.Equal(10, partTime.SessionEvents.Count);
+				PartTimeSessionPattern pattern = partTime.PTSessionPatterns[0];
+				Assert.Equal("Fri PM", pattern.Day5PMAttribute.Description);
+				// no weekend sessions: the entity's own labels
+				Assert.Equal("Sat AM", pattern.Day6AMAttribute.Description);
+
+				pattern.Day1AM = pattern.Day2AM = pattern.Day3AM = pattern.Day4AM = pattern.Day5AM = true;
+				Assert.True(partTime.Changed());
+				// the host sends the grid as one flag a session, in the grid's order
+				string weekly = string.Concat(((EntityDataSetMapper.IGetAttributes)pattern).Attributes().Select(a => ((BoolAttribute)a).Value ? "1" : "0"));
+				Assert.True(partTime.Save(dan, weekly, true));
+				Assert.Contains("<scope_code>INDIVL</scope_code><include_guest_students>0</include_guest_students><user_id>3</user_id><sessionsOnly>0</sessionsOnly>"
+					+ "<students><student id=\"1004\" /></students></root>' @grouptype='INDIVL' @start_date='2026-11-30T00:00:00.000' @end_date='2026-12-04T00:00:00.000' @overwrite=1 @user_id=3 @weeklypattern='10101010100000'\n", standIn.Journal);
+				Assert.False(partTime.Changed());
+			}
+		}
+
+		/// <summary>
+		/// The week of Mon 30 Nov 2026 in a picker of the scope type, with the scope of this code and
+		/// only the group or pupil of this id selected.
+		/// </summary>
+		private static DateRangeAndScope Scope(DRASScopeTypeEnum scopeType, string code, int id)
+		{
+			var browser = new DateRangeAndScopeBrowserProcess(scopeType);
+			DateRangeAndScope range = browser.DateRangeAndScope;
+			range.StartDate = new DateTime(2026, 11, 30);
+			range.EndDate = new DateTime(2026, 12, 4);
+			range.PersonID = Cache.CurrentUser.PersonID;
+			range.UserID = Cache.CurrentUser.UserID;
+			range.SelectedScope = browser.Scopes.Cast<Scope>().Single(scope => scope.Code == code);
+			browser.PopulateBrowserGroups();
+			IATWBrowserGroups selected = browser.BrowserGroups.CreateEmptyCollection();
+			selected.Add(browser.BrowserGroups.Cast<IATWBrowserGroup>().Single(group => ((IIDCodeDescriptionEntity)group).ID == id));
+			range.SelectedBrowserGroups = selected;
+			return range;
+		}
+
+		/// <summary>
+		/// Changes every row of one result set of a procedure of the stand-in's copy of the school.
+		/// </summary>
+		private static void Edit(StandIn standIn, string procedure, int table, Action<DataRow> change)
+		{
+			string path = Path.Combine(standIn.DataFolder, procedure + ".xml");
+			var data = new DataSet();
+			data.ReadXml(path, XmlReadMode.ReadSchema);
+			foreach (DataRow row in data.Tables[table].Rows)
+				change(row);
+			data.WriteXml(path, XmlWriteMode.WriteSchema);
 		}
 	}
 }

@@ -125,7 +125,7 @@ namespace Tests
 			{
 				var organisation = new ATWSetupRegistrationOrganisationProcess();
 				organisation.Populate();
-				Assert.Equal("LR", organisation.AttendanceSetupRO.RegistrationOrganisation);
+				Assert.Equal("RR", organisation.AttendanceSetupRO.RegistrationOrganisation);
 				organisation.AttendanceSetupRO.RegistrationOrganisation = "RL";
 				Assert.True(organisation.Valid());
 				organisation.Save();

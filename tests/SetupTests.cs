@@ -413,5 +413,200 @@ namespace Tests
 				change(row);
 			data.WriteXml(path, XmlWriteMode.WriteSchema);
 		}
+
+		[Fact]
+		public void LetterTemplatesAreDefinedAndTheirMergeFieldsWrittenWhereTheInstallationIs()
+		{
+			using (var standIn = Reports.School())
+			using (var installation = new Installation())
+			{
+				// the templates folder of the installation that SYMETRO.ini names
+				string templates = new PrintLettersProcess().GetSYMETROPath() + "\\Attend\\Templates\\";
+				Assert.Equal(installation.Folder + "\\Attend\\Templates\\", templates);
+				var define = new DefineLettersProcess();
+				define.LoadLetterTypes();
+				Assert.Equal("Second letter", define.ATWLetterTypes.ItemByCode("SECOND").Description);
+				define.LoadLetterFields(templates);
+				// one header of the fields and one empty row, for each user
+				Assert.Equal("\"forename\",\"surname\",\"reg\",\"date_created\",\"dates_of_specified_codes\",\"total_of_specified_codes\"\r\n,,,,,\r\n",
+					File.ReadAllText(Path.Combine(installation.Folder, "Attend", "Templates", "3Attendance7Fields.csv")));
+				Assert.EndsWith(",\"dates_of_unexplained_PRT\"\r\n,,,,,,\r\n", File.ReadAllText(Path.Combine(installation.Folder, "Attend", "Templates", "3Attendance7LFields.csv")));
+
+				define.LoadLetterTemplates();
+				Assert.Equal(3, define.ATWLetterTemplates.Value.Count);
+				LetterTemplate second = define.CreateNewLetterTemplate("Second absence letter", "SECOND", "Sessions", "First absence letter");
+				define.AddLetterTemplate(second);
+				Assert.True(define.SaveLetterTemplate(second));
+				Assert.True(define.DeleteLetterTemplate(define.ATWLetterTemplates[1]));
+				Assert.Contains("BEGIN TRANSACTION\nsymetro.att_pix_save_letter_template @template_name='Second absence letter' @template_type='SECOND' @attendance_type='Sessions'\nCOMMIT TRANSACTION\n"
+					+ "BEGIN TRANSACTION\nsymetro.att_pix_delete_letter_template @template_name='Lateness letter' @template_type='LATE' @attendance_type='Sessions'\nCOMMIT TRANSACTION\n", standIn.Journal);
+
+				define.RemoveFieldsCSV(templates);
+				Assert.Empty(Directory.GetFiles(Path.Combine(installation.Folder, "Attend", "Templates")));
+			}
+		}
+
+		[Fact]
+		public void LettersArePrintedForUnauthorisedAbsenceAndUploadedToTheDocumentStore()
+		{
+			using (var standIn = Reports.School())
+			using (var store = new DocumentStore(standIn))
+			{
+				var print = new PrintLettersProcess();
+				print.LoadLetterTypes();
+				print.LoadLetterTemplates();
+				print.PrintParams.LetterType = "FIRST";
+				print.PrintParams.AttendanceType = "Sessions";
+				print.PrintParams.Codes = "N, O";
+				print.PrintParams.ValueRange = ReportValueRangeEnum.Atleast;
+				print.PrintParams.ValueRangeMin = 3;
+				print.Dras = Attendance.Program.DateRange(new DateTime(2026, 11, 23), new DateTime(2026, 12, 4), "REGGRP");
+				Assert.Equal("dates_of_specified_codes", print.LoadLetterFields().Rows[4][0]);
+				DataSet letters = print.PrintLetters();
+				Assert.Equal(2, print.StudentLetters.Value.Count);
+				Assert.Contains("symetro.att_pix_print_letters @ScopeXML='", standIn.Journal);
+				Assert.Contains("' @LetterType='FIRST' @FilterType=1 @MinFilterValue=3 @MaxFilterValue=0 @LateCodes=0 @ChosenCodes='N, O'\n", standIn.Journal);
+
+				// Dan's merge data: his run of N (through a session he was not required at) and its total
+				string csv = Path.Combine(store.Letters, "3Attendance7Fields.csv");
+				print.TableToCSV(letters.Tables[0], csv, 1004);
+				string[] lines = File.ReadAllText(csv).Split(new[] { "\r\n" }, StringSplitOptions.None);
+				Assert.Equal("\"studentLetterId\",\"baseGroupID\",\"chosen_surname\",\"chosen_forename\",\"forename\",\"surname\",\"reg\",\"letterName\",\"notes\",\"dateCreated\","
+					+ "\"dates_of_specified_codes\",\"total_of_specified_codes\"", lines[0]);
+				Assert.Equal("802,111,\"Dale\",\"Dan\",\"Dan\",\"Dale\",\"7B\",\"A1004 First letter.doc\", ,\"07 December 2026\",\"Tue 24/11/26 AM - Thu 26/11/26 PM (N)", lines[1]);
+				Assert.Equal("\",\"Total for N = 5", lines[2]);
+
+				// the letter the mail merge made is uploaded and recorded against Dan
+				var dan = (ATWStudentLetter)print.StudentLetters.Value[1];
+				store.Write(dan.LetterName, "Dear parent of Dan");
+				Assert.True(print.UpdateDocument(dan));
+				string stored = Directory.GetFiles("documents").Single();
+				Assert.Equal("Dear parent of Dan", File.ReadAllText(stored));
+				Assert.Contains("symetro.att_pix_upload_documents @documents_xml='<data><row document_type_id=\"2\" summary=\"A1004 First letter.doc\" note=\"FIRST\" attachment_name=\""
+					+ stored + "\" ", standIn.Journal);
+				// linked to Dan and to his letter
+				Assert.Contains("linked_entity_id=\"1004\" linked_entity_type=\"PERSON\" /><row document_type_id=\"2\" ", standIn.Journal);
+				Assert.Contains("linked_entity_id=\"802\" linked_entity_type=\"ATTLETTER\" /></data>' @student_id=1004\n", standIn.Journal);
+			}
+		}
+
+		[Fact]
+		public void LessonLettersListTheLessonsMissedAfterRegistrationAndNothingIsUploadedWithoutTheStore()
+		{
+			using (var standIn = Reports.School())
+			using (var store = new DocumentStore(standIn))
+			{
+				var print = new PrintLettersProcess();
+				print.PrintParams.LetterType = "FIRST";
+				print.PrintParams.AttendanceType = "Lessons";
+				print.PrintParams.Prt = true;
+				print.PrintParams.Codes = "N, O";
+				print.Dras = Attendance.Program.DateRange(new DateTime(2026, 11, 23), new DateTime(2026, 12, 4), "REGGRP");
+				Assert.Equal("dates_of_unexplained_PRT", print.LoadLetterFields().Rows[6][0]);
+				DataSet letters = print.PrintLetters();
+				Assert.Contains("symetro.att_pix_print_lesson_letters @ScopeXML='", standIn.Journal);
+				Assert.Contains("@PRT=1 @ChosenCodes='N, O'\n", standIn.Journal);
+				string csv = Path.Combine(store.Letters, "3Attendance7LFields.csv");
+				print.TableToCSV(letters.Tables[0], csv, -1);
+				string text = File.ReadAllText(csv);
+				// Ben's two periods of one session, and Dan's one
+				Assert.Contains(",\"Wed 25/11/26 p2 - p3\r\n\"\r\n", text);
+				Assert.Contains(",\"Tue 24/11/26 p4\"\r\n", text);
+
+				print.GetUnauthorisedData();
+				Assert.Equal(5, ((UnauthorisedAbsenceAlert)print.UnAuthorisedAbsAlert.Value[0]).Attributes()[0].Value);
+
+				// the store's folder is gone: nothing is uploaded or recorded
+				Directory.Delete("documents");
+				var ben = (ATWStudentLetter)print.StudentLetters.Value[0];
+				store.Write(ben.LetterName, "Dear parent of Ben");
+				Assert.False(print.UpdateDocument(ben));
+				Assert.DoesNotContain("att_pix_upload_documents", standIn.Journal);
+			}
+		}
+
+		[Fact]
+		public void LettersWrittenElsewhereAreImportedIntoTheDocumentStore()
+		{
+			using (var standIn = Reports.School())
+			using (var store = new DocumentStore(standIn))
+			{
+				var import = new ATWLettersImportProcess();
+				import.FromDate.Value = new DateTime(2026, 12, 7);
+				import.ToDate.Value = new DateTime(2026, 12, 11);
+				Assert.True(import.Populate());
+				var ben = (ATWStudentLetter)import.StudentLetters.Value[0];
+				Assert.Equal("Sent by post", ben.Notes);
+				store.Write(ben.LetterName, "Second letter to Ben's parents");
+
+				import.UploadDocumentsToDMS();
+				string stored = Directory.GetFiles("documents").Single();
+				Assert.StartsWith(Path.Combine("documents", "A1002 Second letter_"), stored);
+				Assert.Contains("symetro.att_pix_Import_Attendance_Letters_Populate @start_date='2026-12-07T00:00:00.000' @end_date='2026-12-11T00:00:00.000'\n", standIn.Journal);
+				Assert.Contains("summary=\"Attendance Letter for Ben Brown\" attachment_name=\"" + stored + "\" ", standIn.Journal);
+				Assert.Contains("/></data>' @student_id=1002\n", standIn.Journal);
+
+				// a range without letters
+				Reports.Empty(standIn, "symetro.att_pix_Import_Attendance_Letters_Populate", 1);
+				Assert.False(import.Populate());
+			}
+		}
+
+		/// <summary>
+		/// An installation folder with its SYMETRO.ini, named by SystemRoot while it lasts.
+		/// </summary>
+		private sealed class Installation : IDisposable
+		{
+			public readonly string Folder = Path.Combine(Path.GetTempPath(), "symetro-" + Guid.NewGuid().ToString("N"));
+			private readonly string systemRoot = Environment.GetEnvironmentVariable("SystemRoot");
+
+			public Installation()
+			{
+				Directory.CreateDirectory(Path.Combine(Folder, "Attend", "Templates"));
+				File.WriteAllText(Path.Combine(Folder, "SYMETRO.ini"), "[Setup]\r\nSYMETRODirectory=" + Folder + "\r\n");
+				Environment.SetEnvironmentVariable("SystemRoot", Folder);
+			}
+
+			public void Dispose()
+			{
+				Environment.SetEnvironmentVariable("SystemRoot", systemRoot);
+				Directory.Delete(Folder, true);
+			}
+		}
+
+		/// <summary>
+		/// The document store of the sign-in's settings (the folder "documents", here in the stand-in's
+		/// data folder as the current folder) and the user's documents folder, where the client's
+		/// mail merge leaves the letters.
+		/// </summary>
+		private sealed class DocumentStore : IDisposable
+		{
+			public readonly string Letters = DocumentManagement.MySYMETRODocumentsFolder;
+			private readonly string current = Directory.GetCurrentDirectory();
+			private readonly bool lettersFolderMade = !Directory.Exists(DocumentManagement.MySYMETRODocumentsFolder);
+			private readonly List<string> written = new List<string>();
+
+			public DocumentStore(StandIn standIn)
+			{
+				Directory.SetCurrentDirectory(standIn.DataFolder);
+				Directory.CreateDirectory(Cache.Settings["DocumentStoreFolder"]);
+				Directory.CreateDirectory(Letters);
+			}
+
+			public void Write(string letter, string text)
+			{
+				written.Add(Path.Combine(Letters, letter));
+				File.WriteAllText(written[written.Count - 1], text);
+			}
+
+			public void Dispose()
+			{
+				Directory.SetCurrentDirectory(current);
+				foreach (string file in written.Concat(Directory.GetFiles(Letters, "3Attendance7*Fields.csv")))
+					File.Delete(file);
+				if (lettersFolderMade)
+					Directory.Delete(Letters);
+			}
+		}
 	}
 }

@@ -822,11 +822,10 @@ namespace SYMETRO.Processes
 		public string GetSYMETROPath()
 		{
 			string ReturnPath = String.Empty;
-			// symetro.ini is looked for in the parent of the system directory, usually the Windows
-			// folder. If the file is missing, or has no SYMETRODirectory entry, an empty string is
-			// returned.
-			DirectoryInfo Drive = new DirectoryInfo(Environment.SystemDirectory.ToString());
-			string FilePath = Drive.Parent.FullName.ToString() + "/symetro.ini" ;
+			// SYMETRO.ini is looked for in the folder that SystemRoot names, usually the Windows
+			// folder, as the Extractor reads it. If the file is missing, or has no SYMETRODirectory
+			// entry, an empty string is returned.
+			string FilePath = Environment.GetEnvironmentVariable("SystemRoot") + "\\SYMETRO.ini";
 			if (File.Exists(FilePath))
 			{
 				INIFile iniFile = new INIFile(FilePath);

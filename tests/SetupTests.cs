@@ -608,5 +608,58 @@ namespace Tests
 					Directory.Delete(Letters);
 			}
 		}
+
+		[Fact]
+		public void OnePupilsSessionMarksArePrintedByWeekAndByMonth()
+		{
+			using (var standIn = Reports.School())
+			{
+				StudentSessionMarksProcess sessions = StudentSessionMarksProcess.Instance;
+				sessions.Populate(1002, new DateTime(2026, 12, 4));
+				sessions.ViewType = "Session Week View";
+				Page week = Print(sessions);
+				Assert.Equal("75.0", week.Value("//Summary/Row[@Description = 'Present']/@Percent"));
+				// Wednesday morning of the first week, under its session
+				Assert.Equal("N", week.Value("//WeeklyView/Row[1]/Column[5]"));
+				Assert.Equal("Wed", week.Value("//SessionEvents/Event[5]/@DayName"));
+				Assert.Equal("TRUE", week.Value("//Parameter/@ShowSessionComments"));
+				Assert.Contains("<td>Seen leaving the site at lunch</td>", week.Html);
+
+				sessions.ViewType = "Session Month View";
+				Page month = Print(sessions);
+				// Friday 4 December (AM then PM) sits under its weekday
+				Assert.Equal("ON", month.Value("//MonthlyView/Row[2]/Column[@Date = '4']/@Mark"));
+				Assert.Equal("F", month.Value("//MonthViewColumns/Month[count(//MonthlyView/Row[2]/Column[@Date = '4']/preceding-sibling::Column) + 1]/@ColumnText"));
+				Assert.Contains("<h1>Session Marks: Month View</h1>", month.Html);
+				Assert.Contains("<td>4 ON</td>", month.Html);
+			}
+		}
+
+		[Fact]
+		public void OnePupilsLessonMarksArePrintedByDayAndByWeekBesideTheirSessions()
+		{
+			using (var standIn = Reports.School())
+			{
+				StudentSessionMarksProcess.Instance.Populate(1002, new DateTime(2026, 12, 4));
+				StudentLessonMarksProcess lessons = StudentLessonMarksProcess.Instance;
+				lessons.Populate(1002, new DateTime(2026, 12, 4));
+				lessons.ViewType = "Lesson Day View";
+				Page day = Print(lessons);
+				// each register sits before the lessons it is linked to
+				Assert.Equal("AM,1,2,PM,3,4", string.Join(",", day.Xml.SelectNodes("//dayCol/@PeriodColumnNameAttribute").Cast<XmlNode>().Select(n => n.Value)));
+				Assert.Equal("Session", day.Value("//LessonDayView[@RowIDAttribute = '3' and @ColumnIDAttribute = '3']/@PeriodTypeAttribute"));
+				Assert.Equal("O", day.Value("//LessonDayView[@RowIDAttribute = '3' and @ColumnIDAttribute = '4']/@AttendanceMark"));
+				Assert.Equal("70.0", day.Value("//Summary/Row[@Description = 'Present']/@Percent"));
+				Assert.Contains("<td>Not back after lunch</td>", day.Html);
+
+				lessons.ViewType = "Lesson Week View";
+				Page week = Print(lessons);
+				Assert.Equal(30, week.Xml.SelectNodes("//weekCol").Count);
+				Assert.Equal("Friday", week.Value("//weekCol[@IDAttribute = '27']/@DayOfWeekNameAttribute"));
+				Assert.Equal("N", week.Value("//LessonWeekView[@ColumnIDAttribute = '27']/@AttendanceMark"));
+				Assert.Equal("6", week.Value("//Parameter/@MaxPeriodsPerDay"));
+				Assert.Contains("<th>Friday PM (27)</th>", week.Html);
+			}
+		}
 	}
 }

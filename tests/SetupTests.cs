@@ -333,6 +333,112 @@ namespace Tests
 			}
 		}
 
+		[Fact]
+		public void ThePickerOffersTheScopesOfEachKindAndTheGroupsOfChosenPeriods()
+		{
+			using (var standIn = Reports.School())
+			{
+				var expected = new Dictionary<DRASScopeTypeEnum, string>
+				{
+					{ DRASScopeTypeEnum.Browsing, "SCHOOL,YEARGP,REGGRP,CLASSES,HOUSE,USERDEFINED,DISCOVER,INDIVL,MYGROUPS" },
+					{ DRASScopeTypeEnum.Reporting, "SCHOOL_BY_YEARGP,SCHOOL_BY_REGGRP,SCHOOL_BY_HOUSE,YEARGP_BY_REGGRP,USERDEFINED" },
+					{ DRASScopeTypeEnum.Detailed, "SCHOOL,YEARGP,REGGRP,CLASSES,HOUSE,USERDEFINED,DISCOVER,MYGROUPS" },
+					// the module reports offer every year group of the school
+					{ DRASScopeTypeEnum.AttendanceModuleReport, "ALLYEARS,100,101" },
+					{ DRASScopeTypeEnum.OMRModuleReport, "OMR_ALLYEARS,100,101" },
+					{ DRASScopeTypeEnum.UpdatePartTimeGroups, "PARTTIME,YEARGP,REGGRP,USERDEFINED,DISCOVER,INDIVL" },
+					{ DRASScopeTypeEnum.GroupReport, "" },
+				};
+				foreach (var scopeType in expected)
+				{
+					var picker = new DateRangeAndScopeBrowserProcess(scopeType.Key);
+					Assert.Equal(scopeType.Value, string.Join(",", picker.Scopes.Cast<Scope>().Select(scope => scope.Code)));
+				}
+
+				// a day's registers and periods, and the classes that meet in periods 1 to 2
+				var browser = new DateRangeAndScopeBrowserProcess(DRASScopeTypeEnum.Browsing);
+				ATWPeriods periods = browser.GetPeriods(new DateTime(2026, 11, 30));
+				Assert.Equal(6, periods.Count);
+				Assert.Equal("Mon:1", periods[1].EventDescription);
+				DateRangeAndScope range = browser.DateRangeAndScope;
+				range.StartDate = range.EndDate = new DateTime(2026, 11, 30);
+				range.PersonID = Cache.CurrentUser.PersonID;
+				range.SelectedScope = browser.Scopes.Cast<Scope>().Single(scope => scope.Code == "CLASSES");
+				browser.PopulateBrowserGroups(1, 2);
+				Assert.Equal("7A/Ma1,7A/En1", string.Join(",", browser.BrowserGroups.Cast<ATWBaseGroup>().Select(group => group.Code)));
+				Assert.Contains("symetro.att_pix_dras_scopes_period @start_date='2026-11-30T00:00:00.000' @end_date='2026-11-30T00:00:00.000' @scope_type=6 @scope_code='CLASSES' "
+					+ "@include_accepted_applicants=0 @include_guest_students=0 @person_id=203 @start_period=1 @end_period=2\n", standIn.Journal);
+			}
+		}
+
+		[Fact]
+		public void TheAttendanceCacheIsLoadedRefreshedAndHandedIn()
+		{
+			using (var standIn = Reports.School())
+			{
+				AttendanceCacheProcess cache = AttendanceCacheProcess.Instance;
+				string journal = standIn.Journal;
+				// loaded already: no call
+				cache.PopulateAttendanceCache();
+				Assert.Equal(journal, standIn.Journal);
+				cache.PopulateAttendanceCache(true);
+				Assert.Equal(journal + "symetro.att_pix_Attendance_Cache_Populate @UserID=3\n", standIn.Journal);
+				Assert.Equal(new DateTime(2026, 11, 30), cache.StartOfWeek);
+				Assert.Equal(System.DayOfWeek.Monday, cache.StartDayOfWeek);
+				Assert.Equal("2026/2027", cache.GetCurrentAttendanceYear.YearDesc);
+				// the exceptional circumstance codes among the session codes, and the report characters with the lesson codes
+				Assert.Equal("#,Y", string.Join(",", AttendanceCache.Instance.ExceptionalCircumstancesSessionCodes.Cast<SessionCode>().Select(code => code.Code)));
+				Assert.NotNull(AttendanceCache.Instance.LessonCodesWithSpecialChars.GetExternalCodeByCode("+"));
+
+				Assert.True(cache.AttendanceRequiredCheck());
+				DateTime today = DateTime.Now;
+				Assert.Contains("symetro.att_pix_attendance_required_count_ATW620 @date='" + today.Year + "-" + today.Month + "-" + today.Day + "'\n", standIn.Journal);
+
+				// a host without a database hands the same result sets in
+				var data = new DataSet();
+				data.ReadXml(Path.Combine(standIn.DataFolder, "symetro.att_pix_Attendance_Cache_Populate.xml"), XmlReadMode.ReadSchema);
+				AttendanceCache.Populate(data);
+				Assert.True(AttendanceCache.Initialised);
+				Assert.Equal(6, AttendanceCache.Instance.LessonCodes.Count);
+				Assert.Equal(8, AttendanceCache.Instance.LessonCodesWithSpecialChars.Count);
+			}
+		}
+
+		[Fact]
+		public void ATuitionClassesMarksConflictByTheirMeanings()
+		{
+			using (var standIn = Reports.School())
+			{
+				AttendanceCacheProcess.Instance.PopulateAttendanceCache(true);
+				AttendanceCache cache = AttendanceCache.Instance;
+				// two different marks of attendance
+				Assert.Equal(ATWLessonMark.ConflictingMarkStatus.Conflict, cache.CheckConflict(new List<string> { "/", "L" }));
+				// the same present mark twice: its meaning makes it major
+				Assert.Equal(ATWLessonMark.ConflictingMarkStatus.Major, cache.CheckConflict(new List<string> { "/", "/" }));
+				// no reason yet given, then an absence: minor; the other way round: major
+				Assert.Equal(ATWLessonMark.ConflictingMarkStatus.Minor, cache.CheckConflict(new List<string> { "N", "O" }));
+				Assert.Equal(ATWLessonMark.ConflictingMarkStatus.Major, cache.CheckConflict(new List<string> { "O", "N" }));
+				// "-" is no mark to compare, and is taken out of the caller's list
+				var marks = new List<string> { "N", "-", "N" };
+				Assert.Equal(ATWLessonMark.ConflictingMarkStatus.None, cache.CheckConflict(marks));
+				Assert.Equal(2, marks.Count);
+				Assert.Equal(ATWLessonMark.ConflictingMarkStatus.None, cache.CheckConflict(new List<string> { "A", "-" }));
+			}
+		}
+
+		[Fact]
+		public void TheUsersActiveYearIsCheckedForArchivingOnEveryRead()
+		{
+			using (var standIn = Reports.School())
+			{
+				var utilities = new AttendanceUtilities();
+				Assert.False(utilities.IsArchivedYear);
+				Edit(standIn, "symetro.att_pix_AttendanceUtilities_Load", 0, row => row["archived_year"] = true);
+				Assert.True(utilities.IsArchivedYearAttribute.Value);
+				Assert.Equal(2, standIn.Journal.Split('\n').Count(line => line == "symetro.att_pix_AttendanceUtilities_Load @user_id=3"));
+			}
+		}
+
 		/// <summary>
 		/// The process's report as the client prints it: its XML under one root element through its
 		/// first stylesheet.

@@ -1,0 +1,117 @@
+using System;
+using System.IO;
+using System.Linq;
+using SYMETRO.Entities;
+using SYMETRO.Processes;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// Taking a register and the processes that edit marks, on the sample school, as the attendance
+	/// client calls them after sign-in.
+	/// </summary>
+	public class RegisterTests
+	{
+		private static readonly DateTime Tuesday = new DateTime(2026, 12, 1);
+
+		[Fact]
+		public void TheTimelineAndThePeriodBrowserOfferTheDaysSessions()
+		{
+			using (var standIn = Reports.School())
+			{
+				var browse = new TakeRegisterBrowseProcess();
+				TimelineData timeline = browse.GetTimeline(Tuesday);
+				Assert.Equal("Ms. T Taylor", timeline.Teacher.DisplayName);
+				// the briefing has no group: it opens the day but is no register
+				Assert.Equal(2, timeline.Events.Count);
+				Assert.Equal(new DateTime(2026, 12, 1, 8, 30, 0), timeline.Events.FirstPeriodStart);
+				Assert.Equal(PeriodEventType.Session, timeline.Events[0].EventType);
+
+				LookupPeriods lookup = browse.GetLookupPeriods(Tuesday);
+				BrowsePeriods periods = browse.GetPeriods("Ta", null, lookup[0], Tuesday);
+				Assert.Equal("7A", periods[0].Description);
+				Assert.Equal("Ms. T Taylor", periods[0].Teacher.DisplayName);
+				Assert.Contains("@surname='Ta%' @forename='%' @class_period_id=1 @effective_date='2026-12-01T00:00:00.000' @display_only_sessions=1 @cover=0", standIn.Journal);
+			}
+		}
+
+		[Fact]
+		public void ARegisterIsTakenWithAnExtraNameAndSaved()
+		{
+			using (var standIn = Reports.School())
+			{
+				TimelineData timeline = new TakeRegisterBrowseProcess().GetTimeline(Tuesday);
+				var take = new TakeRegisterProcess();
+				var register = (SessionRegisterData)take.GetRegisterData(timeline.Events[0], timeline.Teacher);
+				Assert.Equal(2, register.Attendees.Count);
+				Assert.Equal("AM", register.ActiveEvent.EventDescription);
+				Assert.True(register.ContainsBlankMarks);
+
+				take.ToggleMarks(register.CurrentMarks[0]);
+				take.ToggleMarks(register.CurrentMarks[1]);
+				take.ToggleMarks(register.CurrentMarks[1]);
+				take.AddStudent(register, new StudentSummary { ID = 1003 });
+				Assert.Equal("/", register.CurrentMarks[0].Mark);
+				Assert.Equal("N", register.CurrentMarks[1].Mark);
+				// an extra name is present by default
+				Assert.Equal("/", register.CurrentMarks[2].Mark);
+				Assert.True(take.SaveRegisterData(register));
+
+				Assert.Contains("BEGIN TRANSACTION\nsymetro.att_pix_TakeRegister_SaveSessionMarks @MarksXML='<data>"
+					+ "<row AttendanceMark=\"/\" SessionStart=\"2026-12-01T09:00:00\" SessionEnd=\"2026-12-01T12:00:00\" AMPM=\"AM\" PersonID=\"1001\" SubCode=\"\" MinsLate=\"0\" Comment=\"\" StatComment=\"\" ExtraName=\"0\" BaseGroupID=\"110\" PreviousMark=\"-\" PreviousComment=\"\" PreviousStatComment=\"\" />"
+					+ "<row AttendanceMark=\"N\" ", standIn.Journal);
+				Assert.Contains("PersonID=\"1003\" SubCode=\"\" MinsLate=\"0\" Comment=\"\" StatComment=\"\" ExtraName=\"1\" BaseGroupID=\"110\" PreviousMark=\"-\" PreviousComment=\"\" PreviousStatComment=\"\" /></data>' @MealsXML=NULL @UserID=3 @CalledBy3rdParty=0\nCOMMIT TRANSACTION\n", standIn.Journal);
+				// after the save the register is loaded again, with nothing left to save
+				Assert.False(register.Changed);
+			}
+		}
+
+		[Fact]
+		public void ARegisterWithABlankMarkIsRefusedAndAFailedSaveRolledBack()
+		{
+			using (var standIn = Reports.School())
+			{
+				TimelineData timeline = new TakeRegisterBrowseProcess().GetTimeline(Tuesday);
+				var take = new TakeRegisterProcess();
+				var register = (SessionRegisterData)take.GetRegisterData(timeline.Events[0], timeline.Teacher);
+				take.ToggleMarks(register.CurrentMarks[0]);
+				Assert.Throws<ArgumentException>(() => take.SaveRegisterData(register));
+				Assert.DoesNotContain("SaveSessionMarks", standIn.Journal);
+
+				take.ToggleMarks(register.CurrentMarks[1]);
+				File.Delete(Path.Combine(standIn.DataFolder, "symetro.att_pix_TakeRegister_SaveSessionMarks.xml"));
+				Assert.ThrowsAny<Exception>(() => take.SaveRegisterData(register));
+				Assert.EndsWith("@CalledBy3rdParty=0\nROLLBACK TRANSACTION\n", standIn.Journal);
+				Assert.True(register.Changed);
+			}
+		}
+
+		[Fact]
+		public void WithoutTheLessonMonitorLicenceRegistersAreSessionsOnly()
+		{
+			using (var standIn = Reports.School())
+			{
+				Assert.False(Cache.ProcessAvailable(TakeRegisterProcess.CONST_LESSON_PROCESSNAME));
+				TimelineData timeline = new TakeRegisterBrowseProcess().GetTimeline(Tuesday);
+				Assert.All(timeline.Events.Cast<ATWPeriod>(), period => Assert.Equal(PeriodEventType.Session, period.EventType));
+				Assert.Equal(2, new TakeRegisterBrowseProcess().GetLookupPeriods(Tuesday).Count);
+				var take = new TakeRegisterProcess();
+				var register = (SessionRegisterData)take.GetRegisterData(timeline.Events[0], timeline.Teacher);
+				Assert.All(register.CurrentEvents.Cast<RegisterEventInstance>(), e => Assert.Equal("AttSession", e.EventInstanceType));
+				Assert.Contains("@lm_licence_applied=0", standIn.Journal);
+				Assert.Contains("symetro.att_pix_TakeRegister_GetEventsForDay @EventInstanceID=2612011 @display_only_sessions=1", standIn.Journal);
+
+				// InTouch is off: no alert is sent
+				bool sent = false;
+				AttendanceCache.InstantiateSendBehaviourAlertMessages = () => { sent = true; return null; };
+				take.ProcessInTouchBehaviourAlerts(1);
+				AttendanceCache.InstantiateSendBehaviourAlertMessages = null;
+				Assert.False(sent);
+
+				Cache.SignIn(standIn.ServerName, "SYMETRO", "clerk", "clerk123");
+				Assert.Throws<ProcessUnavailableException>(() => new TakeRegisterProcess());
+			}
+		}
+	}
+}

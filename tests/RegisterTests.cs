@@ -88,6 +88,52 @@ namespace Tests
 		}
 
 		[Fact]
+		public void SessionMarksAreEditedAndSaved()
+		{
+			using (var standIn = Reports.School())
+			{
+				var process = new EditSessionMarksProcess();
+				process.Populate(Attendance.Program.DateRange(new DateTime(2026, 11, 30), Tuesday, "REGGRP"), 0);
+				Assert.Equal(16, process.SessionMarks.Count);
+				Assert.Equal(2, process.AttendeesWithN.Count);
+				// the Y marks of 7B's pupils on Monday afternoon carry the exceptional circumstance
+				EditSessionMark closed = process.SessionMarks.GetMarksByDates(1004, new DateTime(2026, 11, 30, 13, 0, 0), new DateTime(2026, 11, 30, 15, 30, 0))[0];
+				Assert.Equal("Burst pipe: 7B hut closed", closed.ExceptionalCircumstanceDescription.Value);
+
+				EditSessionMark absent = process.SessionMarks.GetMarksByDates(1002, new DateTime(2026, 12, 1, 9, 0, 0), new DateTime(2026, 12, 1, 12, 0, 0))[0];
+				Assert.Equal("N", absent.Mark);
+				absent.Mark = "I";
+				absent.Comments = "Phoned in: flu";
+				Assert.True(process.SaveChanges());
+				Assert.Contains("BEGIN TRANSACTION\nsymetro.att_pix_TakeRegister_SaveSessionMarks @MarksXML='<data><row AttendanceMark=\"I\" SessionStart=\"2026-12-01T09:00:00\" SessionEnd=\"2026-12-01T12:00:00\" AMPM=\"AM\" PersonID=\"1002\" MinsLate=\"0\" Comment=\"Phoned in: flu\" StatComment=\"\" SubCode=\"\" ExtraName=\"0\" PreviousMark=\"N\" PreviousComment=\"\" PreviousStatComment=\"\" Session_Event_ID=\"1\" Session_Type=\"AM\" /></data>' @MealsXML='<data />' @UserID=3\nCOMMIT TRANSACTION\n", standIn.Journal);
+				Assert.False(process.SessionMarks.Changed());
+			}
+		}
+
+		[Fact]
+		public void LessonMarksAreLaidOutByPeriodAndSavedWithTheirSessions()
+		{
+			using (var standIn = Reports.School())
+			{
+				var process = new EditLessonMarksProcess();
+				process.Populate(Attendance.Program.DateRange(new DateTime(2026, 11, 30), Tuesday, "CLASSES"), false);
+				Assert.True(process.IsTimeTabled);
+				// each day: the AM session, periods 1 and 2, the PM session, periods 3 and 4
+				Assert.Equal(new[] { "AM", "1", "2", "PM", "3", "4", "AM", "1", "2", "PM", "3", "4" },
+					process.WeekViewColumns.Cast<StudentLessonMarkColumn>().Select(c => c.PeriodColumnName));
+				Assert.Equal(24, process.WeekViewMarks.Count);
+
+				StudentLessonMark lesson = process.LessonMarks.Cast<StudentLessonMark>().First(m => m.PersonID == 1002 && m.Mark == "N");
+				lesson.Mark = "A";
+				EditSessionMark session = process.SessionMarks.Cast<EditSessionMark>().First(m => m.PersonID == 1002 && m.Mark == "N");
+				session.Mark = "I";
+				Assert.True(process.SaveChanges());
+				Assert.Contains("BEGIN TRANSACTION\nsymetro.att_pix_TakeRegister_SaveSessionMarks @MarksXML='<data><row AttendanceMark=\"I\" ", standIn.Journal);
+				Assert.Contains("@UserID=3\nsymetro.att_pix_TakeRegister_SaveLessonMarks @LessonMarks='<data><row PersonID=\"1002\" EventInstanceID=\"2612013\" MarkCode=\"A\" ClassPeriodID=\"11\" MinutesLate=\"0\" Comment=\"\" StatComment=\"\" ExtraName=\"0\" BaseGroupID=\"130\" PreviousMark=\"N\" PreviousComment=\"\" PreviousStatComment=\"\" PeriodNumber=\"1\" EventStart=\"2026-12-01 09:10:00\" /></data>' @UserID=3\nCOMMIT TRANSACTION\n", standIn.Journal);
+			}
+		}
+
+		[Fact]
 		public void WithoutTheLessonMonitorLicenceRegistersAreSessionsOnly()
 		{
 			using (var standIn = Reports.School())

@@ -1,8 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Xml;
 using SYMETRO.Entities;
 using SYMETRO.Processes;
+using SYMETRO.XMLServices;
 using Xunit;
 
 namespace Tests
@@ -134,6 +136,34 @@ namespace Tests
 		}
 
 		[Fact]
+		public void MissingMarksAreListedPrintedAndFilledIn()
+		{
+			using (var standIn = Reports.School())
+			{
+				DateRangeAndScope range = Attendance.Program.DateRange(new DateTime(2026, 11, 30), Tuesday, "REGGRP");
+				var sessions = new MissingMarkSessionsProcess();
+				sessions.PopulateMissingSessionMarks(range);
+				MissingMark missing = Assert.Single(sessions.MissingMarks.Cast<MissingMark>());
+				Assert.Equal("30/11/2026 AM", missing.MissingMarkEvent);
+				Assert.Equal("Finn Ford", missing.Attendee.DisplayName);
+				Page page = Print(sessions);
+				Assert.Equal("8A", page.Value("//Marks/@GroupAttribute"));
+				Assert.Contains("<td>30/11/2026 AM</td>", page.Html);
+				Assert.Equal("Finn Ford", sessions.LoadStudentDetailForErrorNavigation(1006).DisplayName);
+
+				var lessons = new MissingMarkLessonsProcess();
+				lessons.PopulateMissingLessonMarks(range);
+				Assert.Equal(new[] { "30/11/2026 AM", "01/12/2026 Period 2" }, lessons.MissingMarks.Cast<MissingMark>().Select(m => m.MissingMarkEvent));
+				foreach (MissingMark mark in lessons.MissingMarks)
+					mark.Mark.Mark = "/";
+				Assert.True(lessons.Save());
+				Assert.Contains("BEGIN TRANSACTION\nsymetro.att_pix_TakeRegister_SaveLessonMarks @LessonMarks='<data><row PersonID=\"1001\" EventInstanceID=\"2612014\" MarkCode=\"/\" ClassPeriodID=\"12\" ", standIn.Journal);
+				Assert.Contains("symetro.att_pix_TakeRegister_SaveSessionMarks @MarksXML='<data><row AttendanceMark=\"/\" SessionStart=\"2026-11-30T09:00:00\" SessionEnd=\"2026-11-30T12:00:00\" AMPM=\"AM\" PersonID=\"1006\" ", standIn.Journal);
+				Assert.EndsWith("@UserID=3\nCOMMIT TRANSACTION\n", standIn.Journal);
+			}
+		}
+
+		[Fact]
 		public void WithoutTheLessonMonitorLicenceRegistersAreSessionsOnly()
 		{
 			using (var standIn = Reports.School())
@@ -158,6 +188,27 @@ namespace Tests
 				Cache.SignIn(standIn.ServerName, "SYMETRO", "clerk", "clerk123");
 				Assert.Throws<ProcessUnavailableException>(() => new TakeRegisterProcess());
 			}
+		}
+
+		/// <summary>
+		/// The process's report as the client prints it: its XML under one root element through its
+		/// first stylesheet.
+		/// </summary>
+		private static Page Print(IXmlReport report)
+		{
+			var xml = new StringWriter();
+			var writer = new XmlTextWriter(xml);
+			writer.WriteStartElement("Report");
+			report.GenerateXml(writer);
+			writer.WriteEndElement();
+			writer.Flush();
+			var page = new Page { Xml = new XmlDocument() };
+			page.Xml.LoadXml(xml.ToString());
+			report.PredefinedReports();
+			var html = new StringWriter();
+			report.PredefinedReport(0).Transform(page.Xml, null, html, null);
+			page.Html = html.ToString();
+			return page;
 		}
 	}
 }

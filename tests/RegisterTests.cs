@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml;
@@ -160,6 +161,42 @@ namespace Tests
 				Assert.Contains("BEGIN TRANSACTION\nsymetro.att_pix_TakeRegister_SaveLessonMarks @LessonMarks='<data><row PersonID=\"1001\" EventInstanceID=\"2612014\" MarkCode=\"/\" ClassPeriodID=\"12\" ", standIn.Journal);
 				Assert.Contains("symetro.att_pix_TakeRegister_SaveSessionMarks @MarksXML='<data><row AttendanceMark=\"/\" SessionStart=\"2026-11-30T09:00:00\" SessionEnd=\"2026-11-30T12:00:00\" AMPM=\"AM\" PersonID=\"1006\" ", standIn.Journal);
 				Assert.EndsWith("@UserID=3\nCOMMIT TRANSACTION\n", standIn.Journal);
+			}
+		}
+
+		[Fact]
+		public void UnexplainedAbsencesAreGroupedIntoRunsExplainedAndPrinted()
+		{
+			using (var standIn = Reports.School())
+			{
+				DateRangeAndScope range = Attendance.Program.DateRange(new DateTime(2026, 11, 30), Tuesday, "REGGRP");
+				var sessions = new UnexplainedSessionAbsencesProcess();
+				sessions.Populate(range);
+				// Finn's Monday afternoon and Tuesday morning are one run
+				UnexplainedAbsenceInstance finn = sessions.UnexplainedAbsInstances[2];
+				Assert.Equal("Finn Ford", finn.Attendee.DisplayName);
+				Assert.Equal("30/11/2026 PM", finn.FromPeriodAttribute.Value);
+				Assert.Equal("01/12/2026 AM", finn.ToPeriodAttribute.Value);
+				Page page = Print(sessions);
+				Assert.Equal(3, page.Xml.SelectNodes("//Marks").Count);
+				Assert.Contains("<td>30/11/2026 PM</td>", page.Html);
+				finn.Mark.Mark = "I";
+				var invalid = new HashSet<string>();
+				sessions.Save(ref invalid);
+				Assert.Contains("@MarksXML='<data><row AttendanceMark=\"I\" SessionStart=\"2026-11-30T13:00:00\" SessionEnd=\"2026-11-30T15:30:00\" AMPM=\"PM\" PersonID=\"1006\" MinsLate=\"0\" Comment=\"\" StatComment=\"\" SubCode=\"\" ExtraName=\"0\" PreviousMark=\"N\" PreviousComment=\"\" PreviousStatComment=\"\" />"
+					+ "<row AttendanceMark=\"I\" SessionStart=\"2026-12-01T09:00:00\" ", standIn.Journal);
+
+				// with lessons: Ben's Tuesday morning session and his two lessons are one run
+				var lessons = new UnexplainedLessonAbsencesProcess();
+				lessons.Populate(range);
+				UnexplainedAbsenceInstance ben = lessons.UnexplainedAbsInstances[0];
+				Assert.Equal(3, ben.UnExplainedAbsenceMarks.Count);
+				Assert.Equal("01/12/2026 Period 2", ben.ToPeriodAttribute.Value);
+				ben.Mark.Mark = "B";
+				lessons.Save(ref invalid);
+				Assert.Contains("BEGIN TRANSACTION\nsymetro.att_pix_TakeRegister_SaveLessonMarks @LessonMarks='<data><row PersonID=\"1002\" EventInstanceID=\"2612013\" MarkCode=\"B\" ", standIn.Journal);
+				Assert.Contains("EventInstanceID=\"2612014\" MarkCode=\"B\" ", standIn.Journal);
+				Assert.EndsWith("<row AttendanceMark=\"B\" SessionStart=\"2026-12-01T09:00:00\" SessionEnd=\"2026-12-01T12:00:00\" AMPM=\"AM\" PersonID=\"1002\" MinsLate=\"0\" Comment=\"\" StatComment=\"\" SubCode=\"\" ExtraName=\"0\" PreviousMark=\"N\" PreviousComment=\"\" PreviousStatComment=\"\" /></data>' @UserID=3\nCOMMIT TRANSACTION\n", standIn.Journal);
 			}
 		}
 

@@ -25,7 +25,7 @@
         </table>
         <h2>Marks</h2>
         <table>
-          <tr><th>Row</th><th>Pupil id</th><th>Missing</th><th>Group</th><th>Teacher</th><th>Mark</th><th>Minutes late</th><th>Comments</th><th>Statutory comments</th><th>Sub-code</th><th>Sub-code description</th><th>Column</th><th>Id</th></tr>
+          <tr><th>Row</th><th>Pupil id</th><th>Missing</th><th>Group</th><th>Teacher</th><th>Mark</th><th>Minutes late</th><th>Comments</th><th>Statutory comments</th><th>Sub-code</th><th>Sub-code description</th><th>Exceptional circumstance</th><th>Column</th><th>Id</th></tr>
           <xsl:for-each select="//Marks">
             <tr>
               <td><xsl:value-of select="@RowIDAttribute"/></td>
@@ -39,6 +39,7 @@
               <td><xsl:value-of select="@StatComments"/></td>
               <td><xsl:value-of select="@SubCode"/></td>
               <td><xsl:value-of select="@SubCodeDesc"/></td>
+              <td><xsl:value-of select="@ExceptionalCircumstanceDescription"/></td>
               <td><xsl:value-of select="@ColumnIDAttribute"/></td>
               <td><xsl:value-of select="@IDAttribute"/></td>
             </tr>

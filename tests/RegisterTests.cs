@@ -201,6 +201,48 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ConflictingLessonMarksAreResolvedAndPrinted()
+		{
+			using (var standIn = Reports.School())
+			{
+				var process = new ConflictingLessonMarksProcess();
+				process.Populate(Attendance.Program.DateRange(new DateTime(2026, 11, 30), Tuesday, "CLASSES"));
+				Assert.Equal(2, process.LessonMarks.Count);
+				Page page = Print(process);
+				Assert.Equal(2, page.Xml.SelectNodes("//Marks[@PeriodNameAttribute='Period 1']").Count);
+				Assert.Contains("<td>Mr H Hughes</td>", page.Html);
+
+				// the cover register's N is dropped, Ms Taylor's present mark retained
+				process.LessonMarks[1].SelectedAttribute.Value = false;
+				Assert.True(process.CanbeSaved());
+				Assert.True(process.Save());
+				Assert.EndsWith("BEGIN TRANSACTION\nsymetro.att_pix_save_conflicting_lesson_marks @LessonMarks='<data><row LessonMarkID=\"702\" /></data>' @user_ID=3\nCOMMIT TRANSACTION\n", standIn.Journal);
+			}
+		}
+
+		[Fact]
+		public void ConflictingSessionMarksAreSortedResolvedAndPrinted()
+		{
+			using (var standIn = Reports.School())
+			{
+				var process = new ConflictingSessionMarksProcess();
+				process.Populate();
+				// sorted by legal surname and forename, as the school's set-up asks
+				Assert.Equal(new[] { "Dan Dale", "Eve Evans" }, process.SessionMarks.Value.Cast<ConflictingSessionMark>().Select(m => m.Attendee.DisplayName));
+				Page page = Print(process);
+				Assert.Equal("M", page.Value("//Marks[@PersonIDAttribute='1004']/@NewMarkAttribute"));
+				Assert.Contains("<h1>Conflicting Session Marks</h1>", page.Html);
+
+				process.SessionMarks[0].SelectedNewMarkAttribute.Value = true;
+				process.SessionMarks[1].SelectedExistingMarkAttribute.Value = true;
+				Assert.True(process.Valid());
+				Assert.True(process.Save());
+				Assert.Contains("PersonID=\"1004\" MinsLate=\"0\" Comment=\"\" StatComment=\"\" SubCode=\"\" ExtraName=\"0\" PreviousMark=\"N\" PreviousComment=\"\" PreviousStatComment=\"\" ConflictingMarkID=\"802\" RetainExistingMark=\"false\" />", standIn.Journal);
+				Assert.Contains("ConflictingMarkID=\"801\" RetainExistingMark=\"true\" /></data>' @user_ID=3\nCOMMIT TRANSACTION\n", standIn.Journal);
+			}
+		}
+
+		[Fact]
 		public void WithoutTheLessonMonitorLicenceRegistersAreSessionsOnly()
 		{
 			using (var standIn = Reports.School())

@@ -243,6 +243,27 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ACodeIsSetOverADateRange()
+		{
+			using (var standIn = Reports.School())
+			{
+				// the session register: C with its sub-code for both year groups on Thursday
+				AttendanceCache.SelectedAttMark = "C";
+				Assert.True(CodeOverDateRangeSessionProcess.Instance.SaveMarks("C", Attendance.Program.DateRange(new DateTime(2026, 12, 3), new DateTime(2026, 12, 3), "YEARGP"), false, "Participating in a performance", "Carol concert rehearsal"));
+				Assert.Contains("BEGIN TRANSACTION\nsymetro.att_pix_codr_SaveSessionMarks @mark='C' @scope_xml='", standIn.Journal);
+				Assert.Contains("<base_groups><base_group id=\"100\" code=\"Y7\" /><base_group id=\"101\" code=\"Y8\" /></base_groups></root>' @grouptype='YEARGP' @start_date='2026-12-03T00:00:00.000' @end_date='2026-12-03T00:00:00.000' @overwrite=0 @user_id=3 @subcode='C1' @statComment='Carol concert rehearsal'\nCOMMIT TRANSACTION\n", standIn.Journal);
+
+				// the lesson registers and their registration marks, guests included in the lessons only
+				Assert.True(CodeOverDateRangeLessonProcess.Instance.SaveMarks("B", Attendance.Program.DateRange(new DateTime(2026, 12, 4), new DateTime(2026, 12, 4), "CLASSES"), true, ""));
+				Assert.Contains("symetro.att_pix_codr_SaveSessionMarks @mark='B' ", standIn.Journal);
+				Assert.Contains("<include_guest_students>0</include_guest_students>", standIn.Journal);
+				Assert.Contains("@grouptype='CLASSES' @start_date='2026-12-04T00:00:00.000' @end_date='2026-12-04T00:00:00.000' @overwrite=1 @user_id=3 @statComment=''\nsymetro.att_pix_codr_SaveLessonMarks @mark='B' ", standIn.Journal);
+				Assert.Contains("<include_guest_students>1</include_guest_students>", standIn.Journal);
+				Assert.EndsWith("@overwrite=1 @user_id=3 @statComment=''\nCOMMIT TRANSACTION\n", standIn.Journal);
+			}
+		}
+
+		[Fact]
 		public void WithoutTheLessonMonitorLicenceRegistersAreSessionsOnly()
 		{
 			using (var standIn = Reports.School())

@@ -49,7 +49,7 @@ namespace SYMETRO.Processes
 			// procedure receives, and false is returned when that code is not a lesson code.
 			LessonCode code = (LessonCode) AttendanceCache.Instance.LessonCodes.GetCodeByExternalCode(mark.ToString(),null);
 			
-			if (!AttendanceCache.Instance.LessonCodes.ExistsCode(code.Code.ToString()))
+			if (code == null || !AttendanceCache.Instance.LessonCodes.ExistsCode(code.Code.ToString()))
 			{
 				return false;
 			}
@@ -95,7 +95,7 @@ namespace SYMETRO.Processes
 		{
 			SessionCode code = (SessionCode) AttendanceCache.Instance.SessionCodes.GetCodeByExternalCode(mark.ToString(),null);
 			
-			if (!AttendanceCache.Instance.SessionCodes.ExistsCode(code.Code.ToString()))
+			if (code == null || !AttendanceCache.Instance.SessionCodes.ExistsCode(code.Code.ToString()))
 			{
 				return false;
 			}
@@ -150,7 +150,7 @@ namespace SYMETRO.Processes
 
 				LessonCodes codes = AttendanceCacheProcess.Instance.GetLessonCodes();
 
-				LessonCode item = (LessonCode) codes.ItemByCode(lessonCode.Code.ToString());
+				LessonCode item = lessonCode == null ? null : (LessonCode) codes.ItemByCode(lessonCode.Code.ToString());
 
 				if (item != null && !item.Statutory && item.RegistrationCode != "") 
 				{

@@ -60,7 +60,7 @@ namespace SYMETRO.Processes
 			// and false is returned when that code is unknown.
 			SessionCode code = (SessionCode) AttendanceCache.Instance.SessionCodes.GetCodeByExternalCode(mark.ToString(),null);
 			
-			if (!AttendanceCache.Instance.SessionCodes.ExistsCode(code.Code.ToString()))
+			if (code == null || !AttendanceCache.Instance.SessionCodes.ExistsCode(code.Code.ToString()))
 			{
 				return false;
 			}

@@ -108,7 +108,7 @@ namespace Tests
 				absent.Mark = "I";
 				absent.Comments = "Phoned in: flu";
 				Assert.True(process.SaveChanges());
-				Assert.Contains("BEGIN TRANSACTION\nsymetro.att_pix_TakeRegister_SaveSessionMarks @MarksXML='<data><row AttendanceMark=\"I\" SessionStart=\"2026-12-01T09:00:00\" SessionEnd=\"2026-12-01T12:00:00\" AMPM=\"AM\" PersonID=\"1002\" MinsLate=\"0\" Comment=\"Phoned in: flu\" StatComment=\"\" SubCode=\"\" ExtraName=\"0\" PreviousMark=\"N\" PreviousComment=\"\" PreviousStatComment=\"\" Session_Event_ID=\"1\" Session_Type=\"AM\" /></data>' @MealsXML='<data />' @UserID=3\nCOMMIT TRANSACTION\n", standIn.Journal);
+				Assert.Contains("BEGIN TRANSACTION\nsymetro.att_pix_TakeRegister_SaveSessionMarks @MarksXML='<data><row AttendanceMark=\"I\" SessionStart=\"2026-12-01T09:00:00\" SessionEnd=\"2026-12-01T12:00:00\" AMPM=\"AM\" PersonID=\"1002\" MinsLate=\"0\" Comment=\"Phoned in: flu\" StatComment=\"\" SubCode=\"\" ExtraName=\"0\" PreviousMark=\"N\" PreviousComment=\"\" PreviousStatComment=\"\" Session_Event_ID=\"21\" Session_Type=\"AM\" /></data>' @MealsXML='<data />' @UserID=3\nCOMMIT TRANSACTION\n", standIn.Journal);
 				Assert.False(process.SessionMarks.Changed());
 			}
 		}
@@ -132,7 +132,7 @@ namespace Tests
 				session.Mark = "I";
 				Assert.True(process.SaveChanges());
 				Assert.Contains("BEGIN TRANSACTION\nsymetro.att_pix_TakeRegister_SaveSessionMarks @MarksXML='<data><row AttendanceMark=\"I\" ", standIn.Journal);
-				Assert.Contains("@UserID=3\nsymetro.att_pix_TakeRegister_SaveLessonMarks @LessonMarks='<data><row PersonID=\"1002\" EventInstanceID=\"2612013\" MarkCode=\"A\" ClassPeriodID=\"11\" MinutesLate=\"0\" Comment=\"\" StatComment=\"\" ExtraName=\"0\" BaseGroupID=\"130\" PreviousMark=\"N\" PreviousComment=\"\" PreviousStatComment=\"\" PeriodNumber=\"1\" EventStart=\"2026-12-01 09:10:00\" /></data>' @UserID=3\nCOMMIT TRANSACTION\n", standIn.Journal);
+				Assert.Contains("@UserID=3\nsymetro.att_pix_TakeRegister_SaveLessonMarks @LessonMarks='<data><row PersonID=\"1002\" EventInstanceID=\"2612013\" MarkCode=\"A\" ClassPeriodID=\"201\" MinutesLate=\"0\" Comment=\"\" StatComment=\"\" ExtraName=\"0\" BaseGroupID=\"130\" PreviousMark=\"N\" PreviousComment=\"\" PreviousStatComment=\"\" PeriodNumber=\"1\" EventStart=\"2026-12-01 09:10:00\" /></data>' @UserID=3\nCOMMIT TRANSACTION\n", standIn.Journal);
 			}
 		}
 
@@ -158,7 +158,7 @@ namespace Tests
 				foreach (MissingMark mark in lessons.MissingMarks)
 					mark.Mark.Mark = "/";
 				Assert.True(lessons.Save());
-				Assert.Contains("BEGIN TRANSACTION\nsymetro.att_pix_TakeRegister_SaveLessonMarks @LessonMarks='<data><row PersonID=\"1001\" EventInstanceID=\"2612014\" MarkCode=\"/\" ClassPeriodID=\"12\" ", standIn.Journal);
+				Assert.Contains("BEGIN TRANSACTION\nsymetro.att_pix_TakeRegister_SaveLessonMarks @LessonMarks='<data><row PersonID=\"1001\" EventInstanceID=\"2612014\" MarkCode=\"/\" ClassPeriodID=\"202\" ", standIn.Journal);
 				Assert.Contains("symetro.att_pix_TakeRegister_SaveSessionMarks @MarksXML='<data><row AttendanceMark=\"/\" SessionStart=\"2026-11-30T09:00:00\" SessionEnd=\"2026-11-30T12:00:00\" AMPM=\"AM\" PersonID=\"1006\" ", standIn.Journal);
 				Assert.EndsWith("@UserID=3\nCOMMIT TRANSACTION\n", standIn.Journal);
 			}

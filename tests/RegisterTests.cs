@@ -264,6 +264,73 @@ namespace Tests
 		}
 
 		[Fact]
+		public void WeeklyPatternsAreLaidOutAndSavedOverTheRange()
+		{
+			using (var standIn = Reports.School())
+			{
+				// Wednesday afternoons off site for the next two weeks
+				DateRangeAndScope range = Attendance.Program.DateRange(new DateTime(2026, 12, 7), new DateTime(2026, 12, 18), "YEARGP");
+				var sessions = new EnterWeeklySessionPatternProcess();
+				sessions.Populate(range);
+				Assert.Equal(10, sessions.Marks.Count);
+				sessions.Marks.Cast<StudentSessionMark>().Single(m => m.SessionEventID == 32).Mark = "B";
+				var invalid = new HashSet<string>();
+				bool statCommentMissing = false;
+				Assert.True(sessions.Save(range, true, ref invalid, ref statCommentMissing));
+				Assert.Contains("@SessionMarksXML='<data><row AttendanceMark=\"B\" SessionStart=\"2026-12-07T00:00:00\" SessionEnd=\"\" AMPM=\"PM\" PersonID=\"0\" MinsLate=\"0\" Comment=\"\" StatComment=\"\" SubCode=\"\" ExtraName=\"0\" PreviousMark=\"-\" PreviousComment=\"\" PreviousStatComment=\"\" Session_Event_ID=\"32\" Session_Type=\"PM\" /></data>' @userID=3 @preserve=1\nCOMMIT TRANSACTION\n", standIn.Journal);
+
+				var lessons = new EnterWeeklyLessonPatternProcess();
+				lessons.Populate(range);
+				// each day: the AM registration, periods 1 and 2, the PM registration, periods 3 and 4
+				Assert.Equal(new[] { "AM", "Period 1", "Period 2", "PM", "Period 3", "Period 4" }, lessons.DayColumns.Cast<StudentLessonMarkColumn>().Select(c => c.PeriodColumnName));
+				Assert.Equal(30, lessons.TTCells.Count);
+				foreach (TTCell cell in lessons.TTCells)
+				{
+					if ((cell.PeriodSessionLink != null && cell.PeriodSessionLink.SessionEventID == 32) || (cell.TTPeriod != null && cell.TTPeriod.EventID > 302 && cell.TTPeriod.EventID < 305))
+						cell.AttendanceMark.Value = "B";
+				}
+				Assert.True(lessons.Save(range, false, ref invalid, ref statCommentMissing));
+				Assert.Contains("@SessionMarksXML='<data><row Session_Event_ID=\"32\" Session_Type=\"PM\" AttendanceMark=\"B\" /></data>' @userID=3 @preserve=0\nsymetro.att_pix_save_weekly_lesson_pattern @drasXML=", standIn.Journal);
+				Assert.EndsWith("<include_guest_students>1</include_guest_students><user_id>3</user_id><sessionsOnly>0</sessionsOnly><base_groups><base_group id=\"100\" code=\"Y7\" /><base_group id=\"101\" code=\"Y8\" /></base_groups></root>' @LessonMarksXML='<data><row Period_Event_ID=\"303\" Period_Number=\"3\" Mark=\"B\" /><row Period_Event_ID=\"304\" Period_Number=\"4\" Mark=\"B\" /></data>' @userID=3 @preserve=0\nCOMMIT TRANSACTION\n", standIn.Journal);
+			}
+		}
+
+		[Fact]
+		public void InvalidCodesAreRefusedAndNothingIsSaved()
+		{
+			using (var standIn = Reports.School())
+			{
+				DateRangeAndScope range = Attendance.Program.DateRange(new DateTime(2026, 11, 30), Tuesday, "REGGRP");
+				var edit = new EditSessionMarksProcess();
+				edit.Populate(range, 0);
+				edit.SessionMarks[0].Mark = "X";
+				Assert.Equal("X", edit.SessionMarks.ListofInvalidcode());
+				Assert.False(edit.SaveChanges());
+
+				var missing = new MissingMarkLessonsProcess();
+				missing.PopulateMissingLessonMarks(range);
+				missing.MissingMarks[0].Mark.Mark = "/";
+				missing.MissingMarks[1].Mark.Mark = "I";
+				Assert.Equal("I", missing.ListofInvalidcode());
+				Assert.False(missing.Save());
+
+				Assert.False(CodeOverDateRangeSessionProcess.Instance.SaveMarks("Z", range, false, null, ""));
+				Assert.False(CodeOverDateRangeLessonProcess.Instance.SaveMarks("Z", range, false, ""));
+
+				DateRangeAndScope weeks = Attendance.Program.DateRange(new DateTime(2026, 12, 7), new DateTime(2026, 12, 18), "YEARGP");
+				var pattern = new EnterWeeklyLessonPatternProcess();
+				pattern.Populate(weeks);
+				pattern.TTCells.Cast<TTCell>().First(c => c.TTPeriod != null).AttendanceMark.Value = "I";
+				var invalid = new HashSet<string>();
+				bool statCommentMissing = false;
+				Assert.False(pattern.Save(weeks, false, ref invalid, ref statCommentMissing));
+				Assert.Equal(new[] { "I" }, invalid);
+
+				Assert.DoesNotContain("Save", standIn.Journal.Replace("BEGIN TRANSACTION\nCOMMIT TRANSACTION\n", ""));
+			}
+		}
+
+		[Fact]
 		public void WithoutTheLessonMonitorLicenceRegistersAreSessionsOnly()
 		{
 			using (var standIn = Reports.School())

@@ -296,6 +296,31 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ExtraNamesAreListedAndTheCheckedOnesDeleted()
+		{
+			using (var standIn = Reports.School())
+			{
+				DateRangeAndScope range = Attendance.Program.DateRange(new DateTime(2026, 11, 30), Tuesday, "REGGRP");
+				var sessions = new ExtraNameSessionProcess();
+				sessions.PopulateExtraNames(range);
+				ATWExtraName cara = sessions.ATWExtraNames.Cast<ATWExtraName>().Single();
+				Assert.Equal("Cara Cole", cara.DisplayName);
+				Assert.False(sessions.Changed());
+				cara.IsCheckedAttribute.Value = true;
+				Assert.True(sessions.Changed());
+				Assert.True(sessions.Delete());
+				Assert.Contains("BEGIN TRANSACTION\nsymetro.att_pix_delete_extra_names @ExtraNamesXML='<data><row PersonID=\"1003\" EventInstanceID=\"2612011\" BaseGroupID=\"110\" SessionOrLesson=\"Session\" /></data>'\nCOMMIT TRANSACTION\n", standIn.Journal);
+
+				var lessons = new ExtraNameLessonProcess();
+				lessons.PopulateExtraNames(range);
+				lessons.ATWExtraNames.Cast<ATWExtraName>().Single(n => n.ViewDescriptionAttribute.Value == "Lesson").IsCheckedAttribute.Value = true;
+				Assert.True(lessons.Delete());
+				Assert.Contains("symetro.att_pix_load_extra_names @lessons=1 @scope_xml=", standIn.Journal);
+				Assert.EndsWith("@ExtraNamesXML='<data><row PersonID=\"1004\" EventInstanceID=\"2611303\" BaseGroupID=\"130\" SessionOrLesson=\"Lesson\" /></data>'\nCOMMIT TRANSACTION\n", standIn.Journal);
+			}
+		}
+
+		[Fact]
 		public void InvalidCodesAreRefusedAndNothingIsSaved()
 		{
 			using (var standIn = Reports.School())

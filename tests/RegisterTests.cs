@@ -321,6 +321,46 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ExceptionalCircumstancesAndTheirMarksAreKept()
+		{
+			using (var standIn = Reports.School())
+			{
+				var process = new ExceptionalCircumstanceProcess();
+				var sessions = new ExceptionalCircumstanceSessionProcess();
+				var lessons = new ExceptionalCircumstanceLessonProcess();
+				process.Load(new DateTime(2026, 11, 23), new DateTime(2026, 12, 6), "");
+				Assert.Contains("@exceptional_circumstance_code='%'", standIn.Journal);
+				ExceptionalCircumstance pipe = process.ExceptionalCircumstances.getCircumstancesById(1);
+				Assert.Equal("PM", pipe.StartSessionTypeAttribute.Value.Code);
+				Assert.Equal("Y", pipe.ExceptionalCodeAttribute.Value.Code);
+				process.PopulateAttendees(pipe);
+				Assert.Equal(new[] { "Cara Cole", "Dan Dale" }, pipe.Attendees.Cast<ATWAttendee>().Select(a => a.DisplayName));
+
+				// the hut stayed closed on Tuesday morning
+				pipe.EndDateAttribute.Value = Tuesday;
+				pipe.EndSessionTypeAttribute.Value = AttendanceCache.GetSessionTypes().ItemByID(1);
+				Assert.True(process.Update(pipe));
+				Assert.True(sessions.UpdateSessionMarks(pipe));
+				Assert.True(lessons.UpdateLessonMarks(pipe));
+				Assert.Contains("symetro.att_pix_ExceptionalCircumstance_Update @exceptional_circumstance_id=1 @start_date='2026-11-30T00:00:00.000' @end_date='2026-12-01T00:00:00.000' @start_session_type_id=2 @end_session_type_id=1 @description='Burst pipe: 7B hut closed' @user_id=3 @exceptional_circumstance_code='Y' @stat_comment='Pipe burst over the weekend' @is_routine_modified=NULL OUTPUT\n"
+					+ "symetro.att_pix_ExceptionalCircumstance_UpdateSessionMarks @exceptional_circumstance_id=1 @new_start_date='2026-11-30T00:00:00.000' @new_end_date='2026-12-01T00:00:00.000' @new_start_session_type_id=2 @new_end_session_type_id=1 @new_user_id=3 @new_exceptional_circumstance_code='Y' @new_stat_comment='Pipe burst over the weekend'\n"
+					+ "symetro.att_pix_ExceptionalCircumstance_UpdateLessonMarks @exceptional_circumstance_id=1 ", standIn.Journal);
+
+				ExceptionalCircumstance snow = process.Create(Attendance.Program.DateRange(new DateTime(2026, 12, 7), new DateTime(2026, 12, 7), "SCHOOL"), "Snow: school closed", "Y", "Heavy snow overnight");
+				Assert.Equal(2, snow.CircumstanceID);
+				Assert.True(sessions.CreateSessionMarks(snow) && lessons.CreateLessonMarks(snow));
+				Assert.True(sessions.DeleteSessionMarks(snow) && lessons.DeleteLessonMarks(snow) && process.Delete(snow));
+				Assert.Contains("<include_guest_students>1</include_guest_students>", standIn.Journal);
+				Assert.EndsWith("@description='Snow: school closed' @exceptional_circumstance_code='Y' @stat_comment='Heavy snow overnight'\n"
+					+ "symetro.att_pix_ExceptionalCircumstance_CreateSessionMarks @exceptional_circumstance_id=2\n"
+					+ "symetro.att_pix_ExceptionalCircumstance_CreateLessonMarks @exceptional_circumstance_id=2\n"
+					+ "symetro.att_pix_ExceptionalCircumstance_DeleteSessionMarks @exceptional_circumstance_id=2 @new_user_id=3\n"
+					+ "symetro.att_pix_ExceptionalCircumstance_DeleteLessonMarks @exceptional_circumstance_id=2\n"
+					+ "symetro.att_pix_ExceptionalCircumstance_Delete @exceptional_circumstance_id=2\n", standIn.Journal);
+			}
+		}
+
+		[Fact]
 		public void InvalidCodesAreRefusedAndNothingIsSaved()
 		{
 			using (var standIn = Reports.School())

@@ -75,6 +75,8 @@ namespace SYMETRO.Processes
 			IIDEntity entity = value as IIDEntity;
 			if (entity != null)
 				value = entity.ID;
+			else if (value is IIDCodeDescriptionEntity)
+				value = ((IIDCodeDescriptionEntity)value).ID;
 			SqlParameter parameter = new SqlParameter(name, value ?? DBNull.Value);
 			if (value is DataTable)
 				parameter.SqlDbType = SqlDbType.Structured;

@@ -361,6 +361,33 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ReasonsForChangesOfMarkAreRecordedAndTheHistoryPrinted()
+		{
+			using (var standIn = Reports.School())
+			{
+				var process = new EditReasonForChangeProcess();
+				process.Populate(Attendance.Program.DateRange(new DateTime(2026, 11, 23), new DateTime(2026, 12, 4), "REGGRP"), true);
+				process.ClearChangeFlags();
+				Assert.Equal(3, process.Changes.Value.Count);
+				Assert.True(process.Valid());
+				Page page = Print(process);
+				Assert.Equal("Sessions and Lessons", page.Value("//Parameter/@SessionLesson"));
+				Assert.Equal("Late information from parent", page.Value("//BaseGroup[@BaseGroupID='111']/History/@Reason"));
+				Assert.Contains("<h2>Registration group 7B (111)</h2>", page.Html);
+
+				HistoryOfChange dan = process.Changes.Value.Cast<HistoryOfChange>().Single(h => h.PersonID == 1004);
+				dan.ReasonForChangeAttribute.Value = AttendanceCache.GetReasonForChanges().ItemByID(1);
+				Assert.True(process.Changed());
+				Assert.True(process.SaveReasonForChangeOfMark());
+				Assert.EndsWith("BEGIN TRANSACTION\nsymetro.att_pix_save_reason_for_change_of_mark @reasons_xml='<data><row HistoryID=\"5\" PersonID=\"1004\" IsLesson=\"0\" ReasonForChange=\"1\" /></data>'\nCOMMIT TRANSACTION\n", standIn.Journal);
+
+				// a reason is required
+				dan.ReasonForChangeAttribute.Value = null;
+				Assert.False(process.Valid());
+			}
+		}
+
+		[Fact]
 		public void InvalidCodesAreRefusedAndNothingIsSaved()
 		{
 			using (var standIn = Reports.School())

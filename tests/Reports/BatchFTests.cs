@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.IO;
 using System.Linq;
 using System.Xml;
@@ -45,6 +46,51 @@ namespace Tests
 				Assert.Equal("/ / L \\ \u25A1 A", Texts(page, "//Attendee[@StudentID='1001']/Periods/Period"));
 				Assert.Contains("<th>PM</th>", page.Html);
 				Assert.Contains("@viewlessons=1", school.Journal);
+			}
+		}
+
+		[Fact]
+		public void UnauthorisedAbsencesListThePupilsWithTheChosenCodesAndWeeks()
+		{
+			using (var school = Reports.School())
+			{
+				Page page = Reports.Run(ATWReportEnum.NoofUnauthorisedAbsencesspecifiedinAlerts, "2026-11-23", "2026-12-06", "REGGRP", report =>
+				{
+					var options = (UnauthorisedAbsenceReportParams)report.ReportParams;
+					SessionCodes codes = AttendanceCache.Instance.SessionCodes;
+					options.CodesXml = options.ToXML(new ArrayList { codes.GetExternalCodeByCode("N"), codes.GetExternalCodeByCode("O") });
+					options.NoOfWeeks = 2;
+					options.Noofunauthabs = 3;
+				});
+				Assert.Equal("23/11/2026", page.Value("//Parameter/@Date_from_wb"));
+				Assert.Equal("7B", page.Value("//BaseGroup[StudentDetails/@PersonIDAttribute='1004']/@Description"));
+				Assert.Equal("N O", Texts(page, "//Parameter/Codes/Code/@Code"));
+				Assert.Contains("<td>Unauthorised absence</td>", page.Html);
+				Assert.Contains("@no_of_weeks=2 @no_of_unauth_abs=3", school.Journal);
+			}
+		}
+
+		[Fact]
+		public void UnexplainedAbsencesGiveSessionsAddressesAndContactsOfTheChosenOptions()
+		{
+			using (var school = Reports.School())
+			{
+				Page page = Reports.Run(ATWReportEnum.UnexplainedAbsencesReport, "2026-11-23", "2026-12-04", "REGGRP", report =>
+				{
+					var options = (UnexplainedAbsencesReportParams)report.ReportParams;
+					options.StartSessionType = options.StartSessions.Cast<TTSession>().First().AMPM;
+					options.EndSessionType = options.EndSessions.Cast<TTSession>().Last().AMPM;
+					options.ValueRange = ReportValueRangeEnum.AtLeast;
+					options.ValueRangeMin = 1;
+					options.ShowPhoneAddressColumn = true;
+					options.ShowParentalContacts = true;
+				});
+				Assert.Equal("At least 1 absence", page.Value("//Parameter/@ValueRange"));
+				Assert.Equal("24/11/2026 AM 24/11/2026 PM 02/12/2026 AM", Texts(page, "//StudentDetails[@PersonIDAttribute='1002']/SessionDetails/Session/@SessionDate"));
+				Assert.Equal("Flat 2, Rose Court, Mill Lane, Eastside, Northtown, Northshire, NT3 4CD", page.Value("//StudentDetails[@PersonIDAttribute='1003']/PhoneAndAddress/@Address"));
+				Assert.Equal("1 2", Texts(page, "//StudentDetails[@PersonIDAttribute='1002']/ParentalContact/ContactInfo/@Column"));
+				Assert.Contains("<td>12, High Street, Northtown, NT1 2AB</td>", page.Html);
+				Assert.Contains("@start_session='AM' @end_session='PM' @value_range=1 @value_range_min=1 @show_phone_and_address=1 @show_parental_contacts=1", school.Journal);
 			}
 		}
 

@@ -94,6 +94,25 @@ namespace Tests
 			}
 		}
 
+		[Fact]
+		public void WeeklyLessonAttendanceGivesEachGroupsWeeksAndEachPupilsPercentages()
+		{
+			using (var school = Reports.School())
+			{
+				Page page = Reports.Run(ATWReportEnum.StudentWeeklyLessonAttendance, "2026-11-23", "2026-12-06", "REGGRP", report =>
+				{
+					var options = (WeeklyLessonAttendanceReportParams)report.ReportParams;
+					options.CountAEAasPresent = true;
+					options.ShowTotalsAs = "Percentage";
+				});
+				Assert.Equal("30/11/2026", page.Value("//Parameters/@EndDate"));
+				Assert.Equal("261123 261130", Texts(page, "//BaseGroup[@Id='111']/WeekBegining/Column/@WeekStart"));
+				Assert.Equal("05.0 35.0", Texts(page, "//StudentDetails[@PersonIDAttribute='1006']/AnalysisDetails/@Percent"));
+				Assert.Contains("<td>58.3</td>", page.Html);
+				Assert.Contains("@count_aea_as_present=1", school.Journal);
+			}
+		}
+
 		private static string Texts(Page page, string xpath)
 		{
 			return string.Join(" ", page.Xml.SelectNodes(xpath).Cast<XmlNode>().Select(node => node.InnerText));

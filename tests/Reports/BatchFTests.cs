@@ -113,6 +113,19 @@ namespace Tests
 			}
 		}
 
+		[Fact]
+		public void SchoolPerformanceInformationGivesTheSchoolTotalsAndEachPupilsAbsences()
+		{
+			using (Reports.School())
+			{
+				Page page = Reports.Run(ATWReportEnum.WelshSchoolPerformanceInformationReport, "2026-11-23", "2026-12-04", "SCHOOL");
+				Assert.Equal(new DateTime(2026, 12, 4).ToShortDateString(), page.Value("//Header/Period/End"));
+				Assert.Equal("School Performance Information", page.Value("//Header/ReportTitle"));
+				Assert.Equal("4", page.Value("//PupilInformation[FullName='Ben Brown']/Unauthorised"));
+				Assert.Contains("<td>Ben Brown</td>", page.Html);
+			}
+		}
+
 		private static string Texts(Page page, string xpath)
 		{
 			return string.Join(" ", page.Xml.SelectNodes(xpath).Cast<XmlNode>().Select(node => node.InnerText));

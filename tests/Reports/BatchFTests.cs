@@ -1,10 +1,13 @@
 using System;
 using System.Collections;
+using System.Data;
 using System.IO;
 using System.Linq;
 using System.Xml;
 using SYMETRO.Entities;
+using SYMETRO.Entities.DinnerMoney;
 using SYMETRO.Processes;
+using Cache = SYMETRO.Entities.Cache;
 using Xunit;
 
 namespace Tests
@@ -86,7 +89,7 @@ namespace Tests
 					options.ShowParentalContacts = true;
 				});
 				Assert.Equal("At least 1 absence", page.Value("//Parameter/@ValueRange"));
-				Assert.Equal("24/11/2026 AM 24/11/2026 PM 02/12/2026 AM", Texts(page, "//StudentDetails[@PersonIDAttribute='1002']/SessionDetails/Session/@SessionDate"));
+				Assert.Equal("24/11/2026 AM 24/11/2026 PM 30/11/2026 AM", Texts(page, "//StudentDetails[@PersonIDAttribute='1002']/SessionDetails/Session/@SessionDate"));
 				Assert.Equal("Flat 2, Rose Court, Mill Lane, Eastside, Northtown, Northshire, NT3 4CD", page.Value("//StudentDetails[@PersonIDAttribute='1003']/PhoneAndAddress/@Address"));
 				Assert.Equal("1 2", Texts(page, "//StudentDetails[@PersonIDAttribute='1002']/ParentalContact/ContactInfo/@Column"));
 				Assert.Contains("<td>12, High Street, Northtown, NT1 2AB</td>", page.Html);
@@ -124,6 +127,90 @@ namespace Tests
 				Assert.Equal("4", page.Value("//PupilInformation[FullName='Ben Brown']/Unauthorised"));
 				Assert.Contains("<td>Ben Brown</td>", page.Html);
 			}
+		}
+
+		[Fact]
+		public void ATakenSessionRegisterPrintsItsMarksAndInTheHistoryViewItsDays()
+		{
+			using (var school = Reports.School())
+			{
+				IRegisterData register = SessionRegister(new TakeRegisterProcess());
+				Action<ATWAbstractXMLReport> print = report =>
+				{
+					((TakeRegisterPrintParams)report.ReportParams).RegisterData = register;
+					((TakeRegisterPrintParams)report.ReportParams).ViewStyle = RegisterView.Register;
+				};
+				Page page = Reports.Run(ATWReportEnum.TakeRegisterPrint, "2026-11-30", "2026-11-30", "REGGRP", print);
+				Assert.Equal("Mrs. T Hill", page.Value("//Parameters/@Teacher"));
+				Assert.Equal("N -", Texts(page, "//Mark[@PersonID='1002']/@Mark"));
+				Assert.Null(page.Value("//Bands"));
+				Assert.Contains("<td>Ben Brown</td>", page.Html);
+
+				page = Reports.Run(ATWReportEnum.TakeRegisterPrint, "2026-11-30", "2026-11-30", "REGGRP",
+					print + (report => ((TakeRegisterPrintParams)report.ReportParams).ViewStyle = RegisterView.History));
+				Assert.Equal("Thu26/11 Fri27/11 Mon30/11", Texts(page, "//Band/@BandUniqueName"));
+				Assert.Equal("C", page.Value("//Mark[@PersonID='1001' and @EventInstanceID='4008']/@Mark"));
+				Assert.Contains("@EventInstanceID=4011 @BaseGroupID=110", school.Journal);
+
+				Cache.SignIn(school.ServerName, "SYMETRO", "clerk", "clerk123");
+				var refused = Assert.Throws<System.Reflection.TargetInvocationException>(() => new ATWXMLReportProcess(ATWReportEnum.TakeRegisterPrint));
+				Assert.IsType<ProcessUnavailableException>(refused.InnerException);
+			}
+		}
+
+		[Fact]
+		public void TheDinnerRegisterPrintsEachPupilsMealOnEachDateOfTheGrid()
+		{
+			using (var school = Reports.School())
+			{
+				var process = new TakeRegisterProcess();
+				IRegisterData register = SessionRegister(process);
+				var grid = new MealGridData();
+				foreach (AbstractAttribute column in register.Attendees[0].Attributes.Where(column => column.Visible))
+					grid.FixedColumns.Add(new MealGridData.FixedColumn(column.Description));
+				foreach (DateTime day in new[] { new DateTime(2026, 11, 30), new DateTime(2026, 12, 1) })
+					grid.Columns.Add(new MealGridData.Column(day, day.ToString("ddd dd/MM")));
+				foreach (StudentMealTaken meal in process.GetMealTakens)
+					grid.Cells.Add(new MealGridData.Cell(meal, meal.MealDate != register.TimelineEvent.StartDateTime.Date));
+				Page page = Reports.Run(ATWReportEnum.TakeRegisterMealsPrint, "2026-11-30", "2026-11-30", "REGGRP", report =>
+				{
+					var options = (TakeRegisterMealsPrintParams)report.ReportParams;
+					options.RegisterData = register;
+					options.MealGridData = grid;
+				});
+				Assert.Equal("House Reg", Texts(page, "//FixedColumn/@DisplayName"));
+				Assert.Equal("True", page.Value("//FixedColumn[@DisplayName='Reg']/@IsUDF"));
+				Assert.Equal("P", page.Value("//Meal[@PersonID='1002' and @MealDate='2026-11-30T00:00:00']/@Meal"));
+				Assert.Equal(" ", page.Value("//Meal[@PersonID='1002' and @MealDate='2026-12-01T00:00:00']/@Meal"));
+				Assert.Contains("<td>S (read only)</td>", page.Html);
+
+				Cache.SignIn(school.ServerName, "SYMETRO", "clerk", "clerk123");
+				var refused = Assert.Throws<System.Reflection.TargetInvocationException>(() => new ATWXMLReportProcess(ATWReportEnum.TakeRegisterMealsPrint));
+				Assert.IsType<ProcessUnavailableException>(refused.InnerException);
+			}
+		}
+
+		/// <summary>
+		/// 7A's AM register of Monday 30/11/2026, as the host opens it from the tutor's timeline.
+		/// </summary>
+		private static IRegisterData SessionRegister(TakeRegisterProcess process)
+		{
+			var session = new DataTable();
+			session.Columns.Add("event_instance_id", typeof(int));
+			session.Columns.Add("base_group_id", typeof(int));
+			session.Columns.Add("base_group_desc");
+			session.Columns.Add("event_desc");
+			session.Columns.Add("event_code");
+			session.Columns.Add("event_start", typeof(DateTime));
+			session.Rows.Add(4011, 110, "7A", "AM", "AttSession", new DateTime(2026, 11, 30, 9, 0, 0));
+			var teacher = new DataTable();
+			teacher.Columns.Add("person_id", typeof(int));
+			teacher.Columns.Add("title");
+			teacher.Columns.Add("forename");
+			teacher.Columns.Add("surname");
+			teacher.Rows.Add(301, "Mrs", "Tara", "Hill");
+			return process.GetRegisterData(new ATWPeriod(session.Rows[0], InformationDomainEnum.INFO_DOMAIN_ATTENDANCE),
+				new EventTeacher(teacher.Rows[0], InformationDomainEnum.INFO_DOMAIN_ATTENDANCE));
 		}
 
 		private static string Texts(Page page, string xpath)

@@ -7,8 +7,8 @@ using System.Xml;
 using SYMETRO.Entities;
 using SYMETRO.Entities.DinnerMoney;
 using SYMETRO.Processes;
-using Cache = SYMETRO.Entities.Cache;
 using Xunit;
+using Cache = SYMETRO.Entities.Cache;
 
 namespace Tests
 {

@@ -86,5 +86,49 @@ namespace Tests
 				Assert.Equal(6, pupils.Xml.SelectNodes("//Header/PupilInformation/FullName").Count);
 			}
 		}
+
+		[Fact]
+		public void PupilsWithChosenCodeNamesTheSessionRangeAndTheChosenCodes()
+		{
+			using (var school = Reports.School())
+			{
+				Page codes = Reports.Run(ATWReportEnum.PupilsWithChosenCode, "2026-11-23", "2026-12-06", "REGGRP", report =>
+				{
+					var options = (PupilsWithChosenCodeParams)report.ReportParams;
+					var chosen = new System.Collections.ArrayList();
+					foreach (SessionCode code in AttendanceCache.Instance.SessionCodes)
+						if (code.CodeAttribute.Value == "N" || code.CodeAttribute.Value == "O")
+							chosen.Add(code);
+					options.CodeCategory = "Individual Codes";
+					options.CodesXml = options.ToXML(chosen);
+					options.ExternalCodesXml = options.ToXMLExternal(chosen);
+					options.ValueRange = ReportValueRangeEnum.AtLeast;
+					options.ValueRangeMin = 1;
+				});
+				Assert.Contains("@codes_xml='<data><row code=\"N\" Description=\"No reason yet provided\" />", school.Journal);
+				Assert.Equal("At least 1 session", codes.Value("//Parameter/@ValueRange"));
+				Assert.Equal("Unauthorised absence", codes.Value("//Codes/Code[@Code='O']/@Description"));
+				Assert.Equal("7A", codes.Value("//BaseGroup[StudentDetails/@PersonIDAttribute='1002']/@Description"));
+				Assert.Equal("3", codes.Value("//StudentDetails[@PersonIDAttribute='1002']/@Totals"));
+				Assert.Equal("1", codes.Value("//BaseGroup[@BaseGroupID='111']/MissingMarks/@MissingMark"));
+				Assert.Contains("<td>At least 1 session</td>", codes.Html);
+
+				Page groupCodes = Reports.Run(ATWReportEnum.PupilsWithChosenCode, "2026-11-23", "2026-12-06", "REGGRP", report =>
+				{
+					var options = (PupilsWithChosenCodeParams)report.ReportParams;
+					var chosen = new System.Collections.ArrayList();
+					foreach (StatisticalMeaning meaning in AttendanceCache.StatisticalMappings)
+						if (meaning.Code == "UNAUTH")
+							chosen.Add(meaning);
+					options.CodeCategory = "Group Codes";
+					options.CodesXml = options.ToXML(chosen);
+					options.ExternalCodesXml = options.ToXMLExternal(chosen);
+					options.ValueRange = ReportValueRangeEnum.Exactly;
+					options.ValueRangeMin = 3;
+				});
+				Assert.Equal("Exactly 3 sessions", groupCodes.Value("//Parameter/@ValueRange"));
+				Assert.Equal("All Unauthorised absence codes", groupCodes.Value("//Codes/Code/@Code"));
+			}
+		}
 	}
 }

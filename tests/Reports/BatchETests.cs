@@ -130,5 +130,32 @@ namespace Tests
 				Assert.Equal("All Unauthorised absence codes", groupCodes.Value("//Codes/Code/@Code"));
 			}
 		}
+
+		[Fact]
+		public void RegistersWithMissingMarksRunsBetweenTheChosenPeriods()
+		{
+			using (var school = Reports.School())
+			{
+				Page page = Reports.Run(ATWReportEnum.RegistersWithMissingMarks, "2026-11-23", "2026-12-04", "REGGRP", report =>
+				{
+					var options = (RegisterswithMissingMarksReportParams)report.ReportParams;
+					options.PeriodStart = options.StartDatePeriods[0].Description;
+					options.PeriodStartEventId = options.StartDatePeriods[0].EventID;
+					options.PeriodEnd = options.EndDatePeriods[3].Description;
+					options.PeriodEndEventId = options.EndDatePeriods[3].EventID;
+					options.IncludeLessons = true;
+					options.IncludeSessions = true;
+					options.ValueRange = ReportValueRangeEnum.Between;
+					options.ValueRangeMin = 1;
+					options.ValueRangeMax = 3;
+				});
+				Assert.Contains("@selected_start_period_eventid=7001 @selected_end_period_eventid=7104 @include_lessons=1 @include_sessions=1", school.Journal);
+				Assert.Equal("Between 1 and 3 marks", page.Value("//Parameters/@ValueRange"));
+				Assert.Equal("Period 4", page.Value("//Parameters/@EndPeriod"));
+				Assert.Equal("2", page.Value("//Column[@Class='7B']/@Id"));
+				Assert.Equal("25/11/2026", page.Value("//Column[@Id='0']/@Date"));
+				Assert.Contains("<td>Between 1 and 3 marks</td>", page.Html);
+			}
+		}
 	}
 }

@@ -157,5 +157,47 @@ namespace Tests
 				Assert.Contains("<td>Between 1 and 3 marks</td>", page.Html);
 			}
 		}
+
+		[Fact]
+		public void RegistrationCertificateShowsPublicCodesDetailsAndAnalysisInEnglishOrEnglishAndWelsh()
+		{
+			using (var school = Reports.School())
+			{
+				Page page = Reports.Run(ATWReportEnum.RegisterCertificateReport, "2026-11-23", "2026-12-06", "REGGRP", report =>
+				{
+					var options = (RegistrationCertificateReportParams)report.ReportParams;
+					options.ShowKeyToCodes = true;
+					options.ShowAnalysis = true;
+					options.ShowPersonalDetails = true;
+				});
+				Assert.Equal("N\\", page.Value("//StudentDetails[@PersonIDAttribute='1002']/WeekColumn[@WeekStart='30/11/2026']/@MonReg"));
+				Assert.Equal("Education Welfare Service, Young Carers", page.Value("//StudentDetails[@PersonIDAttribute='1002']/@AgencyNameAttribute"));
+				Assert.Equal("01632 960100", page.Value("//StudentDetails[@PersonIDAttribute='1002']/@AgencyTelephone"));
+				Assert.Equal("Flat 2 , Rose Court", page.Value("//StudentDetails[@PersonIDAttribute='1001']/@AddressLineOneAttribute"));
+				Assert.Equal("85.00", page.Value("//StudentDetails[@PersonIDAttribute='1002']/Summary/Attendances/@Percentage"));
+				Assert.Equal("1", page.Value("//StudentDetails[@PersonIDAttribute='1004']/MissingMarks/@Value"));
+				Assert.Equal(14, page.Xml.SelectNodes("//KeyToCodes/Code").Count);
+				Assert.Null(page.Value("//Parameter/@ShowEnglishAndWelsh"));
+				Assert.Contains("<td>Education Welfare Service, Young Carers</td>", page.Html);
+
+				string configuration = System.IO.Path.Combine(school.DataFolder, "symetro.sys_pix_SystemConfiguration_Load.xml");
+				System.IO.File.WriteAllText(configuration, System.IO.File.ReadAllText(configuration).Replace(">ENG<", ">WALES<"));
+				try
+				{
+					Cache.SignIn(school.ServerName, "SYMETRO", "attendance", "attend123");
+					AttendanceCacheProcess.Instance.PopulateAttendanceCache(true);
+					Page welsh = Reports.Run(ATWReportEnum.RegisterCertificateReport, "2026-11-23", "2026-12-06", "REGGRP", report =>
+						((RegistrationCertificateReportParams)report.ReportParams).ShowReportAsEnglishWelsh = true);
+					Assert.Equal("True", welsh.Value("//Parameter/@ShowEnglishAndWelsh"));
+					Assert.Contains("<th>Week beginning / Wythnos yn dechrau</th>", welsh.Html);
+				}
+				finally
+				{
+					System.IO.File.WriteAllText(configuration, System.IO.File.ReadAllText(configuration).Replace(">WALES<", ">ENG<"));
+					Cache.SignIn(school.ServerName, "SYMETRO", "attendance", "attend123");
+					AttendanceCacheProcess.Instance.PopulateAttendanceCache(true);
+				}
+			}
+		}
 	}
 }

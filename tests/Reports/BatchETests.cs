@@ -199,5 +199,31 @@ namespace Tests
 				}
 			}
 		}
+
+		[Fact]
+		public void SchoolHolidayAndClosurePlannerShowsTheYearTheCallerChose()
+		{
+			using (var school = Reports.School())
+			{
+				Page current = Reports.Run(ATWReportEnum.SchoolHolidayAndClosurePlanner, "2026-11-23", "2026-12-06", "SCHOOL", report =>
+					SchoolHolidayAndClosurePlannerProcess.SelectedAttendanceYear = ((SchoolHolidayAndClosurePlannerProcess)report).getCurrentYear());
+				Assert.Equal("School Holidays and Closures Planner for 2026 - 2027", current.Value("//SchoolDetails/@ReportHeader"));
+				Assert.Equal("189", current.Value("//SchoolDetails/@TotalTeachingDays"));
+				Assert.Equal(5, current.Xml.SelectNodes("//HolidayDetail").Count);
+				Assert.Equal("Closed for snow", current.Value("//ExceptionalCircumstance/@description"));
+				Assert.Contains("<td>Closed for snow</td>", current.Html);
+
+				Page last = Reports.Run(ATWReportEnum.SchoolHolidayAndClosurePlanner, "2026-11-23", "2026-12-06", "SCHOOL", report =>
+				{
+					foreach (ATWAttendanceYear year in ((SchoolHolidayAndClosurePlannerProcess)report).getAttendanceYears())
+						if (year.AttYearStart.Year == 2025)
+							SchoolHolidayAndClosurePlannerProcess.SelectedAttendanceYear = year;
+				});
+				Assert.Contains("@StartYear=2025 @EndYear=2026", school.Journal);
+				Assert.Equal("School Holidays and Closures Planner for 2025 - 2026", last.Value("//SchoolDetails/@ReportHeader"));
+				Assert.Equal("Christmas", last.Value("//HolidayDetail/@description"));
+				Assert.Null(last.Value("//ExceptionalCircumstance"));
+			}
+		}
 	}
 }

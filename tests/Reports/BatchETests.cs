@@ -225,5 +225,44 @@ namespace Tests
 				Assert.Null(last.Value("//ExceptionalCircumstance"));
 			}
 		}
+
+		[Fact]
+		public void SchoolProspectusAnalysisListsTheGroupsForAllPupilsOrBoysAndGirlsApart()
+		{
+			using (var school = Reports.School())
+			{
+				string status = null;
+				Action<string, UserMessageEventEnum> listen = (message, kind) => status = message;
+				Cache.StatusMessageRaised += listen;
+				try
+				{
+					Page all = Reports.Run(ATWReportEnum.SchoolProspectusAnalysis, "2026-11-23", "2026-12-06", "REGGRP");
+					Assert.Equal("Missing mark has been found.", status);
+					Assert.Equal("Reg Group - 7A + 7B + 8A ", all.Value("//Header/GroupType"));
+					Assert.Equal(3, all.Xml.SelectNodes("//BaseGroup[@Gender='All']/Groups").Count);
+					Assert.Equal("39", all.Value("//Groups[GroupName='7B']/PossibleSessionsCount"));
+					Assert.Null(all.Value("//Header/DOBRange"));
+
+					Page apart = Reports.Run(ATWReportEnum.SchoolProspectusAnalysis, "2026-11-23", "2026-12-06", "REGGRP", report =>
+					{
+						var options = (SchoolProspectusAnalysisParams)report.ReportParams;
+						options.ShowSeparately = true;
+						options.RestrictByDOBRange = true;
+						options.StartDateOfBirth = new DateTime(2013, 9, 1);
+						options.EndDateOfBirth = new DateTime(2015, 8, 31);
+					});
+					Assert.Contains("@Gender='T' @RestrictByDOB='T' @EarliestDOB='2013-09-01T00:00:00.000' @LatestDOB='2015-08-31T00:00:00.000'", school.Journal);
+					Assert.Equal("T", apart.Value("//Header/ShowBoysAndGirlsSeparately"));
+					Assert.NotNull(apart.Value("//Header/DOBRange/EarliestDOB"));
+					Assert.Equal("3", apart.Value("//BaseGroup[@Gender='Boys']/Groups[GroupName='7A']/UnauthorisedAbsences/UnauthorisedSessionsCount"));
+					Assert.Equal("0", apart.Value("//BaseGroup[@Gender='Girls']/Groups[GroupName='7A']/UnauthorisedAbsences/UnauthorisedSessionsCount"));
+					Assert.Contains("<h2>Girls</h2>", apart.Html);
+				}
+				finally
+				{
+					Cache.StatusMessageRaised -= listen;
+				}
+			}
+		}
 	}
 }

@@ -616,6 +616,7 @@ namespace SYMETRO.Processes
 			valueDesc = valueDescription(Convert.ToInt32( m_ReportParams.ValueRange), m_ReportParams.ValueRangeMin);
 			writer.WriteAttributeString("ValueDescription", valueDesc);
 			writer.WriteAttributeString("Scope", m_ReportParams.DateRange.SelectedScope.Description.ToString());
+			writer.WriteEndElement();
 		}
 
 		/// <summary>

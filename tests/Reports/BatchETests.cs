@@ -264,5 +264,45 @@ namespace Tests
 				}
 			}
 		}
+
+		[Fact]
+		public void SessionAbsencesListsEachPupilsAbsencesWithContactsAndCodeTotals()
+		{
+			using (Reports.School())
+			{
+				Page groups = Reports.Run(ATWReportEnum.SessionAbsencesReport, "2026-11-23", "2026-12-06", "REGGRP", report =>
+				{
+					var options = (SessionAbsencesReportParams)report.ReportParams;
+					options.DateRange.StartSessionTypeAttribute.Value = AttendanceCache.SessionTypes.ItemByCode("AM");
+					options.DateRange.EndSessionTypeAttribute.Value = AttendanceCache.SessionTypes.ItemByCode("PM");
+					options.ShowSessionColumn = true;
+					options.ShowPhoneAddressColumn = true;
+					options.ShowParentalContacts = true;
+				});
+				Assert.Equal("Reg Group 7B", groups.Value("//BaseGroup[@BaseGroupID='111']/@Description"));
+				Assert.Equal("Brown, Ben", groups.Value("//StudentDetails[@PersonIDAttribute='1002']/@DisplayName"));
+				Assert.Equal(3, groups.Xml.SelectNodes("//StudentDetails[@PersonIDAttribute='1002']/SessionDetails/Session[@Mark='N']").Count);
+				Assert.Equal("Flat 1 , Bridge House", groups.Value("//StudentDetails[@PersonIDAttribute='1006']/PhoneAndAddress/@AddressLineOneAttribute"));
+				Assert.Equal("The Old Barn", groups.Value("//StudentDetails[@PersonIDAttribute='1004']/PhoneAndAddress/@AddressLineOneAttribute"));
+				Assert.Equal("Mr Frank Ford", groups.Value("//StudentDetails[@PersonIDAttribute='1006']/ParentalContact/ContactInfo[@ContactRel='DAD']/@ContactName"));
+				Assert.Equal("2", groups.Value("//BaseGroup[@BaseGroupID='111']/CodeGroups/CodeGroup[@Code='I']/@Total"));
+				Assert.Equal("Any Absences", groups.Value("//Parameter/@ValueDescription"));
+				Assert.Equal("23/11/2026 AM", groups.Value("//Parameter/@StartSession"));
+				Assert.Contains("<td>Mr Frank Ford</td>", groups.Html);
+
+				Page pupils = Reports.Run(ATWReportEnum.SessionAbsencesReport, "2026-11-23", "2026-12-06", "INDIVL", report =>
+				{
+					var options = (SessionAbsencesReportParams)report.ReportParams;
+					options.DateRange.StartSessionTypeAttribute.Value = AttendanceCache.SessionTypes.ItemByCode("AM");
+					options.DateRange.EndSessionTypeAttribute.Value = AttendanceCache.SessionTypes.ItemByCode("PM");
+					options.ValueRange = ReportValueRangeEnum.AtLeast;
+					options.ValueRangeMin = 2;
+				});
+				Assert.Equal("At least 2 absences", pupils.Value("//Parameter/@ValueDescription"));
+				Assert.Equal(3, pupils.Xml.SelectNodes("//Header/BaseGroup[@Description='Individual Students']/StudentDetails").Count);
+				Assert.Null(pupils.Value("//CodeGroups"));
+				Assert.Contains("<td>At least 2 absences</td>", pupils.Html);
+			}
+		}
 	}
 }

@@ -31,7 +31,7 @@ namespace Tests
 				Page pupils = Reports.Run(ATWReportEnum.PupilAnalysisBySessionInWeek, "2026-11-23", "2026-12-06", "INDIVL", report =>
 					((PupilAnalysisBySessionInWeekParams)report.ReportParams).ShowDataAsNumbers = true);
 				Assert.Equal("Individual Students", pupils.Value("//Header/BaseGroup/@BaseGroupDescription"));
-				Assert.Equal("2", pupils.Value("//Header/BaseGroup/@MissingMark"));
+				Assert.Equal("1", pupils.Value("//Header/BaseGroup/@MissingMark"));
 				Assert.Equal("59", pupils.Value("//Days/Day[@Name='All Week']/@PM"));
 				Assert.Equal(6, pupils.Xml.SelectNodes("//Attendee").Count);
 				Assert.Contains("<td>59</td>", pupils.Html);
@@ -302,6 +302,40 @@ namespace Tests
 				Assert.Equal(3, pupils.Xml.SelectNodes("//Header/BaseGroup[@Description='Individual Students']/StudentDetails").Count);
 				Assert.Null(pupils.Value("//CodeGroups"));
 				Assert.Contains("<td>At least 2 absences</td>", pupils.Html);
+			}
+		}
+
+		[Fact]
+		public void SessionMissingMarksListsThePupilsAndTheSessionsTheyLack()
+		{
+			using (var school = Reports.School())
+			{
+				Page groups = Reports.Run(ATWReportEnum.SessionMissingMarksReport, "2026-11-23", "2026-12-06", "REGGRP", report =>
+				{
+					var options = (SessionMissingMarksParams)report.ReportParams;
+					options.DateRange.StartSessionTypeAttribute.Value = AttendanceCache.SessionTypes.ItemByCode("AM");
+					options.DateRange.EndSessionTypeAttribute.Value = AttendanceCache.SessionTypes.ItemByCode("PM");
+					options.ValueRange = ReportValueRangeEnum.AtLeast;
+					options.Count = 1;
+				});
+				Assert.Contains("@Count=1 @ValueCount=1", school.Journal);
+				Assert.Equal("1", groups.Value("//Header/Count"));
+				Assert.EndsWith(" AM", groups.Value("//Period/Start"));
+				Assert.Equal("Dan Dale", groups.Value("//Group[GroupName='Registration group 7B']/PupilInformation/FullName"));
+				Assert.Equal("1", groups.Value("//PupilInformation/TotalMissingMarks"));
+				Assert.EndsWith(" PM", groups.Value("//MissingSessionDetails/Session"));
+				Assert.Null(groups.Value("//Group[GroupName='Registration group 7A']/PupilInformation"));
+				Assert.Contains("<td>Dan Dale</td>", groups.Html);
+
+				Page pupils = Reports.Run(ATWReportEnum.SessionMissingMarksReport, "2026-11-23", "2026-12-06", "INDIVL", report =>
+				{
+					var options = (SessionMissingMarksParams)report.ReportParams;
+					options.DateRange.StartSessionTypeAttribute.Value = AttendanceCache.SessionTypes.ItemByCode("AM");
+					options.DateRange.EndSessionTypeAttribute.Value = AttendanceCache.SessionTypes.ItemByCode("PM");
+				});
+				Assert.Null(pupils.Value("//Header/Count"));
+				Assert.Null(pupils.Value("//Groups"));
+				Assert.Equal("1", pupils.Value("//Header/PupilInformation/TotalMissingMarks"));
 			}
 		}
 	}

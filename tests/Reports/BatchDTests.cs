@@ -1,0 +1,56 @@
+using System;
+using SYMETRO.Entities;
+using SYMETRO.Processes;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// Reports of batch D (missed curriculum to pupil analysis by attendance code) on the sample school.
+	/// </summary>
+	public class BatchDTests
+	{
+		[Fact]
+		public void MissedCurriculumListsEachMissedSessionWithItsLessonsPerGroup()
+		{
+			using (Reports.School())
+			{
+				string status = null;
+				Action<string, UserMessageEventEnum> listen = (message, kind) => status = message;
+				Cache.StatusMessageRaised += listen;
+				Page page;
+				try
+				{
+					page = Reports.Run(ATWReportEnum.MissedCurriculum, "2026-11-23", "2026-12-06", "REGGRP", report =>
+					{
+						var options = (SessionMissingMarksParams)report.ReportParams;
+						options.ValueRange = ReportValueRangeEnum.Atleast;
+						options.Count = 1;
+					});
+				}
+				finally
+				{
+					Cache.StatusMessageRaised -= listen;
+				}
+				Assert.Equal("Missing marks have been found.", status);
+				Assert.Equal("At least 1 session", page.Value("//Parameter/@ScopeSelected"));
+				Assert.Equal("Tu 24/11/2026 AM", page.Value("//BaseGroup[@BaseGroupDescription='7B']//Attendee[@DisplayName='Dan Dale']//Session"));
+				Assert.Equal("", page.Value("//Attendee[@DisplayName='Finn Ford']//Period[2]"));
+				Assert.Contains("<td>7A/En1 Mr Shaw</td>", page.Html);
+			}
+		}
+
+		[Fact]
+		public void NewAbsenteesNumberEachPupilsAbsencesWithinTheClass()
+		{
+			using (Reports.School())
+			{
+				Page page = Reports.Run(ATWReportEnum.NewAbsenteesReport, "2026-11-23", "2026-12-06", "CLASSES");
+				Assert.Equal("1", page.Value("//BaseGroup[@BaseGroupID='130']/StudentDetails[@PersonIDAttribute='1002']/Absences[@StartofAbsence='01/12/2026']/@Column"));
+				Assert.Equal("P4", page.Value("//BaseGroup[@BaseGroupID='131']/StudentDetails[@PersonIDAttribute='1002']/Absences/@PeriodName"));
+				Assert.Null(page.Value("//BaseGroup[@BaseGroupID='130']//Absences[@Class='7A/En1']"));
+				Assert.Contains("<td>P3</td>", page.Html);
+			}
+		}
+	}
+}

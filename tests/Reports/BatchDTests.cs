@@ -32,7 +32,7 @@ namespace Tests
 				{
 					Cache.StatusMessageRaised -= listen;
 				}
-				Assert.Equal("Missing marks have been found.", status);
+				Assert.Equal("Missing mark has been found.", status);
 				Assert.Equal("At least 1 session", page.Value("//Parameter/@ScopeSelected"));
 				Assert.Equal("Tu 24/11/2026 AM", page.Value("//BaseGroup[@BaseGroupDescription='7B']//Attendee[@DisplayName='Dan Dale']//Session"));
 				Assert.Equal("", page.Value("//Attendee[@DisplayName='Finn Ford']//Period[2]"));
@@ -50,6 +50,27 @@ namespace Tests
 				Assert.Equal("P4", page.Value("//BaseGroup[@BaseGroupID='131']/StudentDetails[@PersonIDAttribute='1002']/Absences/@PeriodName"));
 				Assert.Null(page.Value("//BaseGroup[@BaseGroupID='130']//Absences[@Class='7A/En1']"));
 				Assert.Contains("<td>P3</td>", page.Html);
+			}
+		}
+
+		[Fact]
+		public void OfficialRegisterPairsEachDaysMarksAndAddsTotalsHistoryAndKey()
+		{
+			using (Reports.School())
+			{
+				Page page = Reports.Run(ATWReportEnum.OfficialRegisterReport, "2026-11-30", "2026-12-06", "REGGRP", report =>
+				{
+					var options = (OfficialRegisterReportParams)report.ReportParams;
+					options.ShowTotals = true;
+					options.ShowHistoryOfChanges = true;
+					options.ShowKeyToCodes = true;
+				});
+				Assert.Equal("M\\", page.Value("//StudentDetails[@PersonIDAttribute='1001']/Column[@EventStart='261203']/@AttendanceMark"));
+				Assert.Null(page.Value("//StudentDetails[@PersonIDAttribute='1003']/Column[@EventStart='261204']"));
+				Assert.Equal("0", page.Value("//BaseGroup[@BaseGroupID='111']/CountOfPresentsPM/Column[@Date='261206']/@PMMarkCount"));
+				Assert.Equal("Late information from parent", page.Value("//History/Change/@ReasonForChange"));
+				Assert.Equal("N", page.Value("//KeyToCodes/Keycode[3]/Key2/@code"));
+				Assert.Contains("<td>O\\</td>", page.Html);
 			}
 		}
 	}

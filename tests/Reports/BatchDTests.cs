@@ -73,5 +73,28 @@ namespace Tests
 				Assert.Contains("<td>O\\</td>", page.Html);
 			}
 		}
+
+		[Fact]
+		public void PercentageAttendanceByViewTypeSessionsPerGroupOrLessonsWithGroupTotals()
+		{
+			using (Reports.School())
+			{
+				Page sessions = Reports.Run(ATWReportEnum.PercentageAttendance, "2026-11-23", "2026-12-06", "REGGRP");
+				Assert.Equal("1", sessions.Value("//BaseGroup[@BaseGroupId='111']/@MissingMark"));
+				Assert.Equal("95", sessions.Value("//BaseGroup[@BaseGroupId='112']//Attendee[@DisplayName='Finn Ford']/@Percentage"));
+				Assert.Contains("<td>Any  percent</td>", sessions.Html);
+
+				Page lessons = Reports.Run(ATWReportEnum.PercentageAttendance, "2026-11-23", "2026-12-06", "CLASSES", report =>
+				{
+					var options = (PercentageAttendanceParams)report.ReportParams;
+					options.ViewType = ViewTypeEnum.PerLesson;
+					options.ValueRange = ReportValueRangeEnum.AtLeast;
+					options.ValueRangeMin = 80;
+				});
+				Assert.Equal("80.00", lessons.Value("//BaseGroup[@BaseGroupId='130']/StudentDetail[@DisplayName='Ben Brown']/@Percentage"));
+				Assert.Equal("90", lessons.Value("//BaseGroup[@BaseGroupId='131']/@GroupTotal"));
+				Assert.Contains("<td>At least 80 percent</td>", lessons.Html);
+			}
+		}
 	}
 }

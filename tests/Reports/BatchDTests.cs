@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using SYMETRO.Entities;
 using SYMETRO.Processes;
 using Xunit;
@@ -94,6 +95,29 @@ namespace Tests
 				Assert.Equal("80.00", lessons.Value("//BaseGroup[@BaseGroupId='130']/StudentDetail[@DisplayName='Ben Brown']/@Percentage"));
 				Assert.Equal("90", lessons.Value("//BaseGroup[@BaseGroupId='131']/@GroupTotal"));
 				Assert.Contains("<td>At least 80 percent</td>", lessons.Html);
+			}
+		}
+
+		[Fact]
+		public void PeriodsWithChosenCodeCountAndListEachPupilsPeriodsPerClass()
+		{
+			using (Reports.School())
+			{
+				Page page = Reports.Run(ATWReportEnum.PeriodswithChosenCodeReport, "2026-11-23", "2026-12-06", "CLASSES", report =>
+				{
+					var options = (PeriodswithChosenCodeReportParams)report.ReportParams;
+					var codes = new ArrayList();
+					foreach (LessonCode code in AttendanceCache.Instance.LessonCodes)
+						if (code.Code == "N" || code.Code == "O")
+							codes.Add(code);
+					options.CodesXML = options.ToXML(codes);
+					options.ExternalCodesXML = options.ToXMLExternal(codes);
+					options.ShowPeriodClassandMark = true;
+				});
+				Assert.Equal("2", page.Value("//BaseGroup[@BaseGroupID='130']/StudentDetails[@PersonIDAttribute='1002']/@Totals"));
+				Assert.Equal("p1", page.Value("//BaseGroup[@BaseGroupID='130']//ChosenMarks[@EventStart='01/12/2026']/@PeriodNumber"));
+				Assert.Null(page.Value("//StudentDetails[@PersonIDAttribute='1001']/@Totals"));
+				Assert.Contains("<td>Unauthorised absence</td>", page.Html);
 			}
 		}
 	}

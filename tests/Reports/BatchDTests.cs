@@ -120,5 +120,39 @@ namespace Tests
 				Assert.Contains("<td>Unauthorised absence</td>", page.Html);
 			}
 		}
+
+		[Fact]
+		public void PersistentAbsenceSplitsTheTermsAndCountsPupilsOverTheThresholds()
+		{
+			using (var school = Reports.School())
+			{
+				Page summary = Reports.Run(ATWReportEnum.PersistentAbsenceReport, "2026-11-23", "2026-12-06", "REGGRP",
+					report => ((PersistentAbsenceReportParams)report.ReportParams).AcadYearInstanceId = 10);
+				Assert.Equal("To: 25/10/2026", summary.Value("//Terms/Term[1]/@EndDate"));
+				Assert.Equal("1", summary.Value("//BaseGroup[@BaseGroupID='112']/AbsenceDetails[2]/AbsenceDetail[@Id='1']/@Column1"));
+				Assert.Equal("0", summary.Value("//BaseGroup[@BaseGroupID='111']/AbsenceDetails[1]/AbsenceDetail[@Id='2']/@Column1"));
+				Assert.Contains("<td>No of pupils/students with 29+ absence</td>", summary.Html);
+
+				Page details = Reports.Run(ATWReportEnum.PersistentAbsenceReport, "2026-11-23", "2026-12-06", "REGGRP",
+					report => ((PersistentAbsenceReportProcess)report).TypeOfReport = PersistentAbsenceReportProcess.PersistentAbsenceReportEnum.Detailed);
+				Assert.Equal("30", details.Value("//BaseGroup[@BaseGroupID='111']//AbsenceDetail[@Id='2']/Students/Student[@DisplayName='Dan Dale']/@AbsentSessions"));
+				Assert.Equal("(29+) 1-2", details.Value("//BaseGroup[@BaseGroupID='111']//AbsenceDetail[@Id='2']/@ColumnText2"));
+				Assert.Contains("<td>Dan Dale</td>", details.Html);
+
+				Reports.Empty(school, "symetro.att_pix_load_acadyear_terms", 0);
+				string status = null;
+				Action<string, UserMessageEventEnum> listen = (message, kind) => status = message;
+				Cache.StatusMessageRaised += listen;
+				try
+				{
+					Assert.Null(Reports.Run(ATWReportEnum.PersistentAbsenceReport, "2026-11-23", "2026-12-06", "REGGRP"));
+				}
+				finally
+				{
+					Cache.StatusMessageRaised -= listen;
+				}
+				Assert.Equal("No terms defined", status);
+			}
+		}
 	}
 }

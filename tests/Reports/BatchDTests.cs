@@ -154,5 +154,31 @@ namespace Tests
 				Assert.Equal("No terms defined", status);
 			}
 		}
+
+		[Fact]
+		public void PersistentAbsenceThresholdListsPupilsOverItForTheDatesOrByTerm()
+		{
+			using (Reports.School())
+			{
+				Page summary = Reports.Run(ATWReportEnum.PersistentAbsenceReportThreshold, "2026-11-23", "2026-12-06", "REGGRP",
+					report => ((PersistentAbsenceThresholdReportProcess)report).PAThresholdReportParams = (PersistentAbsenceThresholdReportParams)report.ReportParams);
+				Assert.Equal("Reg Groups: 7A, 7B, 8A", summary.Value("//groups/@GroupDescription"));
+				Assert.Equal("Ben Brown", summary.Value("//students/student[1]/@Name"));
+				Assert.Contains("<td>33.33</td>", summary.Html);
+
+				Page terms = Reports.Run(ATWReportEnum.PersistentAbsenceReportThreshold, "2026-09-03", "2026-12-06", "REGGRP", report =>
+				{
+					var options = (PersistentAbsenceThresholdReportParams)report.ReportParams;
+					options.TypeOfReport = PersistentAbsenceThresholdReportTypeEnum.SummaryByTerm;
+					options.DateRange.AttendanceYearID = 10;
+					options.DateRange.SelectedAttendanceYear = AttendanceCache.Instance.AttendanceYears[1];
+					((PersistentAbsenceThresholdReportProcess)report).PAThresholdReportParams = options;
+				});
+				Assert.Equal("All Terms Included : (03/09/2026 to 06/12/2026)", terms.Value("//SummaryInformation[1]/@Termdetail"));
+				Assert.Equal("Term 1 (03/09/2026 - 23/10/2026)", terms.Value("//AbsenceDetails[1]//AbsenceDetail/@TermDateRangeHeader"));
+				Assert.Equal("Ben Brown", terms.Value("//AbsenceDetail[starts-with(@TermDateRangeHeader, 'Year to Date')]//Student[3]/@DisplayName"));
+				Assert.Contains("<td>2026/2027</td>", terms.Html);
+			}
+		}
 	}
 }

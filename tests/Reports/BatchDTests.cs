@@ -180,5 +180,18 @@ namespace Tests
 				Assert.Contains("<td>2026/2027</td>", terms.Html);
 			}
 		}
+
+		[Fact]
+		public void PostRegistrationAbsenceTotalsTheGroupsAndFlagsMissingMarks()
+		{
+			using (Reports.School())
+			{
+				Page page = Reports.Run(ATWReportEnum.PostRegistrationAbsence, "2026-11-23", "2026-12-06", "REGGRP");
+				Assert.Equal("2", page.Value("//PostRegAbsence[@GroupName='Total']/@Unexplained"));
+				Assert.Null(page.Value("//PostRegAbsence[@GroupName='8A']"));
+				Assert.Equal("Missing marks have been ignored", page.Value("//MissingMark[@BaseGroupID='111']/@MissingMarks"));
+				Assert.Contains("<td>Total</td>", page.Html);
+			}
+		}
 	}
 }

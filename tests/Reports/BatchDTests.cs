@@ -193,5 +193,22 @@ namespace Tests
 				Assert.Contains("<td>Total</td>", page.Html);
 			}
 		}
+
+		[Fact]
+		public void PupilAnalysisByAMPMGivesPercentagesOrNumbersPerPupilAndGroup()
+		{
+			using (Reports.School())
+			{
+				Page percentages = Reports.Run(ATWReportEnum.PupilAnalysisByAMPMReport, "2026-11-23", "2026-12-06", "REGGRP");
+				Assert.Equal("90.0", percentages.Value("//Group[GroupName='Registration group 7B']/PupilInformation[FullName='Cara Cole']/PupilPMMarks/Possible"));
+				Assert.Equal("1", percentages.Value("//Group[GroupName='Registration group 7B']/TotalMissingMarks"));
+				Assert.Contains("<td>94.7</td>", percentages.Html);
+
+				Page numbers = Reports.Run(ATWReportEnum.PupilAnalysisByAMPMReport, "2026-11-23", "2026-12-06", "REGGRP",
+					report => ((LessonMarksbyCategoryParams)report.ReportParams).ShowDataAsNumbers = true);
+				Assert.Equal("1", numbers.Value("//PupilInformation[FullName='Ben Brown']/PupilAMMarks/UnauthorisedAbsences"));
+				Assert.Equal("19", numbers.Value("//Group[GroupName='Registration group 7B']/GroupPMTotals/Possible"));
+			}
+		}
 	}
 }

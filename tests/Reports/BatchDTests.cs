@@ -210,5 +210,26 @@ namespace Tests
 				Assert.Equal("19", numbers.Value("//Group[GroupName='Registration group 7B']/GroupPMTotals/Possible"));
 			}
 		}
+
+		[Fact]
+		public void PupilAnalysisByAttendanceCodeGivesEachCodeUsedPerPupilAndGroup()
+		{
+			using (Reports.School())
+			{
+				Page percentages = Reports.Run(ATWReportEnum.PupilAnalysisByAttendanceCodeReport, "2026-11-23", "2026-12-06", "REGGRP");
+				Assert.Equal("95.00", percentages.Value("//PupilInformation[FullName='Cara Cole']/Possible"));
+				Assert.Contains("<td>47.50</td>", percentages.Html);
+
+				Page numbers = Reports.Run(ATWReportEnum.PupilAnalysisByAttendanceCodeReport, "2026-11-23", "2026-12-06", "REGGRP", report =>
+				{
+					var options = (PupilAnalysisByAttendanceCodeParams)report.ReportParams;
+					options.ShowDataAsNumbers = true;
+					options.ShowKeyToCodes = true;
+				});
+				Assert.Equal("0", numbers.Value("//PupilInformation[FullName='Amy Adams']/PupilAttendanceCodes/Mark[Code='L']/MarkValue"));
+				Assert.Equal("2", numbers.Value("//Group[GroupName='7B']/Totals/Mark[Code='I']/MarkValue"));
+				Assert.Equal("C", numbers.Value("//KeyToCodes/Keycode[2]/Key2/Code"));
+			}
+		}
 	}
 }

@@ -1,0 +1,33 @@
+using System;
+using SYMETRO.Entities;
+using SYMETRO.Processes;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// Reports of batch A on the sample school, as the host drives them.
+	/// </summary>
+	public class BatchATests
+	{
+		[Fact]
+		public void AbsenceTiersListTheirPupilsUnderTheTierHeaderWithThePercentageMissed()
+		{
+			using (Reports.School())
+			{
+				Page page = Reports.Run(ATWReportEnum.AbsenceTierReport, "2026-11-23", "2026-12-06", "REGGRP", report =>
+				{
+					var tierParams = (AbsenceTierReportParams)report.ReportParams;
+					tierParams.DateRange.SelectedAttendanceYear = AttendanceCacheProcess.Instance.GetCurrentAttendanceYear;
+					((AbsenceTierReportProcess)report).AbsenceTierReportParams = tierParams;
+				});
+				Assert.Equal("Reg Groups: 7A, 7B, 8A", page.Value("//BaseGroup/@BaseGroupDescription"));
+				Assert.Equal("Tier 3 – Severe Chronic Pupils with 20%+ absence (4+ days per month)", page.Value("//AbsenceDetail[Students/Student/@DisplayName='Dan Dale']/@TierHeader"));
+				Assert.Equal("25.00", page.Value("//Student[@DisplayName='Dan Dale']/@PercentageSessionsMissed"));
+				Assert.Equal(3, page.Xml.SelectNodes("//AbsenceDetail").Count);
+				Assert.Contains("<h3>Tier 2 – Chronic Pupils with 10% - 19.99% absence (2-3 days per month)</h3>", page.Html);
+				Assert.Contains("<td>25.00</td>", page.Html);
+			}
+		}
+	}
+}

@@ -29,5 +29,23 @@ namespace Tests
 				Assert.Contains("<td>25.00</td>", page.Html);
 			}
 		}
+
+		[Fact]
+		public void AClassRegisterShowsEachPupilsMarkUnderItsLessonAndAnEmptyBoxWhereNoneWasTaken()
+		{
+			using (Reports.School())
+			{
+				Page page = Reports.Run(ATWReportEnum.ClassRegisterReport, "2026-11-23", "2026-12-06", "CLASSES", report =>
+				{
+					((ClassRegisterReportParams)report.ReportParams).ShowTotals = true;
+					report.ReportParams.ShowKeyToCodes = true;
+				});
+				Assert.Equal("N", page.Value("//BaseGroup[@BaseGroupID='130']/StudentDetail[@PersonIDAttribute='1002']/Column[@IDAttribute='1']/@AttendanceMark"));
+				Assert.Equal("\u25A1", page.Value("//StudentDetail[@PersonIDAttribute='1003']/Column[@EventInstance='6004']/@AttendanceMark"));
+				Assert.Equal("2", page.Value("//StudentDetail[@PersonIDAttribute='1003']/TotalMarks/@PresentAttendance"));
+				Assert.Equal("N", page.Value("//KeyToCodes/Keycode[2]/Key2/@code"));
+				Assert.Contains("<td>Ms Nia Price<br></td>", page.Html);
+			}
+		}
 	}
 }

@@ -47,5 +47,30 @@ namespace Tests
 				Assert.Contains("<td>Ms Nia Price<br></td>", page.Html);
 			}
 		}
+
+		[Fact]
+		public void MarksCompareByColumnInNameOrderOrInTheOrderOfTheChosenColumn()
+		{
+			using (Reports.School())
+			{
+				Func<string, Action<ATWAbstractXMLReport>> orderBy = order => report =>
+				{
+					var columns = (CompareMarksbyColumnReportParams)report.ReportParams;
+					columns.OrderBy = order;
+					columns.ColumnLeft = columns.TTPeriods[0].EventID;
+					columns.ColumnLeftAttribute.Description = columns.TTPeriods[0].Description;
+					columns.ColumnRight = columns.TTPeriods[2].EventID;
+					columns.ColumnRightAttribute.Description = columns.TTPeriods[2].Description;
+				};
+				Page byName = Reports.Run(ATWReportEnum.CompareMarksbyColumnReport, "2026-11-23", "2026-11-23", "REGGRP", orderBy("Name"));
+				Assert.Equal("L", byName.Value("//StudentDetails[@PersonIDAttribute='1005']/LeftMark/@Mark"));
+				Assert.Null(byName.Value("//StudentDetails[@PersonIDAttribute='1005']/RightMark/@Mark"));
+				Assert.Contains("<td>Period 3</td>", byName.Html);
+
+				Page byColumn2 = Reports.Run(ATWReportEnum.CompareMarksbyColumnReport, "2026-11-23", "2026-11-23", "REGGRP", orderBy("By Column 2"));
+				Assert.Equal("1002", byColumn2.Value("//BaseGroup[@Id='110']/StudentDetails[1]/@PersonIDAttribute"));
+				Assert.Equal(0, byColumn2.Xml.SelectNodes("//StudentDetails[@PersonIDAttribute='1005']").Count);
+			}
+		}
 	}
 }

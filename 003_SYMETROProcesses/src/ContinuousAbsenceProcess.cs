@@ -489,6 +489,7 @@ namespace SYMETRO.Processes
             valueRange = valueDescription();
             writer.WriteAttributeString("ValueDescription",valueRange);
             writer.WriteAttributeString("Scope", ReportParams.DateRange.SelectedScope.Description.ToString());
+            writer.WriteEndElement();
         }
         /// <summary>
         /// Text for the chosen filter mode. Modes 1 and 2 use the singular wording when the minimum

@@ -72,5 +72,26 @@ namespace Tests
 				Assert.Equal(0, byColumn2.Xml.SelectNodes("//StudentDetails[@PersonIDAttribute='1005']").Count);
 			}
 		}
+
+		[Fact]
+		public void ContinuousAbsenceCountsRunsOfUnauthorisedSessionsWithinTheValueRange()
+		{
+			using (Reports.School())
+			{
+				Func<ReportValueRangeEnum, int, Action<ATWAbstractXMLReport>> range = (mode, sessions) => report =>
+				{
+					((SessionAbsencesReportParams)report.ReportParams).ValueRange = mode;
+					((SessionAbsencesReportParams)report.ReportParams).ValueRangeMin = sessions;
+				};
+				Page page = Reports.Run(ATWReportEnum.ContinuousAbsence, "2026-11-23", "2026-12-06", "REGGRP", range(ReportValueRangeEnum.Atleast, 3));
+				Assert.Equal("3", page.Value("//StudentDetails[@PersonIDAttribute='1002']/@SessionCount"));
+				Assert.Equal("5", page.Value("//StudentDetails[@PersonIDAttribute='1004']/@SessionCount"));
+				Assert.Equal(2, page.Xml.SelectNodes("//StudentDetails").Count);
+				Assert.Equal("Flat 2 , Oak House", page.Value("//StudentDetails[@PersonIDAttribute='1004']/PhoneAndAddress/@AddressLineOneAttribute"));
+				Assert.Contains("<td>At least 3 sessions of continuous absences</td>", page.Html);
+
+				Assert.Null(Reports.Run(ATWReportEnum.ContinuousAbsence, "2026-11-23", "2026-12-06", "REGGRP", range(ReportValueRangeEnum.Exactly, 4)));
+			}
+		}
 	}
 }

@@ -93,5 +93,23 @@ namespace Tests
 				Assert.Null(Reports.Run(ATWReportEnum.ContinuousAbsence, "2026-11-23", "2026-12-06", "REGGRP", range(ReportValueRangeEnum.Exactly, 4)));
 			}
 		}
+
+		[Fact]
+		public void AFirstDayOfAbsenceFollowsPresenceOrClosureAndAnUnclearHistoryCountsAsAMissingMark()
+		{
+			using (Reports.School())
+			{
+				Page page = Reports.Run(ATWReportEnum.FirstDayofAbsenceReport, "2026-11-23", "2026-12-04", "REGGRP", report =>
+				{
+					((SessionAbsencesReportParams)report.ReportParams).ShowPhoneAddressColumn = true;
+					((SessionAbsencesReportParams)report.ReportParams).ShowParentalContacts = true;
+				});
+				Assert.Equal("1003", page.Value("//Group[BaseGroupID='111']/PupilInformation/PersonID"));
+				Assert.Equal("1", page.Value("//Group[BaseGroupID='111']/MissingMarks"));
+				Assert.Equal(2, page.Xml.SelectNodes("//PupilInformation").Count);
+				Assert.Equal("Mr Bill Brown", page.Value("//PupilInformation[PersonID='1002']/ParentalContact/ContactInfo[2]/ContactName"));
+				Assert.Contains("<td>12 , High Street</td>", page.Html);
+			}
+		}
 	}
 }

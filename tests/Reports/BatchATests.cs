@@ -111,5 +111,31 @@ namespace Tests
 				Assert.Contains("<td>12 , High Street</td>", page.Html);
 			}
 		}
+
+		[Fact]
+		public void SessionsOfTheWeekShowNumbersWithSummedPossiblesOrPercentagesOfAWholeWeek()
+		{
+			using (Reports.School())
+			{
+				Func<bool, Action<ATWAbstractXMLReport>> numbers = asNumbers => report =>
+				{
+					var sessions = (GroupAnalysisbySessioninWeekParams)report.ReportParams;
+					sessions.Present = true;
+					sessions.Aea = true;
+					sessions.ShowDataAsNumbers = asNumbers;
+				};
+				Page counts = Reports.Run(ATWReportEnum.GroupAnalysisBySessionInWeek, "2026-11-23", "2026-12-06", "REGGRP", numbers(true));
+				Assert.Equal("59", counts.Value("//Days/Day[@Name='All Week']/@AM"));
+				Assert.Equal("2", counts.Value("//Marks[@BaseGroup='Registration group 7B']/GroupMarks/Mark[3]/@AM"));
+				Assert.Equal("Present + AEA", counts.Value("//Parameter/@ScopeSelected"));
+				Assert.Equal("Reg Group  7A+7B+8A", counts.Value("//Header/Type/@Scope"));
+
+				Page percentages = Reports.Run(ATWReportEnum.GroupAnalysisBySessionInWeek, "2026-11-23", "2026-12-06", "REGGRP", numbers(false));
+				Assert.Equal("100.0", percentages.Value("//Days/Day[@Name='All Week']/@PM"));
+				Assert.Equal("66.7", percentages.Value("//Marks[@BaseGroup='Registration group 7B']/GroupMarks/Mark[3]/@AM"));
+				Assert.Equal(6, percentages.Xml.SelectNodes("//Days/Day").Count);
+				Assert.Contains("<td>66.7</td>", percentages.Html);
+			}
+		}
 	}
 }

@@ -137,5 +137,20 @@ namespace Tests
 				Assert.Contains("<td>66.7</td>", percentages.Html);
 			}
 		}
+
+		[Fact]
+		public void AmAndPmAnalysisShowsEachGroupsSessionsAsPercentagesUnderTheScopesGroups()
+		{
+			using (Reports.School())
+			{
+				Page page = Reports.Run(ATWReportEnum.GroupAnalysisbyAMPM, "2026-11-23", "2026-12-06", "REGGRP",
+					report => ((GroupReportParams)report.ReportParams).ShowPercentages = true);
+				Assert.Equal("79.0", page.Value("//MarksMale/Group[@GroupName='7B']/GroupAM/@PresentAttribute"));
+				Assert.Equal("84.2", page.Value("//MarksMale/Group[@GroupName='7B']/GroupAM/@PercentAttendanceAttribute"));
+				Assert.Equal("Reg Group 7A+7B+8A", page.Value("//Parameters/@ScopeType"));
+				Assert.Equal("1", page.Value("//Parameters/@MissingMarksMale"));
+				Assert.Contains("<td>79.0</td>", page.Html);
+			}
+		}
 	}
 }

@@ -152,5 +152,24 @@ namespace Tests
 				Assert.Contains("<td>79.0</td>", page.Html);
 			}
 		}
+
+		[Fact]
+		public void AGroupSessionSummaryListsEachSelectedGroupWithItsPercentagesFromAmToPm()
+		{
+			using (Reports.School())
+			{
+				Page page = Reports.Run(ATWReportEnum.GroupSessionSummaryReport, "2026-11-23", "2026-12-04", "REGGRP", report =>
+				{
+					AttendanceCacheProcess.Instance.PopulateAttendanceCache();
+					report.ReportParams.DateRange.StartSessionTypeAttribute.Value = AttendanceCache.SessionTypes[0];
+					report.ReportParams.DateRange.EndSessionTypeAttribute.Value = AttendanceCache.SessionTypes[1];
+				});
+				Assert.Equal("82.05", page.Value("//Group[GroupName='7B']/GroupInformation/AttendancesPercent"));
+				Assert.Equal("1", page.Value("//Group[GroupName='8A']/GroupInformation/LatesAfter"));
+				Assert.Equal(3, page.Xml.SelectNodes("//Groups/Group").Count);
+				Assert.Equal("12/04/2026 PM", page.Value("//Parameters/Period/End"));
+				Assert.Contains("<td>82.05</td>", page.Html);
+			}
+		}
 	}
 }

@@ -167,8 +167,27 @@ namespace Tests
 				Assert.Equal("82.05", page.Value("//Group[GroupName='7B']/GroupInformation/AttendancesPercent"));
 				Assert.Equal("1", page.Value("//Group[GroupName='8A']/GroupInformation/LatesAfter"));
 				Assert.Equal(3, page.Xml.SelectNodes("//Groups/Group").Count);
-				Assert.Equal("12/04/2026 PM", page.Value("//Parameters/Period/End"));
+				Assert.Equal(new DateTime(2026, 12, 4).ToShortDateString() + " PM", page.Value("//Parameters/Period/End"));
 				Assert.Contains("<td>82.05</td>", page.Html);
+			}
+		}
+
+		[Fact]
+		public void GroupWeeklyAnalysisGivesEachGroupItsWeeksForAllPupilsOrForGirlsAndBoysApart()
+		{
+			using (Reports.School())
+			{
+				string secondWeek = new DateTime(2026, 11, 30).ToShortDateString();
+				Page all = Reports.Run(ATWReportEnum.GroupWeeklyAnalysisReport, "2026-11-23", "2026-12-06", "REGGRP");
+				Assert.Equal("13", all.Value("//Groups[GroupName='Registration group 7B']/BaseGroup[@Gender='All']/SubGroup[1]/Attendances"));
+				Assert.Equal(secondWeek, all.Value("//Header/Period/End"));
+
+				Page apart = Reports.Run(ATWReportEnum.GroupWeeklyAnalysisReport, "2026-11-23", "2026-12-06", "REGGRP",
+					report => ((GroupReportParams)report.ReportParams).ShowGirlsandBoysSeperately = true);
+				Assert.Equal("1", apart.Value("//Groups[GroupName='Registration group 7B']/BaseGroup[@Gender='F']/SubGroup[WeekBegining='" + secondWeek + "']/AuthorisedAbsences"));
+				Assert.Equal("5", apart.Value("//Groups[GroupName='Registration group 7B']/BaseGroup[@Gender='M']/SubGroup[1]/UnauthorisedAbsences"));
+				Assert.Equal(6, apart.Xml.SelectNodes("//Groups/BaseGroup").Count);
+				Assert.Contains("<h3>M (group 111, missing marks 0)</h3>", apart.Html);
 			}
 		}
 	}

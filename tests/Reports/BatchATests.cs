@@ -190,5 +190,20 @@ namespace Tests
 				Assert.Contains("<h3>M (group 111, missing marks 0)</h3>", apart.Html);
 			}
 		}
+
+		[Fact]
+		public void WeeklyLessonAttendanceGivesEachClassAndEveryWeekItsPercentage()
+		{
+			using (Reports.School())
+			{
+				Page page = Reports.Run(ATWReportEnum.GroupWeeklyLessonAttendanceReport, "2026-11-23", "2026-12-06", "CLASSES",
+					report => ((WeeklyLessonAttendanceReportParams)report.ReportParams).ShowTotalsAs = "Percentages");
+				Assert.Equal("66.7", page.Value("//AnalysisDetail[@GroupName='7A/En1' and @EventStart='261123']/@Percent"));
+				Assert.Equal("1", page.Value("//WeekBegining/Column[@WeekStart='261130']/@Id"));
+				Assert.Equal("30/11/2026", page.Value("//Parameters/@EndDate"));
+				Assert.Equal("1", page.Value("//Parameters/@MissingMarks"));
+				Assert.Contains("<td>66.7</td>", page.Html);
+			}
+		}
 	}
 }

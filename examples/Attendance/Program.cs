@@ -49,6 +49,9 @@ namespace Attendance
 			range.EndDate = end;
 			range.PersonID = Cache.CurrentUser.PersonID;
 			range.UserID = Cache.CurrentUser.UserID;
+			// From the first session of the start date to the last session of the end date.
+			range.StartSessionTypeAttribute.Value = AttendanceCache.SessionTypes.ItemByCode("AM");
+			range.EndSessionTypeAttribute.Value = AttendanceCache.SessionTypes.ItemByCode("PM");
 			foreach (Scope scope in browser.Scopes)
 			{
 				if (scope.Code == scopeCode)

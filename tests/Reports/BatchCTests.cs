@@ -1,4 +1,7 @@
 using System;
+using System.Collections;
+using System.IO;
+using System.Xml;
 using SYMETRO.Entities;
 using SYMETRO.Processes;
 using Xunit;
@@ -10,6 +13,19 @@ namespace Tests
 	/// </summary>
 	public class BatchCTests
 	{
+		/// <summary>
+		/// The page of a report at its next stage, printed as Reports.Run prints the first.
+		/// </summary>
+		static Page Print(ATWAbstractXMLReport report)
+		{
+			string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".html");
+			Attendance.Program.Print(report, file);
+			var page = new Page { Xml = new XmlDocument(), Html = File.ReadAllText(file) };
+			page.Xml.LoadXml(Attendance.Program.Xml(report));
+			File.Delete(file);
+			return page;
+		}
+
 		[Fact]
 		public void IndividualSummaryPutsEachPupilsMarksUnderTheirGroupInEnglishOrWelsh()
 		{
@@ -38,6 +54,73 @@ namespace Tests
 				}
 				Assert.Contains("Individual Session Summary / Crynodeb Sesiwn Unigol", page.Html);
 				Assert.Contains("<td>89.47</td>", page.Html);
+			}
+		}
+
+		[Fact]
+		public void JointAbsenceDetectionNarrowsLeadersToFollowersToSharedSessions()
+		{
+			using (var school = Reports.School())
+			{
+				JointAbsenceDetectionReportProcess joint = null;
+				Page page = Reports.Run(ATWReportEnum.JointAbsenceDetection, "2026-11-23", "2026-12-06", "REGGRP", report =>
+				{
+					joint = (JointAbsenceDetectionReportProcess)report;
+					var parameters = (JointAbsenceDetectionReportParams)report.ReportParams;
+					parameters.DateRangeFollowers = Attendance.Program.DateRange(DateTime.Parse("2026-11-23"), DateTime.Parse("2026-12-06"), "YEARGP");
+					parameters.IncludeAuthorisedAbsence = false;
+					parameters.ValueRange = ReportValueRangeEnum.AtLeast;
+					parameters.ValueRangeMin = 1;
+				});
+				Assert.Contains("@leadertype='REGGRP'", school.Journal);
+				Assert.Contains("@followertype='YEARGP'", school.Journal);
+				Assert.Equal("Including Unauthorised Absences", page.Value("//Parameter/@IncludeAbsences"));
+				Assert.Equal("At least 1 sessions", page.Value("//Parameter/@ValueRange"));
+				Assert.Equal("Ben Brown", page.Value("//Attendees/Attendee[1]/@Name"));
+				Assert.Contains("<td>Year Group</td>", page.Html);
+
+				// Stage 2: the leader chosen, with every follower paired with him.
+				joint.SelectedLeaders = new JointAbsDetectionLeaders();
+				joint.SelectedLeaders.Add(joint.Leaders.getLeaderByID(1002));
+				joint.CurrentPage = 4;
+				page = Print(joint);
+				Assert.Equal(1, page.Xml.SelectNodes("//Leader").Count);
+				Assert.Equal("4  Absences", page.Value("//Leader/@Absences"));
+				Assert.Equal("2", page.Value("//Leader/Pair[@PersonID='1004']/@SessionsInCommon"));
+				Assert.Contains("<td>Finn Ford</td>", page.Html);
+
+				// Stage 3: one follower chosen, with the sessions both missed.
+				joint.SelectedFollowers = new Hashtable();
+				joint.SelectedFollowers.Add("Brown Dale", joint.Pairs.GetJointAbsDetectionMatches(1002)[0]);
+				joint.CurrentPage = 5;
+				page = Print(joint);
+				Assert.Null(page.Value("//Pair[@PersonID='1006']/@Name"));
+				Assert.Equal(2, page.Xml.SelectNodes("//Pair[@PersonID='1004']/SessionDetails").Count);
+				Assert.Equal("O", page.Value("//SessionDetails[@SessionStart='25/11/2026 PM']/@FollowerMark"));
+				Assert.Contains("<td>25/11/2026 PM</td>", page.Html);
+			}
+		}
+
+		[Fact]
+		public void SiblingAbsenceDetectionListsSiblingsThenTheSessionsTheyMissedTogether()
+		{
+			using (Reports.School())
+			{
+				SiblingAbsenceDetectionReportProcess sibling = null;
+				Page page = Reports.Run(ATWReportEnum.SiblingAbsenceDetection, "2026-11-23", "2026-12-06", "REGGRP",
+					report => sibling = (SiblingAbsenceDetectionReportProcess)report);
+				Assert.Equal("Ben Brown", page.Value("//Leaders/Leader[1]/@Name"));
+				Assert.Equal("Finn Ford", page.Value("//Leader[@PersonID='1002']/Pair/@Name"));
+				Assert.Equal("Selected \"leaders\" with names of \"siblings\".", page.Value("//Parameter/@SubTitle"));
+				Assert.Contains("<td>1  Absences</td>", page.Html);
+
+				sibling.SelectedFollowers = new Hashtable();
+				sibling.SelectedFollowers.Add("Ford Brown", sibling.Pairs.GetJointAbsDetectionMatches(1006)[0]);
+				sibling.CurrentPage = 3;
+				page = Print(sibling);
+				Assert.Equal(1, page.Xml.SelectNodes("//Leader").Count);
+				Assert.Equal("02/12/2026 AM", page.Value("//Leader[@PersonID='1006']/Pair[@PersonID='1002']/SessionDetails/@SessionStart"));
+				Assert.Contains("<td>02/12/2026 AM</td>", page.Html);
 			}
 		}
 	}

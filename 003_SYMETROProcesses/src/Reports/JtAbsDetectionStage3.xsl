@@ -1,0 +1,42 @@
+<?xml version="1.0" encoding="utf-8"?>
+<!-- Joint (or sibling) absence detection: the selected leaders and followers with the sessions they missed together and their marks. -->
+<xsl:stylesheet version="1.0" xmlns:xsl="http://www.w3.org/1999/XSL/Transform">
+  <xsl:output method="html" encoding="utf-8" indent="yes"/>
+  <xsl:template match="/">
+    <html>
+      <head>
+        <title><xsl:value-of select="//Parameter/@Title"/></title>
+        <link rel="stylesheet" type="text/css" href="AttendanceStyleSheet.css"/>
+      </head>
+      <body>
+        <h1><xsl:value-of select="//Parameter/@Title"/></h1>
+        <h2><xsl:value-of select="//Parameter/@SubTitle"/></h2>
+        <xsl:for-each select="//Parameter">
+          <table>
+            <tr><th>From</th><th>To</th><xsl:if test="@ScopeLeaders"><th>Leaders</th><th>Followers</th></xsl:if><th>Value range</th><th>Absences</th></tr>
+            <tr><td><xsl:value-of select="@PeriodStart"/></td><td><xsl:value-of select="@PeriodEnd"/></td><xsl:if test="@ScopeLeaders"><td><xsl:value-of select="@ScopeLeaders"/></td><td><xsl:value-of select="@ScopeFollowers"/></td></xsl:if><td><xsl:value-of select="@ValueRange"/></td><td><xsl:value-of select="@IncludeAbsences"/></td></tr>
+          </table>
+        </xsl:for-each>
+        <xsl:for-each select="//Leaders/Leader">
+          <h3>Leader</h3>
+          <table>
+            <tr><th>Person id</th><th>Adm no</th><th>Name</th><th>Reg group</th><th>Absences</th></tr>
+            <tr><td><xsl:value-of select="@PersonID"/></td><td><xsl:value-of select="@AdNo"/></td><td><xsl:value-of select="@Name"/></td><td><xsl:value-of select="@Reg"/></td><td><xsl:value-of select="@Absences"/></td></tr>
+          </table>
+          <xsl:for-each select="Pair">
+            <table>
+              <tr><th>Person id</th><th>Adm no</th><th>Name</th><th>Reg group</th><th>Sessions in common</th></tr>
+              <tr><td><xsl:value-of select="@PersonID"/></td><td><xsl:value-of select="@AdNo"/></td><td><xsl:value-of select="@Name"/></td><td><xsl:value-of select="@Reg"/></td><td><xsl:value-of select="@SessionsInCommon"/></td></tr>
+            </table>
+            <table>
+              <tr><th>Session</th><th>Follower's mark</th><th>Leader's mark</th></tr>
+              <xsl:for-each select="SessionDetails">
+                <tr><td><xsl:value-of select="@SessionStart"/></td><td><xsl:value-of select="@FollowerMark"/></td><td><xsl:value-of select="@LeaderMark"/></td></tr>
+              </xsl:for-each>
+            </table>
+          </xsl:for-each>
+        </xsl:for-each>
+      </body>
+    </html>
+  </xsl:template>
+</xsl:stylesheet>

@@ -123,5 +123,42 @@ namespace Tests
 				Assert.Contains("<td>02/12/2026 AM</td>", page.Html);
 			}
 		}
+
+		[Fact]
+		public void LessonAbsencesListEachPupilsPeriodsUnderTheirGroupWithCodeTotals()
+		{
+			using (Reports.School())
+			{
+				Page page = Reports.Run(ATWReportEnum.LessonAbsences, "2026-11-23", "2026-12-06", "REGGRP", report =>
+				{
+					var parameters = (LessonAbsencesReportParams)report.ReportParams;
+					parameters.ValueRange = ReportValueRangeEnum.AtLeast;
+					parameters.ValueRangeMin = 1;
+					parameters.IncludeUnauthorisedAbsence = false;
+				});
+				Assert.Equal("At least 1 period", page.Value("//BaseGroup[@BaseGroupID='110']/@ValueRange"));
+				Assert.Equal("Include Authorised Absences", page.Value("//Parameter/@IncludeAbsences"));
+				string period = new DateTime(2026, 11, 26).ToShortDateString() + " P3";
+				Assert.Equal(period, page.Value("//Attendees[@PersonIDAttribute='1001']/Absence/@Period"));
+				Assert.Equal("Missing marks have been ignored", page.Value("//BaseGroup[@BaseGroupID='110']/MissingMark/@MissingMarks"));
+				Assert.Equal("", page.Value("//BaseGroup[@BaseGroupID='111']/MissingMark/@MissingMarks"));
+				Assert.Contains("<td>" + period + "</td>", page.Html);
+			}
+		}
+
+		[Fact]
+		public void LessonAttendanceByClassesGivesEachClassItsPupilsMarksAndMissingMarks()
+		{
+			using (Reports.School())
+			{
+				Page page = Reports.Run(ATWReportEnum.LessonAttendancebyClasses, "2026-11-23", "2026-12-06", "CLASSES");
+				Assert.Equal("7A/Ma1", page.Value("//BaseGroup[@BaseGroupId='131']/Attendees/StudentDetail[@PersonIDAttribute='1001']/MarkSubjects/MarkSubject[1]/@ClassName"));
+				Assert.Equal("97.44", page.Value("//BaseGroup[@BaseGroupId='131']//StudentDetail[@PersonIDAttribute='1001']/OverallMarks/@OverallPercent"));
+				Assert.Equal("1", page.Value("//BaseGroup[@BaseGroupId='131']/MissingMarks"));
+				Assert.Null(page.Value("//BaseGroup[@BaseGroupId='130']/MissingMarks"));
+				Assert.Equal("T", page.Value("//Parameter/@ShowHouse"));
+				Assert.Contains("<td>97.44</td>", page.Html);
+			}
+		}
 	}
 }

@@ -160,5 +160,46 @@ namespace Tests
 				Assert.Contains("<td>97.44</td>", page.Html);
 			}
 		}
+
+		[Fact]
+		public void LessonAttendanceBySubjectsGivesEachPupilASubjectColumnAndTheGroupTotals()
+		{
+			using (Reports.School())
+			{
+				Page page = Reports.Run(ATWReportEnum.LessonAttendancebySubjects, "2026-11-23", "2026-12-06", "REGGRP");
+				Assert.Equal("88.61", page.Value("//BaseGroup[@BaseGroupID='110']/@TotalPercentage"));
+				Assert.Equal("0", page.Value("//BaseGroup[@BaseGroupID='111']/@TotalPercentage"));
+				Assert.Equal("89.74", page.Value("//BaseGroup[@BaseGroupID='110']/Subjects/Subject[@Code='2']/@Total"));
+				Assert.Equal("80", page.Value("//StudentDetail[@PersonIDAttribute='1002']/Marks/Mark[@SubjectID='2']/@Percentage"));
+				Assert.Contains("<td>EN: 80</td>", page.Html);
+				Assert.Contains("<td>88.61</td>", page.Html);
+			}
+		}
+
+		[Fact]
+		public void PupilAnalysisByAttendanceCategoryTakesSessionsOrLessonsByViewType()
+		{
+			using (var school = Reports.School())
+			{
+				Page page = Reports.Run(ATWReportEnum.LessonReportbyCategory, "2026-11-23", "2026-12-06", "REGGRP");
+				Assert.Contains("symetro.att_pix_PupilAnalysisByAttendanceCategory_Populate @percent='T'", school.Journal);
+				Assert.Equal("89.5", page.Value("//PupilInformation[FullName='Cara Cole']/Present"));
+				Assert.Equal("1", page.Value("//Group[GroupName='Registration group 7B']/TotalMissingMarks"));
+				Assert.Contains("<td>94.7</td>", page.Html);
+
+				page = Reports.Run(ATWReportEnum.LessonReportbyCategory, "2026-11-23", "2026-12-06", "REGGRP",
+					report => ((LessonMarksbyCategoryParams)report.ReportParams).ShowDataAsNumbers = true);
+				Assert.Equal("17", page.Value("//PupilInformation[FullName='Cara Cole']/Present"));
+				Assert.Equal("94.7", page.Value("//PupilInformation[FullName='Cara Cole']/PercAttended"));
+
+				page = Reports.Run(ATWReportEnum.LessonReportbyCategory, "2026-11-23", "2026-12-06", "REGGRP",
+					report => ((LessonMarksbyCategoryParams)report.ReportParams).ViewType = ViewTypeEnum.Lessons);
+				Assert.Contains("symetro.att_pix_lesson_marks_by_category_report", school.Journal);
+				Assert.Equal("88.61", page.Value("//Category[@BaseGroupID='110']/@PercentAttend"));
+				Assert.Equal("80.00", page.Value("//GroupStudent[@Surname='Brown']/@PercentAttend"));
+				Assert.Null(page.Value("//Category[@BaseGroupID='111']/@PercentAttend"));
+				Assert.Contains("<td>88.61</td>", page.Html);
+			}
+		}
 	}
 }

@@ -201,5 +201,23 @@ namespace Tests
 				Assert.Contains("<td>88.61</td>", page.Html);
 			}
 		}
+
+		[Fact]
+		public void LettersCreatedNameEachPupilOnceWhenOrderedByStudent()
+		{
+			using (var school = Reports.School())
+			{
+				Page page = Reports.Run(ATWReportEnum.LettersReport, "2026-11-23", "2026-12-06", "REGGRP");
+				Assert.Contains("@orderBy='Student'", school.Journal);
+				Assert.Equal("Dale, Dan", page.Value("//BaseGroup[@BaseGroupID='111']/Letter[1]/@NameAttribute"));
+				Assert.Equal("", page.Value("//BaseGroup[@BaseGroupID='111']/Letter[2]/@NameAttribute"));
+				Assert.Equal("Invitation to meet the head of year", page.Value("//BaseGroup[@BaseGroupID='111']/Letter[2]/@LetterType"));
+				Assert.Contains("<td>Brown, Ben</td>", page.Html);
+
+				page = Reports.Run(ATWReportEnum.LettersReport, "2026-11-23", "2026-12-06", "REGGRP",
+					report => ((LettersReportParams)report.ReportParams).OrderBy = "Date");
+				Assert.Equal("Dale, Dan", page.Value("//BaseGroup[@BaseGroupID='111']/Letter[2]/@NameAttribute"));
+			}
+		}
 	}
 }

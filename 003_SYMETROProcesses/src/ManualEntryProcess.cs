@@ -836,15 +836,18 @@ namespace SYMETRO.Processes
 		{
 			UnexplainedAbsenceInstance unplainedAbsenceInstance = null;
 			ATWSessionMark lastAbsenceMark = null;
+			string lastMark = null;
 
 			foreach (ATWSessionMark absenceMark in absenceSheetMarks)
 			{
+				// AddMark gives an added mark the line's mark, so each mark is read before it is added.
+				string mark = absenceMark.Mark;
 				// Only neighbouring marks in list order are merged: same person, continuous
 				// sessions and the same mark. The order in which the database returns
 				// absenceSheetMarks therefore decides which runs become one line.
 				if (lastAbsenceMark != null && unplainedAbsenceInstance != null && lastAbsenceMark.PersonID == absenceMark.PersonID && 
 					sessions.IsContinuous(lastAbsenceMark.EventStart, absenceMark.EventStart) && 
-					lastAbsenceMark.Mark == absenceMark.Mark)
+					lastMark == mark)
 				{
 					unplainedAbsenceInstance.AddMark(absenceMark);
 				}
@@ -854,12 +857,13 @@ namespace SYMETRO.Processes
 					// is not among the loaded attendees.
 					unplainedAbsenceInstance = addItem(attendees.Attendee(absenceMark.PersonID));
 					unplainedAbsenceInstance.AddMark(absenceMark);
-					if (absenceMark.Mark == STR_MISSING_MARK) 
+					if (mark == STR_MISSING_MARK) 
 					{
-						unplainedAbsenceInstance.Mark.Mark = absenceMark.Mark;
+						unplainedAbsenceInstance.Mark.Mark = mark;
 					}
 				}
 				lastAbsenceMark = absenceMark;
+				lastMark = mark;
 			}
 		}
 

@@ -219,5 +219,36 @@ namespace Tests
 				Assert.Equal("Dale, Dan", page.Value("//BaseGroup[@BaseGroupID='111']/Letter[2]/@NameAttribute"));
 			}
 		}
+
+		[Fact]
+		public void ManualEntryPrintsTheWeeksRegisterOrTheAbsenceSheetAsTypeOfReportSays()
+		{
+			using (Reports.School())
+			{
+				Page page = Reports.Run(ATWReportEnum.ManualEntryRegister, "2026-11-30", "2026-12-06", "REGGRP", report =>
+				{
+					var parameters = (ManualEntryRegisterParams)report.ReportParams;
+					parameters.IncludeExistingMarks = true;
+					parameters.ShowKeyToCodes = true;
+				});
+				Assert.Equal(14, page.Xml.SelectNodes("//Weeks[@WeekNumber='0']/SessionEvents/Sessions").Count);
+				Assert.Equal("Mrs Hill", page.Value("//BaseGroup[@BaseGroupID='110']/@Teacher"));
+				Assert.Equal("N", page.Value("//StudentDetail[@DisplayName='Ben Brown']/Marks/Mark[@SessionId='9004']/@AttendanceMark"));
+				Assert.Equal("", page.Value("//StudentDetail[@DisplayName='Cara Cole']/Marks/Mark[@SessionId='9008']/@AttendanceMark"));
+				Assert.Equal("M", page.Value("//KeyToCodes/Keycode[1]/Key2/@code"));
+				Assert.Contains("<th>Wed 02/12 AM</th>", page.Html);
+
+				page = Reports.Run(ATWReportEnum.ManualAbsenceSheet, "2026-11-30", "2026-12-06", "REGGRP", report =>
+				{
+					((ManualEntryProcess)report).TypeOfReport = ManualEntryProcess.ManualEntryProcessEnum.PrintAbsenceSheet;
+					((ManualEntryAbsenceSheetParams)report.ReportParams).MultipleSessionsPerLine = true;
+				});
+				// Ben's two sessions on 02/12 make one line (counted on the page: the XML is written a second time after it).
+				Assert.Equal("02/12/2026 AM", page.Value("//StudentDetail[@DisplayName='Ben Brown']/Marks/Mark/@From"));
+				Assert.Equal("02/12/2026 PM", page.Value("//StudentDetail[@DisplayName='Ben Brown']/Marks/Mark/@To"));
+				Assert.Equal(1, page.Html.Split(new[] { "<td>02/12/2026 PM</td>" }, StringSplitOptions.None).Length - 1);
+				Assert.Equal("TRUE", page.Value("//StudentDetail[@DisplayName='Cara Cole']/Marks/Mark/@IsMissingMark"));
+			}
+		}
 	}
 }

@@ -250,5 +250,30 @@ namespace Tests
 				Assert.Equal("TRUE", page.Value("//StudentDetail[@DisplayName='Cara Cole']/Marks/Mark/@IsMissingMark"));
 			}
 		}
+
+		[Fact]
+		public void MealListCountsEachChosenMealPerGroupAndListsThePupils()
+		{
+			using (var school = Reports.School())
+			{
+				Page page = Reports.Run(ATWReportEnum.MealList, "2026-11-23", "2026-11-23", "REGGRP", report =>
+				{
+					var parameters = (MealListParams)report.ReportParams;
+					foreach (TTSession session in parameters.Session)
+						if (session.AMPM == "AM")
+							parameters.SessionType = session.AMPM;
+					foreach (SYMETRO.Entities.DinnerMoney.StudentMealType meal in SYMETRO.Entities.DinnerMoney.Cache.MealOptions)
+						parameters.SelectedStudentMealTypes.Add(meal);
+					parameters.MealTypesXml = parameters.ToXML();
+					parameters.MealListSummary = true;
+				});
+				Assert.Contains("@selected_session='AM' @meal_list_summary=1", school.Journal);
+				Assert.Equal("1", page.Value("//BaseGroup[@BaseGroupDescription='7A']/MealListData/MealList[@MealCode='SCH']/@TotalFreeSchoolMeals"));
+				Assert.Equal("0", page.Value("//BaseGroup[@BaseGroupDescription='7B']/MealListData/MealList[@MealCode='PL']/@TotalPresent"));
+				Assert.Equal(3, page.Xml.SelectNodes("//BaseGroup[@BaseGroupDescription='8A']/MealListData/MealList").Count);
+				Assert.Equal("Y", page.Value("//MealListSummary[@DisplayName='Dan Dale']/@FreeSchoolMealEligibility"));
+				Assert.Contains("<td>Home for lunch</td>", page.Html);
+			}
+		}
 	}
 }

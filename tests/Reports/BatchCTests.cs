@@ -275,5 +275,37 @@ namespace Tests
 				Assert.Contains("<td>Home for lunch</td>", page.Html);
 			}
 		}
+
+		[Fact]
+		public void MinutesLateListsSessionOrLessonLatesAndTheChosenSubjects()
+		{
+			using (var school = Reports.School())
+			{
+				Page page = Reports.Run(ATWReportEnum.MinutesLateReport, "2026-11-23", "2026-12-06", "REGGRP", report =>
+				{
+					var parameters = (MinutesLateReportParams)report.ReportParams;
+					parameters.Sessions = true;
+					parameters.Subjects = parameters.ToXML(new ArrayList());
+				});
+				Assert.Equal("40", page.Value("//StudentDetail[@PersonIDAttribute='1004']/MinutesLate[@EventStart='03/12/2026']/@MinutesLate"));
+				Assert.Equal(3, page.Xml.SelectNodes("//BaseGroup[@BaseGroupID='112']/StudentDetail/MinutesLate").Count);
+				Assert.Equal("All", page.Value("//Parameter/Subjects/Subject/@SubjectCode"));
+				Assert.Contains("<td>Registration 7B</td>", page.Html);
+
+				// Lessons alone send the subjects chosen from the list the criteria loaded, which starts with "All".
+				page = Reports.Run(ATWReportEnum.MinutesLateReport, "2026-11-23", "2026-12-06", "REGGRP", report =>
+				{
+					var parameters = (MinutesLateReportParams)report.ReportParams;
+					Assert.Equal("All", parameters.ClassSubjects.ItemByID(0).Description);
+					parameters.Lessons = true;
+					parameters.Subjects = parameters.ToXML(new ArrayList { parameters.ClassSubjects.ItemByID(2) });
+				});
+				Assert.Contains("@sessions='0' @lessons='1'", school.Journal);
+				Assert.Equal("EN", page.Value("//Parameter/Subjects/Subject/@SubjectCode"));
+				Assert.Equal("P2", page.Value("//StudentDetail[@PersonIDAttribute='1001']/MinutesLate/@Period"));
+				Assert.Null(page.Value("//StudentDetail[@PersonIDAttribute='1004']/@RegGroup"));
+				Assert.Contains("<td>EN (English)</td>", page.Html);
+			}
+		}
 	}
 }

@@ -91,14 +91,29 @@ namespace SYMETRO.Entities
 			if (data.Tables[TABLE_USER].Rows.Count != 1)
 				throw new UnauthorizedAccessException(user + " is not a user of this school.");
 
-			DataRow userRow = data.Tables[TABLE_USER].Rows[0];
-			DataRow schoolRow = data.Tables[TABLE_SCHOOL].Rows[0];
+			Populate(data.Tables);
+			CurrentDatabase = signedIn;
+			// The configuration and the document lookups are read by entities that no process
+			// loads first.
+			SystemConfigurationCache.Populate();
+			DocManagementCache.Populate();
+		}
+
+		/// <summary>
+		/// Fills the user, the school, the settings, the processes and the information domains from
+		/// the tables that sign-in reads (user, school, settings, processes, information domains),
+		/// for a host that hands them in without a database.
+		/// </summary>
+		public static void Populate(DataTableCollection tables)
+		{
+			DataRow userRow = tables[TABLE_USER].Rows[0];
+			DataRow schoolRow = tables[TABLE_SCHOOL].Rows[0];
 			NameValueCollection settings = new NameValueCollection();
-			foreach (DataRow row in data.Tables[TABLE_SETTINGS].Rows)
+			foreach (DataRow row in tables[TABLE_SETTINGS].Rows)
 				settings[row["setting_name"].ToString()] = row["setting_value"].ToString();
 			Dictionary<string, bool> available = new Dictionary<string, bool>(StringComparer.OrdinalIgnoreCase);
 			Dictionary<string, bool> visible = new Dictionary<string, bool>(StringComparer.OrdinalIgnoreCase);
-			foreach (DataRow row in data.Tables[TABLE_PROCESSES].Rows)
+			foreach (DataRow row in tables[TABLE_PROCESSES].Rows)
 			{
 				available[row["process_name"].ToString()] = Convert.ToBoolean(row["available"]);
 				visible[row["process_name"].ToString()] = Convert.ToBoolean(row["visible"]);
@@ -111,12 +126,7 @@ namespace SYMETRO.Entities
 			Settings = settings;
 			processesAvailable = available;
 			processesVisible = visible;
-			InformationDomains = new InformationDomainRights(data.Tables[TABLE_INFORMATION_DOMAINS]);
-			CurrentDatabase = signedIn;
-			// The configuration and the document lookups are read by entities that no process
-			// loads first.
-			SystemConfigurationCache.Populate();
-			DocManagementCache.Populate();
+			InformationDomains = new InformationDomainRights(tables[TABLE_INFORMATION_DOMAINS]);
 		}
 
 		/// <summary>

@@ -53,5 +53,13 @@ namespace SYMETRO.Entities
 		{
 			get { return active; }
 		}
+
+		/// <summary>
+		/// The description, as lists and messages show the entity.
+		/// </summary>
+		public override string ToString()
+		{
+			return Description;
+		}
 	}
 }

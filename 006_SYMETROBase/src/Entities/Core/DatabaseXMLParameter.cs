@@ -50,7 +50,7 @@ namespace SYMETRO.Entities
 		}
 
 		/// <summary>
-		/// The text a value is saved as, or null for a null value: booleans as 1 or 0, dates as
+		/// The text a value is saved as, or null for a null value (null or DBNull): booleans as 1 or 0, dates as
 		/// yyyy-MM-ddTHH:mm:ss, numbers in the invariant culture, an entity as its ID.
 		/// </summary>
 		public static string ToXmlValue(object data)
@@ -62,7 +62,7 @@ namespace SYMETRO.Entities
 					return null;
 				data = attribute is EntityAttribute ? ((EntityAttribute)attribute).Value.ID : attribute.Value;
 			}
-			if (data == null)
+			if (data == null || data is DBNull)
 				return null;
 			if (data is bool)
 				return (bool)data ? "1" : "0";

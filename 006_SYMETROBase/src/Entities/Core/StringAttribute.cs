@@ -32,9 +32,12 @@ namespace SYMETRO.Entities
 			initialValue(initial);
 		}
 
-		public StringAttribute(bool required, InformationDomainEnum informationDomain) : base(informationDomain)
+		/// <summary>
+		/// A text that is shown, not entered, such as a name or an age beside a record.
+		/// </summary>
+		public StringAttribute(bool readOnly, InformationDomainEnum informationDomain) : base(informationDomain)
 		{
-			Required = required;
+			ReadOnly = readOnly;
 		}
 
 		/// <summary>

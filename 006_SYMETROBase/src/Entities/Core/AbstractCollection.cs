@@ -80,13 +80,26 @@ namespace SYMETRO.Entities
 		/// </summary>
 		internal static IIDCodeDescriptionEntity Find(object items, int id)
 		{
+			return Find(items, entity => entity.ID == id);
+		}
+
+		/// <summary>
+		/// The first entity with this description among items, or null.
+		/// </summary>
+		internal static IIDCodeDescriptionEntity Find(object items, string description)
+		{
+			return Find(items, entity => entity.Description == description);
+		}
+
+		private static IIDCodeDescriptionEntity Find(object items, Func<IIDCodeDescriptionEntity, bool> match)
+		{
 			IEnumerable list = items is ListAttribute ? ((ListAttribute)items).Value : items as IEnumerable;
 			if (list != null)
 			{
 				foreach (object item in list)
 				{
 					IIDCodeDescriptionEntity entity = item as IIDCodeDescriptionEntity;
-					if (entity != null && entity.ID == id)
+					if (entity != null && match(entity))
 						return entity;
 				}
 			}

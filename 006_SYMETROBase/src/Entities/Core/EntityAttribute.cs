@@ -50,11 +50,18 @@ namespace SYMETRO.Entities
 		}
 
 		/// <summary>
-		/// Binds a database ID: the entity with that ID in ValidValues, or null when none has it.
+		/// Binds a database ID: the entity with that ID in ValidValues, or null when none has it. A
+		/// text that is no ID (such as a code's statistical description, which also binds as text)
+		/// binds the entity with that description.
 		/// </summary>
 		internal override void bind(object databaseValue)
 		{
-			setValue(AbstractCollection.Find(ValidValues, Convert.ToInt32(databaseValue)));
+			int id;
+			string text = databaseValue as string;
+			if (text != null && !int.TryParse(text, out id))
+				setValue(AbstractCollection.Find(ValidValues, text));
+			else
+				setValue(AbstractCollection.Find(ValidValues, Convert.ToInt32(databaseValue)));
 		}
 
 		public void Assign(EntityAttribute attribute)

@@ -16,6 +16,7 @@ namespace Tests
 	/// </summary>
 	public class RegisterTests
 	{
+		private static readonly DateTime Monday = new DateTime(2026, 11, 30);
 		private static readonly DateTime Tuesday = new DateTime(2026, 12, 1);
 
 		[Fact]
@@ -24,18 +25,18 @@ namespace Tests
 			using (var standIn = Reports.School())
 			{
 				var browse = new TakeRegisterBrowseProcess();
-				TimelineData timeline = browse.GetTimeline(Tuesday);
-				Assert.Equal("Ms. T Taylor", timeline.Teacher.DisplayName);
+				TimelineData timeline = browse.GetTimeline(Monday);
+				Assert.Equal("Ms. T Hill", timeline.Teacher.DisplayName);
 				// the briefing has no group: it opens the day but is no register
 				Assert.Equal(2, timeline.Events.Count);
-				Assert.Equal(new DateTime(2026, 12, 1, 8, 30, 0), timeline.Events.FirstPeriodStart);
+				Assert.Equal(new DateTime(2026, 11, 30, 8, 30, 0), timeline.Events.FirstPeriodStart);
 				Assert.Equal(PeriodEventType.Session, timeline.Events[0].EventType);
 
-				LookupPeriods lookup = browse.GetLookupPeriods(Tuesday);
-				BrowsePeriods periods = browse.GetPeriods("Ta", null, lookup[0], Tuesday);
+				LookupPeriods lookup = browse.GetLookupPeriods(Monday);
+				BrowsePeriods periods = browse.GetPeriods("Hi", null, lookup[0], Monday);
 				Assert.Equal("7A", periods[0].Description);
-				Assert.Equal("Ms. T Taylor", periods[0].Teacher.DisplayName);
-				Assert.Contains("@surname='Ta%' @forename='%' @class_period_id=1 @effective_date='2026-12-01T00:00:00.000' @display_only_sessions=1 @cover=0", standIn.Journal);
+				Assert.Equal("Ms. T Hill", periods[0].Teacher.DisplayName);
+				Assert.Contains("@surname='Hi%' @forename='%' @class_period_id=1 @effective_date='2026-11-30T00:00:00.000' @display_only_sessions=1 @cover=0", standIn.Journal);
 			}
 		}
 
@@ -44,27 +45,28 @@ namespace Tests
 		{
 			using (var standIn = Reports.School())
 			{
-				TimelineData timeline = new TakeRegisterBrowseProcess().GetTimeline(Tuesday);
+				TimelineData timeline = new TakeRegisterBrowseProcess().GetTimeline(Monday);
 				var take = new TakeRegisterProcess();
 				var register = (SessionRegisterData)take.GetRegisterData(timeline.Events[0], timeline.Teacher);
 				Assert.Equal(2, register.Attendees.Count);
 				Assert.Equal("AM", register.ActiveEvent.EventDescription);
-				Assert.True(register.ContainsBlankMarks);
+				Assert.Equal(1, register.PresentMarks);
 
-				take.ToggleMarks(register.CurrentMarks[0]);
-				take.ToggleMarks(register.CurrentMarks[1]);
-				take.ToggleMarks(register.CurrentMarks[1]);
+				// Ben came in after all: N, then blank, then present
+				MarkBase ben = register.CurrentMarks.Cast<MarkBase>().Single(m => m.PersonID == 1002 && m.EventInstanceID == 4011);
+				take.ToggleMarks(ben);
+				take.ToggleMarks(ben);
+				Assert.Equal("/", ben.Mark);
 				take.AddStudent(register, new StudentSummary { ID = 1003 });
-				Assert.Equal("/", register.CurrentMarks[0].Mark);
-				Assert.Equal("N", register.CurrentMarks[1].Mark);
+				MarkBase cara = register.CurrentMarks.Cast<MarkBase>().Single(m => m.PersonID == 1003 && m.EventInstanceID == 4011);
 				// an extra name is present by default
-				Assert.Equal("/", register.CurrentMarks[2].Mark);
+				Assert.Equal("/", cara.Mark);
+				Assert.Equal(3, register.PresentMarks);
 				Assert.True(take.SaveRegisterData(register));
 
 				Assert.Contains("BEGIN TRANSACTION\nsymetro.att_pix_TakeRegister_SaveSessionMarks @MarksXML='<data>"
-					+ "<row AttendanceMark=\"/\" SessionStart=\"2026-12-01T09:00:00\" SessionEnd=\"2026-12-01T12:00:00\" AMPM=\"AM\" PersonID=\"1001\" SubCode=\"\" MinsLate=\"0\" Comment=\"\" StatComment=\"\" ExtraName=\"0\" BaseGroupID=\"110\" PreviousMark=\"-\" PreviousComment=\"\" PreviousStatComment=\"\" />"
-					+ "<row AttendanceMark=\"N\" ", standIn.Journal);
-				Assert.Contains("PersonID=\"1003\" SubCode=\"\" MinsLate=\"0\" Comment=\"\" StatComment=\"\" ExtraName=\"1\" BaseGroupID=\"110\" PreviousMark=\"-\" PreviousComment=\"\" PreviousStatComment=\"\" /></data>' @MealsXML=NULL @UserID=3 @CalledBy3rdParty=0\nCOMMIT TRANSACTION\n", standIn.Journal);
+					+ "<row AttendanceMark=\"/\" SessionStart=\"2026-11-30T09:00:00\" SessionEnd=\"2026-11-30T09:15:00\" AMPM=\"AM\" PersonID=\"1002\" SubCode=\"\" MinsLate=\"0\" Comment=\"\" StatComment=\"\" ExtraName=\"0\" BaseGroupID=\"110\" PreviousMark=\"N\" PreviousComment=\"\" PreviousStatComment=\"\" />"
+					+ "<row AttendanceMark=\"/\" SessionStart=\"2026-11-30T09:00:00\" SessionEnd=\"2026-11-30T09:15:00\" AMPM=\"AM\" PersonID=\"1003\" SubCode=\"\" MinsLate=\"0\" Comment=\"\" StatComment=\"\" ExtraName=\"1\" BaseGroupID=\"110\" PreviousMark=\"-\" PreviousComment=\"\" PreviousStatComment=\"\" /></data>' @MealsXML=NULL @UserID=3 @CalledBy3rdParty=0\nCOMMIT TRANSACTION\n", standIn.Journal);
 				// after the save the register is loaded again, with nothing left to save
 				Assert.False(register.Changed);
 			}
@@ -75,14 +77,16 @@ namespace Tests
 		{
 			using (var standIn = Reports.School())
 			{
-				TimelineData timeline = new TakeRegisterBrowseProcess().GetTimeline(Tuesday);
+				TimelineData timeline = new TakeRegisterBrowseProcess().GetTimeline(Monday);
 				var take = new TakeRegisterProcess();
 				var register = (SessionRegisterData)take.GetRegisterData(timeline.Events[0], timeline.Teacher);
-				take.ToggleMarks(register.CurrentMarks[0]);
+				MarkBase ben = register.CurrentMarks.Cast<MarkBase>().Single(m => m.PersonID == 1002 && m.EventInstanceID == 4011);
+				take.ToggleMarks(ben);
+				Assert.True(register.ContainsBlankMarks);
 				Assert.Throws<ArgumentException>(() => take.SaveRegisterData(register));
 				Assert.DoesNotContain("SaveSessionMarks", standIn.Journal);
 
-				take.ToggleMarks(register.CurrentMarks[1]);
+				take.ToggleMarks(ben);
 				File.Delete(Path.Combine(standIn.DataFolder, "symetro.att_pix_TakeRegister_SaveSessionMarks.xml"));
 				Assert.ThrowsAny<Exception>(() => take.SaveRegisterData(register));
 				Assert.EndsWith("@CalledBy3rdParty=0\nROLLBACK TRANSACTION\n", standIn.Journal);
@@ -108,7 +112,7 @@ namespace Tests
 				absent.Mark = "I";
 				absent.Comments = "Phoned in: flu";
 				Assert.True(process.SaveChanges());
-				Assert.Contains("BEGIN TRANSACTION\nsymetro.att_pix_TakeRegister_SaveSessionMarks @MarksXML='<data><row AttendanceMark=\"I\" SessionStart=\"2026-12-01T09:00:00\" SessionEnd=\"2026-12-01T12:00:00\" AMPM=\"AM\" PersonID=\"1002\" MinsLate=\"0\" Comment=\"Phoned in: flu\" StatComment=\"\" SubCode=\"\" ExtraName=\"0\" PreviousMark=\"N\" PreviousComment=\"\" PreviousStatComment=\"\" Session_Event_ID=\"21\" Session_Type=\"AM\" /></data>' @MealsXML='<data />' @UserID=3\nCOMMIT TRANSACTION\n", standIn.Journal);
+				Assert.Contains("BEGIN TRANSACTION\nsymetro.att_pix_TakeRegister_SaveSessionMarks @MarksXML='<data><row AttendanceMark=\"I\" SessionStart=\"2026-12-01T09:00:00\" SessionEnd=\"2026-12-01T09:15:00\" AMPM=\"AM\" PersonID=\"1002\" MinsLate=\"0\" Comment=\"Phoned in: flu\" StatComment=\"\" SubCode=\"\" ExtraName=\"0\" PreviousMark=\"N\" PreviousComment=\"\" PreviousStatComment=\"\" Session_Event_ID=\"21\" Session_Type=\"AM\" /></data>' @MealsXML='<data />' @UserID=3\nCOMMIT TRANSACTION\n", standIn.Journal);
 				Assert.False(process.SessionMarks.Changed());
 			}
 		}
@@ -132,7 +136,7 @@ namespace Tests
 				session.Mark = "I";
 				Assert.True(process.SaveChanges());
 				Assert.Contains("BEGIN TRANSACTION\nsymetro.att_pix_TakeRegister_SaveSessionMarks @MarksXML='<data><row AttendanceMark=\"I\" ", standIn.Journal);
-				Assert.Contains("@UserID=3\nsymetro.att_pix_TakeRegister_SaveLessonMarks @LessonMarks='<data><row PersonID=\"1002\" EventInstanceID=\"2612013\" MarkCode=\"A\" ClassPeriodID=\"201\" MinutesLate=\"0\" Comment=\"\" StatComment=\"\" ExtraName=\"0\" BaseGroupID=\"130\" PreviousMark=\"N\" PreviousComment=\"\" PreviousStatComment=\"\" PeriodNumber=\"1\" EventStart=\"2026-12-01 09:10:00\" /></data>' @UserID=3\nCOMMIT TRANSACTION\n", standIn.Journal);
+				Assert.Contains("@UserID=3\nsymetro.att_pix_TakeRegister_SaveLessonMarks @LessonMarks='<data><row PersonID=\"1002\" EventInstanceID=\"2612013\" MarkCode=\"A\" ClassPeriodID=\"201\" MinutesLate=\"0\" Comment=\"\" StatComment=\"\" ExtraName=\"0\" BaseGroupID=\"130\" PreviousMark=\"N\" PreviousComment=\"\" PreviousStatComment=\"\" PeriodNumber=\"1\" EventStart=\"2026-12-01 09:15:00\" /></data>' @UserID=3\nCOMMIT TRANSACTION\n", standIn.Journal);
 			}
 		}
 
@@ -159,7 +163,7 @@ namespace Tests
 					mark.Mark.Mark = "/";
 				Assert.True(lessons.Save());
 				Assert.Contains("BEGIN TRANSACTION\nsymetro.att_pix_TakeRegister_SaveLessonMarks @LessonMarks='<data><row PersonID=\"1001\" EventInstanceID=\"2612014\" MarkCode=\"/\" ClassPeriodID=\"202\" ", standIn.Journal);
-				Assert.Contains("symetro.att_pix_TakeRegister_SaveSessionMarks @MarksXML='<data><row AttendanceMark=\"/\" SessionStart=\"2026-11-30T09:00:00\" SessionEnd=\"2026-11-30T12:00:00\" AMPM=\"AM\" PersonID=\"1006\" ", standIn.Journal);
+				Assert.Contains("symetro.att_pix_TakeRegister_SaveSessionMarks @MarksXML='<data><row AttendanceMark=\"/\" SessionStart=\"2026-11-30T09:00:00\" SessionEnd=\"2026-11-30T09:15:00\" AMPM=\"AM\" PersonID=\"1006\" ", standIn.Journal);
 				Assert.EndsWith("@UserID=3\nCOMMIT TRANSACTION\n", standIn.Journal);
 			}
 		}
@@ -183,7 +187,7 @@ namespace Tests
 				finn.Mark.Mark = "I";
 				var invalid = new HashSet<string>();
 				sessions.Save(ref invalid);
-				Assert.Contains("@MarksXML='<data><row AttendanceMark=\"I\" SessionStart=\"2026-11-30T13:00:00\" SessionEnd=\"2026-11-30T15:30:00\" AMPM=\"PM\" PersonID=\"1006\" MinsLate=\"0\" Comment=\"\" StatComment=\"\" SubCode=\"\" ExtraName=\"0\" PreviousMark=\"N\" PreviousComment=\"\" PreviousStatComment=\"\" />"
+				Assert.Contains("@MarksXML='<data><row AttendanceMark=\"I\" SessionStart=\"2026-11-30T13:30:00\" SessionEnd=\"2026-11-30T13:45:00\" AMPM=\"PM\" PersonID=\"1006\" MinsLate=\"0\" Comment=\"\" StatComment=\"\" SubCode=\"\" ExtraName=\"0\" PreviousMark=\"N\" PreviousComment=\"\" PreviousStatComment=\"\" />"
 					+ "<row AttendanceMark=\"I\" SessionStart=\"2026-12-01T09:00:00\" ", standIn.Journal);
 
 				// with lessons: Ben's Tuesday morning session and his two lessons are one run
@@ -196,7 +200,7 @@ namespace Tests
 				lessons.Save(ref invalid);
 				Assert.Contains("BEGIN TRANSACTION\nsymetro.att_pix_TakeRegister_SaveLessonMarks @LessonMarks='<data><row PersonID=\"1002\" EventInstanceID=\"2612013\" MarkCode=\"B\" ", standIn.Journal);
 				Assert.Contains("EventInstanceID=\"2612014\" MarkCode=\"B\" ", standIn.Journal);
-				Assert.EndsWith("<row AttendanceMark=\"B\" SessionStart=\"2026-12-01T09:00:00\" SessionEnd=\"2026-12-01T12:00:00\" AMPM=\"AM\" PersonID=\"1002\" MinsLate=\"0\" Comment=\"\" StatComment=\"\" SubCode=\"\" ExtraName=\"0\" PreviousMark=\"N\" PreviousComment=\"\" PreviousStatComment=\"\" /></data>' @UserID=3\nCOMMIT TRANSACTION\n", standIn.Journal);
+				Assert.EndsWith("<row AttendanceMark=\"B\" SessionStart=\"2026-12-01T09:00:00\" SessionEnd=\"2026-12-01T09:15:00\" AMPM=\"AM\" PersonID=\"1002\" MinsLate=\"0\" Comment=\"\" StatComment=\"\" SubCode=\"\" ExtraName=\"0\" PreviousMark=\"N\" PreviousComment=\"\" PreviousStatComment=\"\" /></data>' @UserID=3\nCOMMIT TRANSACTION\n", standIn.Journal);
 			}
 		}
 
@@ -309,7 +313,7 @@ namespace Tests
 				cara.IsCheckedAttribute.Value = true;
 				Assert.True(sessions.Changed());
 				Assert.True(sessions.Delete());
-				Assert.Contains("BEGIN TRANSACTION\nsymetro.att_pix_delete_extra_names @ExtraNamesXML='<data><row PersonID=\"1003\" EventInstanceID=\"2612011\" BaseGroupID=\"110\" SessionOrLesson=\"Session\" /></data>'\nCOMMIT TRANSACTION\n", standIn.Journal);
+				Assert.Contains("BEGIN TRANSACTION\nsymetro.att_pix_delete_extra_names @ExtraNamesXML='<data><row PersonID=\"1003\" EventInstanceID=\"4011\" BaseGroupID=\"110\" SessionOrLesson=\"Session\" /></data>'\nCOMMIT TRANSACTION\n", standIn.Journal);
 
 				var lessons = new ExtraNameLessonProcess();
 				lessons.PopulateExtraNames(range);
@@ -428,14 +432,14 @@ namespace Tests
 			using (var standIn = Reports.School())
 			{
 				Assert.False(Cache.ProcessAvailable(TakeRegisterProcess.CONST_LESSON_PROCESSNAME));
-				TimelineData timeline = new TakeRegisterBrowseProcess().GetTimeline(Tuesday);
+				TimelineData timeline = new TakeRegisterBrowseProcess().GetTimeline(Monday);
 				Assert.All(timeline.Events.Cast<ATWPeriod>(), period => Assert.Equal(PeriodEventType.Session, period.EventType));
-				Assert.Equal(2, new TakeRegisterBrowseProcess().GetLookupPeriods(Tuesday).Count);
+				Assert.Equal(2, new TakeRegisterBrowseProcess().GetLookupPeriods(Monday).Count);
 				var take = new TakeRegisterProcess();
 				var register = (SessionRegisterData)take.GetRegisterData(timeline.Events[0], timeline.Teacher);
 				Assert.All(register.CurrentEvents.Cast<RegisterEventInstance>(), e => Assert.Equal("AttSession", e.EventInstanceType));
 				Assert.Contains("@lm_licence_applied=0", standIn.Journal);
-				Assert.Contains("symetro.att_pix_TakeRegister_GetEventsForDay @EventInstanceID=2612011 @display_only_sessions=1", standIn.Journal);
+				Assert.Contains("symetro.att_pix_TakeRegister_GetEventsForDay @EventInstanceID=4011 @display_only_sessions=1", standIn.Journal);
 
 				// InTouch is off: no alert is sent
 				bool sent = false;

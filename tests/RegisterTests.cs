@@ -254,6 +254,7 @@ namespace Tests
 				// the session register: C with its sub-code for both year groups on Thursday
 				AttendanceCache.SelectedAttMark = "C";
 				Assert.True(CodeOverDateRangeSessionProcess.Instance.SaveMarks("C", Attendance.Program.DateRange(new DateTime(2026, 12, 3), new DateTime(2026, 12, 3), "YEARGP"), false, "Participating in a performance", "Carol concert rehearsal"));
+				AttendanceCache.SelectedAttMark = null;
 				Assert.Contains("BEGIN TRANSACTION\nsymetro.att_pix_codr_SaveSessionMarks @mark='C' @scope_xml='", standIn.Journal);
 				Assert.Contains("<base_groups><base_group id=\"100\" code=\"Y7\" /><base_group id=\"101\" code=\"Y8\" /></base_groups></root>' @grouptype='YEARGP' @start_date='2026-12-03T00:00:00.000' @end_date='2026-12-03T00:00:00.000' @overwrite=0 @user_id=3 @subcode='C1' @statComment='Carol concert rehearsal'\nCOMMIT TRANSACTION\n", standIn.Journal);
 
@@ -423,6 +424,46 @@ namespace Tests
 				Assert.Equal(new[] { "I" }, invalid);
 
 				Assert.DoesNotContain("Save", standIn.Journal.Replace("BEGIN TRANSACTION\nCOMMIT TRANSACTION\n", ""));
+			}
+		}
+
+		[Fact]
+		public void AConflictIsResolvedOnlyToARetainedMark()
+		{
+			using (var standIn = Reports.School())
+			{
+				var lessons = new ConflictingLessonMarksProcess();
+				lessons.Populate(Attendance.Program.DateRange(new DateTime(2026, 11, 30), Tuesday, "CLASSES"));
+				// nothing chosen yet, then both of Amy's marks dropped: no mark would be left
+				Assert.False(lessons.CanbeSaved());
+				lessons.LessonMarks[0].SelectedAttribute.Value = false;
+				lessons.LessonMarks[1].SelectedAttribute.Value = false;
+				Assert.True(lessons.Changed());
+				Assert.False(lessons.CanbeSaved());
+
+				// a session conflict with neither mark chosen sends nothing
+				var sessions = new ConflictingSessionMarksProcess();
+				sessions.Populate();
+				Assert.False(sessions.Save());
+				Assert.DoesNotContain("save_conflicting", standIn.Journal);
+			}
+		}
+
+		[Fact]
+		public void SessionAndLessonMarksAreSavedTogetherOrNotAtAll()
+		{
+			using (var standIn = Reports.School())
+			{
+				var process = new EditLessonMarksProcess();
+				process.Populate(Attendance.Program.DateRange(new DateTime(2026, 11, 30), Tuesday, "CLASSES"), true);
+				process.LessonMarks.Cast<StudentLessonMark>().First(m => m.PersonID == 1002 && m.Mark == "N").Mark = "A";
+				process.SessionMarks.Cast<EditSessionMark>().First(m => m.PersonID == 1002 && m.Mark == "N").Mark = "I";
+				File.Delete(Path.Combine(standIn.DataFolder, "symetro.att_pix_TakeRegister_SaveLessonMarks.xml"));
+				Assert.ThrowsAny<Exception>(() => process.SaveChanges());
+				Assert.Matches("BEGIN TRANSACTION\nsymetro.att_pix_TakeRegister_SaveSessionMarks [^\n]*\nsymetro.att_pix_TakeRegister_SaveLessonMarks [^\n]*\nROLLBACK TRANSACTION\n$", standIn.Journal);
+				// the edits wait for another try
+				Assert.True(process.LessonMarks.Changed());
+				Assert.True(process.SessionMarks.Changed());
 			}
 		}
 

@@ -7,6 +7,8 @@ using ADODB;
 using CESOMRUI;
 using CESDBInterface;
 using SYMETRO.Entities;
+using ThirdPartyCommands.Infrastructure;
+using DayOfWeek = System.DayOfWeek;
 
 
 namespace SYMETRO.Processes

@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 using ADODB;
 using CESDBInterface;
 using CESOMRUI;
-using DatabaseCommandCreator;
+using DayOfWeek = System.DayOfWeek;
 using SYMETRO.Entities;
 
 namespace SYMETRO.Processes

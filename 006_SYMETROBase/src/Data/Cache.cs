@@ -105,7 +105,7 @@ namespace SYMETRO.Entities
 			}
 
 			CurrentUser = new User(Convert.ToInt32(userRow["user_id"]), Convert.ToInt32(userRow["person_id"]),
-				userRow["login"].ToString(), Convert.ToInt32(userRow["signature"]));
+				userRow["login"].ToString(), Convert.ToInt32(userRow["signature"]), password);
 			CurrentSchool = new School(schoolRow["school_name"].ToString(),
 				(RegionEnum)Enum.Parse(typeof(RegionEnum), schoolRow["region"].ToString(), true));
 			Settings = settings;
@@ -117,6 +117,23 @@ namespace SYMETRO.Entities
 			// loads first.
 			SystemConfigurationCache.Populate();
 			DocManagementCache.Populate();
+		}
+
+		/// <summary>
+		/// How the user signed in: with a login and password, so Normal.
+		/// </summary>
+		public static SecurityModeEnum SecurityMode
+		{
+			get { return SecurityModeEnum.Normal; }
+		}
+
+		/// <summary>
+		/// The code of the school's module that the OMR components connect for: the setting ModuleCode
+		/// of the sign-in (null when the school has none).
+		/// </summary>
+		public static string ModuleCode
+		{
+			get { return Settings == null ? null : Settings["ModuleCode"]; }
 		}
 
 		/// <summary>
@@ -154,12 +171,13 @@ namespace SYMETRO.Entities
 		/// </summary>
 		public sealed class User
 		{
-			public User(int userID, int personID, string login, int signature)
+			public User(int userID, int personID, string login, int signature, string password)
 			{
 				UserID = userID;
 				PersonID = personID;
 				Login = login;
 				Signature = signature;
+				Password = password;
 			}
 
 			public int UserID { get; private set; }
@@ -169,6 +187,11 @@ namespace SYMETRO.Entities
 			public string Login { get; private set; }
 
 			public int Signature { get; private set; }
+
+			/// <summary>
+			/// The password the user signed in with (the OMR components connect with it).
+			/// </summary>
+			public string Password { get; private set; }
 		}
 
 		/// <summary>

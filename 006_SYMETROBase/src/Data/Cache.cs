@@ -91,7 +91,7 @@ namespace SYMETRO.Entities
 			if (data.Tables[TABLE_USER].Rows.Count != 1)
 				throw new UnauthorizedAccessException(user + " is not a user of this school.");
 
-			Populate(data.Tables);
+			Populate(data.Tables, password);
 			CurrentDatabase = signedIn;
 			// The configuration and the document lookups are read by entities that no process
 			// loads first.
@@ -102,9 +102,9 @@ namespace SYMETRO.Entities
 		/// <summary>
 		/// Fills the user, the school, the settings, the processes and the information domains from
 		/// the tables that sign-in reads (user, school, settings, processes, information domains),
-		/// for a host that hands them in without a database.
+		/// for a host that hands them in without a database; password is the one the user signed in with.
 		/// </summary>
-		public static void Populate(DataTableCollection tables)
+		public static void Populate(DataTableCollection tables, string password = null)
 		{
 			DataRow userRow = tables[TABLE_USER].Rows[0];
 			DataRow schoolRow = tables[TABLE_SCHOOL].Rows[0];

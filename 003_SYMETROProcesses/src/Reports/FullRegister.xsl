@@ -38,6 +38,24 @@
               </xsl:for-each>
             </tr>
             <tr>
+              <th colspan="5">Day</th>
+              <xsl:for-each select="//Columns/Column[position() mod $periods = 1]">
+                <th colspan="{$periods}"><xsl:value-of select="@DayOfWeekNameAttribute"/></th>
+              </xsl:for-each>
+            </tr>
+            <tr>
+              <th colspan="5">Banding</th>
+              <xsl:for-each select="//Columns/Column[position() mod $periods = 1]">
+                <th colspan="{$periods}"><xsl:value-of select="@BandingAttribute"/></th>
+              </xsl:for-each>
+            </tr>
+            <tr>
+              <th colspan="5">Column id</th>
+              <xsl:for-each select="//Columns/Column">
+                <th><xsl:value-of select="@IDAttribute"/></th>
+              </xsl:for-each>
+            </tr>
+            <tr>
               <th>Person id</th><th>Name</th><th>Reg group</th><th>House</th><th>Missing marks</th>
               <xsl:for-each select="//Columns/Column">
                 <th><xsl:value-of select="@PeriodColumnNameAttribute"/></th>

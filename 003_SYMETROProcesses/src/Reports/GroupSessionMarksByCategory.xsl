@@ -32,6 +32,9 @@
               <xsl:otherwise>All pupils</xsl:otherwise>
             </xsl:choose>
           </h2>
+          <xsl:if test="not(//Parameters/@ShowBoysGirlsSeparate = 'True')">
+            <p>Group type: <xsl:value-of select="@Type"/></p>
+          </xsl:if>
           <table>
             <tr>
               <th>Group</th><th>Group id</th><th>Gender</th><th>Possible</th><th>Present</th><th>AEA</th><th>Authorised</th><th>Unauthorised</th>

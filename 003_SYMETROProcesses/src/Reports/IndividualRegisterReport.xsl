@@ -29,9 +29,10 @@
           </xsl:for-each>
         </table>
         <table>
-          <tr><th>Week</th><th>Year</th><th>Week start</th><th>Week end</th></tr>
+          <tr><th>Id</th><th>Week</th><th>Year</th><th>Week start</th><th>Week end</th></tr>
           <xsl:for-each select="//CalendarWeeks/calendarWeek">
             <tr>
+              <td><xsl:value-of select="@IDAttribute"/></td>
               <td><xsl:value-of select="@WeekNumberAttribute"/></td>
               <td><xsl:value-of select="@YearAttribute"/></td>
               <td><xsl:value-of select="@WeekStartAttribute"/></td>
@@ -63,6 +64,12 @@
               <th></th>
               <xsl:for-each select="//WeekCols/weekCol">
                 <th><xsl:value-of select="@PeriodColumnNameAttribute"/></th>
+              </xsl:for-each>
+            </tr>
+            <tr>
+              <th>Column id</th>
+              <xsl:for-each select="//WeekCols/weekCol">
+                <th><xsl:value-of select="@IDAttribute"/></th>
               </xsl:for-each>
             </tr>
             <xsl:for-each select="LessonWeekViewMarks/CalendarWeek">

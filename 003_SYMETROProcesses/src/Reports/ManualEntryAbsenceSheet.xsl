@@ -21,11 +21,11 @@
             <tr><td><xsl:value-of select="@Teacher"/></td><td><xsl:value-of select="@Room"/></td></tr>
           </table>
           <table>
-            <tr><th>No.</th><th>Name</th><th>Reg</th><th>From</th><th>To</th><th>Missing mark</th><th>Mark</th></tr>
-            <xsl:for-each select="StudentDetail[Marks/Mark]">
-              <tr><td><xsl:value-of select="@PersonID"/></td><td><xsl:value-of select="@DisplayName"/></td><td><xsl:value-of select="@Reg"/></td><td></td><td></td><td></td><td></td></tr>
+            <tr><th>No.</th><th>Name</th><th>Reg</th><th>From</th><th>To</th><th>Event</th><th>Missing mark</th><th>Mark</th></tr>
+            <xsl:for-each select="StudentDetail">
+              <tr><td><xsl:value-of select="@PersonID"/></td><td><xsl:value-of select="@DisplayName"/></td><td><xsl:value-of select="@Reg"/></td><td></td><td></td><td></td><td></td><td></td></tr>
               <xsl:for-each select="Marks/Mark">
-                <tr><td></td><td></td><td></td><td><xsl:value-of select="@From"/></td><td><xsl:value-of select="@To"/></td><td><xsl:value-of select="@IsMissingMark"/></td><td><xsl:value-of select="@DisMark"/></td></tr>
+                <tr><td></td><td></td><td></td><td><xsl:value-of select="@From"/></td><td><xsl:value-of select="@To"/></td><td><xsl:value-of select="@EventInstanceId"/></td><td><xsl:value-of select="@IsMissingMark"/></td><td><xsl:value-of select="@DisMark"/></td></tr>
               </xsl:for-each>
             </xsl:for-each>
           </table>

@@ -27,6 +27,16 @@
               <tr><th>No.</th><th>Name</th><th>Reg</th>
                 <xsl:for-each select="$sessions"><th><xsl:value-of select="@Session"/><xsl:text> </xsl:text><xsl:value-of select="@SessionDate"/><xsl:text> </xsl:text><xsl:value-of select="@SessionType"/></th></xsl:for-each>
               </tr>
+              <xsl:variable name="groupMarks" select="StudentDetail/Marks/Mark"/>
+              <tr><th colspan="3">Session id</th>
+                <xsl:for-each select="$sessions"><th><xsl:value-of select="@SessionId"/></th></xsl:for-each>
+              </tr>
+              <tr><th colspan="3">Register event</th>
+                <xsl:for-each select="$sessions">
+                  <xsl:variable name="id" select="@SessionId"/>
+                  <th><xsl:value-of select="$groupMarks[@SessionId = $id]/@EventInstanceId"/></th>
+                </xsl:for-each>
+              </tr>
               <xsl:for-each select="StudentDetail">
                 <xsl:variable name="marks" select="Marks/Mark"/>
                 <tr>

@@ -1,6 +1,7 @@
 <?xml version="1.0" encoding="utf-8"?>
 <!-- Official Register: per group, each pupil's AM and PM marks by day, with the optional totals, history of
-     changes and key to codes. Days the weekly pattern does not use (Display = False) are left out. -->
+     changes and key to codes. Days the weekly pattern does not use (Display = False) are left out of the grid
+     and listed under it. -->
 <xsl:stylesheet version="1.0" xmlns:xsl="http://www.w3.org/1999/XSL/Transform">
   <xsl:output method="html" encoding="utf-8" indent="yes"/>
   <xsl:template match="/">
@@ -37,6 +38,16 @@
               <xsl:for-each select="$days"><th><xsl:value-of select="@DisplayDate"/>&#160;<xsl:value-of select="@EventMonth"/></th></xsl:for-each>
               <th>Present AM</th><th>Present PM</th>
             </tr>
+            <tr>
+              <th colspan="4">Column id</th>
+              <xsl:for-each select="$days"><th><xsl:value-of select="@IDAttribute"/></th></xsl:for-each>
+              <th colspan="2"></th>
+            </tr>
+            <tr>
+              <th colspan="4">Event start</th>
+              <xsl:for-each select="$days"><th><xsl:value-of select="@EventStart"/></th></xsl:for-each>
+              <th colspan="2"></th>
+            </tr>
             <xsl:for-each select="StudentDetails">
               <xsl:variable name="pupil" select="."/>
               <tr>
@@ -63,6 +74,20 @@
               </tr>
             </xsl:if>
           </table>
+          <xsl:if test="Columns/Column[@Display != 'True']">
+            <table>
+              <tr><th>Column id</th><th>Event start</th><th>Date</th><th>Month</th><th>Display</th></tr>
+              <xsl:for-each select="Columns/Column[@Display != 'True']">
+                <tr>
+                  <td><xsl:value-of select="@IDAttribute"/></td>
+                  <td><xsl:value-of select="@EventStart"/></td>
+                  <td><xsl:value-of select="@DisplayDate"/></td>
+                  <td><xsl:value-of select="@EventMonth"/></td>
+                  <td><xsl:value-of select="@Display"/></td>
+                </tr>
+              </xsl:for-each>
+            </table>
+          </xsl:if>
           <xsl:if test="History">
             <table>
               <tr><th>Name</th><th>Date</th><th>Session</th><th>Previous mark</th><th>Present mark</th><th>Changed on</th><th>Changed by</th><th>Method</th><th>Reason</th></tr>

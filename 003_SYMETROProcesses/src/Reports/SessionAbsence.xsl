@@ -29,8 +29,8 @@
         <xsl:for-each select="//Header/BaseGroup">
           <h2><xsl:value-of select="@Description"/></h2>
           <table>
-            <tr><th>Group id</th><th>Missing marks</th><th>No pupils</th></tr>
-            <tr><td><xsl:value-of select="@BaseGroupID"/></td><td><xsl:value-of select="@MissingMark"/></td><td><xsl:value-of select="Nostudents"/></td></tr>
+            <tr><th>Group id</th><th>Missing marks</th><th>No pupils</th><th>Code totals</th></tr>
+            <tr><td><xsl:value-of select="@BaseGroupID"/></td><td><xsl:value-of select="@MissingMark"/></td><td><xsl:value-of select="Nostudents"/></td><td><xsl:value-of select="CodeGroup"/></td></tr>
           </table>
           <xsl:for-each select="StudentDetails">
             <table>

@@ -20,7 +20,7 @@
         <table>
           <tr>
             <th>Name</th>
-            <xsl:for-each select="//Header/FixedColumns/FixedColumn"><th><xsl:value-of select="@DisplayName"/><xsl:if test="@IsUDF"> (UDF)</xsl:if></th></xsl:for-each>
+            <xsl:for-each select="//Header/FixedColumns/FixedColumn"><th><xsl:value-of select="@DisplayName"/><xsl:if test="@IsUDF"> (UDF: <xsl:value-of select="@IsUDF"/>)</xsl:if></th></xsl:for-each>
             <xsl:for-each select="//Header/EventColumns/EventColumn"><th><xsl:value-of select="@DisplayName"/> (<xsl:value-of select="@Date"/>)</th></xsl:for-each>
           </tr>
           <xsl:for-each select="//Header/Attendees/Attendee">

@@ -91,32 +91,59 @@ namespace SYMETRO.Entities
 			if (data.Tables[TABLE_USER].Rows.Count != 1)
 				throw new UnauthorizedAccessException(user + " is not a user of this school.");
 
-			DataRow userRow = data.Tables[TABLE_USER].Rows[0];
-			DataRow schoolRow = data.Tables[TABLE_SCHOOL].Rows[0];
+			Populate(data.Tables, password);
+			CurrentDatabase = signedIn;
+			// The configuration and the document lookups are read by entities that no process
+			// loads first.
+			SystemConfigurationCache.Populate();
+			DocManagementCache.Populate();
+		}
+
+		/// <summary>
+		/// Fills the user, the school, the settings, the processes and the information domains from
+		/// the tables that sign-in reads (user, school, settings, processes, information domains),
+		/// for a host that hands them in without a database; password is the one the user signed in with.
+		/// </summary>
+		public static void Populate(DataTableCollection tables, string password = null)
+		{
+			DataRow userRow = tables[TABLE_USER].Rows[0];
+			DataRow schoolRow = tables[TABLE_SCHOOL].Rows[0];
 			NameValueCollection settings = new NameValueCollection();
-			foreach (DataRow row in data.Tables[TABLE_SETTINGS].Rows)
+			foreach (DataRow row in tables[TABLE_SETTINGS].Rows)
 				settings[row["setting_name"].ToString()] = row["setting_value"].ToString();
 			Dictionary<string, bool> available = new Dictionary<string, bool>(StringComparer.OrdinalIgnoreCase);
 			Dictionary<string, bool> visible = new Dictionary<string, bool>(StringComparer.OrdinalIgnoreCase);
-			foreach (DataRow row in data.Tables[TABLE_PROCESSES].Rows)
+			foreach (DataRow row in tables[TABLE_PROCESSES].Rows)
 			{
 				available[row["process_name"].ToString()] = Convert.ToBoolean(row["available"]);
 				visible[row["process_name"].ToString()] = Convert.ToBoolean(row["visible"]);
 			}
 
 			CurrentUser = new User(Convert.ToInt32(userRow["user_id"]), Convert.ToInt32(userRow["person_id"]),
-				userRow["login"].ToString(), Convert.ToInt32(userRow["signature"]));
+				userRow["login"].ToString(), Convert.ToInt32(userRow["signature"]), password);
 			CurrentSchool = new School(schoolRow["school_name"].ToString(),
 				(RegionEnum)Enum.Parse(typeof(RegionEnum), schoolRow["region"].ToString(), true));
 			Settings = settings;
 			processesAvailable = available;
 			processesVisible = visible;
-			InformationDomains = new InformationDomainRights(data.Tables[TABLE_INFORMATION_DOMAINS]);
-			CurrentDatabase = signedIn;
-			// The configuration and the document lookups are read by entities that no process
-			// loads first.
-			SystemConfigurationCache.Populate();
-			DocManagementCache.Populate();
+			InformationDomains = new InformationDomainRights(tables[TABLE_INFORMATION_DOMAINS]);
+		}
+
+		/// <summary>
+		/// How the user signed in: with a login and password, so Normal.
+		/// </summary>
+		public static SecurityModeEnum SecurityMode
+		{
+			get { return SecurityModeEnum.Normal; }
+		}
+
+		/// <summary>
+		/// The code of the school's module that the OMR components connect for: the setting ModuleCode
+		/// of the sign-in (null when the school has none).
+		/// </summary>
+		public static string ModuleCode
+		{
+			get { return Settings == null ? null : Settings["ModuleCode"]; }
 		}
 
 		/// <summary>
@@ -154,12 +181,13 @@ namespace SYMETRO.Entities
 		/// </summary>
 		public sealed class User
 		{
-			public User(int userID, int personID, string login, int signature)
+			public User(int userID, int personID, string login, int signature, string password)
 			{
 				UserID = userID;
 				PersonID = personID;
 				Login = login;
 				Signature = signature;
+				Password = password;
 			}
 
 			public int UserID { get; private set; }
@@ -169,6 +197,11 @@ namespace SYMETRO.Entities
 			public string Login { get; private set; }
 
 			public int Signature { get; private set; }
+
+			/// <summary>
+			/// The password the user signed in with (the OMR components connect with it).
+			/// </summary>
+			public string Password { get; private set; }
 		}
 
 		/// <summary>

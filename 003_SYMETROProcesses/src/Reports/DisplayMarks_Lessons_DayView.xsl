@@ -50,7 +50,7 @@
                 <xsl:variable name="column" select="@IDAttribute"/>
                 <td>
                   <xsl:for-each select="//LessonDayView[@RowIDAttribute = $row and @ColumnIDAttribute = $column]">
-                    <xsl:value-of select="@AttendanceMark"/><xsl:text> </xsl:text><xsl:value-of select="@PeriodTypeAttribute"/> (<xsl:value-of select="@IDAttribute"/>)<xsl:if test="@MinutesLate != '0'">, <xsl:value-of select="@MinutesLate"/> minutes late</xsl:if><xsl:if test="@SubCode != ''">, <xsl:value-of select="@SubCode"/><xsl:text> </xsl:text><xsl:value-of select="@SubCodeDesc"/></xsl:if><xsl:if test="@Comments != ''">, <xsl:value-of select="@Comments"/></xsl:if><xsl:if test="@StatComments != ''">, <xsl:value-of select="@StatComments"/></xsl:if>
+                    <xsl:value-of select="@AttendanceMark"/><xsl:text> </xsl:text><xsl:value-of select="@PeriodTypeAttribute"/> (<xsl:value-of select="@IDAttribute"/>), <xsl:value-of select="@MinutesLate"/> minutes late<xsl:if test="@SubCode != ''">, <xsl:value-of select="@SubCode"/><xsl:text> </xsl:text><xsl:value-of select="@SubCodeDesc"/></xsl:if><xsl:if test="@Comments != ''">, <xsl:value-of select="@Comments"/></xsl:if><xsl:if test="@StatComments != ''">, <xsl:value-of select="@StatComments"/></xsl:if>
                   </xsl:for-each>
                 </td>
               </xsl:for-each>

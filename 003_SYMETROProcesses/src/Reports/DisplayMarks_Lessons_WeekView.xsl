@@ -39,6 +39,10 @@
         <h2>Lesson and session marks</h2>
         <table>
           <tr>
+            <th colspan="5"></th>
+            <xsl:for-each select="//WeekCols/weekCol"><th><xsl:value-of select="@BandingAttribute"/></th></xsl:for-each>
+          </tr>
+          <tr>
             <th>Week</th><th>Year</th><th>Week beginning</th><th>Week end</th><th>Row</th>
             <xsl:for-each select="//WeekCols/weekCol"><th><xsl:value-of select="@DayOfWeekNameAttribute"/><xsl:text> </xsl:text><xsl:value-of select="@PeriodColumnNameAttribute"/> (<xsl:value-of select="@IDAttribute"/>)</th></xsl:for-each>
           </tr>
@@ -50,7 +54,7 @@
                 <xsl:variable name="column" select="@IDAttribute"/>
                 <td>
                   <xsl:for-each select="//LessonWeekView[@RowIDAttribute = $row and @ColumnIDAttribute = $column]">
-                    <xsl:value-of select="@AttendanceMark"/><xsl:text> </xsl:text><xsl:value-of select="@PeriodTypeAttribute"/> (<xsl:value-of select="@IDAttribute"/>)<xsl:if test="@MinutesLate != '0'">, <xsl:value-of select="@MinutesLate"/> minutes late</xsl:if><xsl:if test="@SubCode != ''">, <xsl:value-of select="@SubCode"/><xsl:text> </xsl:text><xsl:value-of select="@SubCodeDesc"/></xsl:if><xsl:if test="@Comments != ''">, <xsl:value-of select="@Comments"/></xsl:if><xsl:if test="@StatComments != ''">, <xsl:value-of select="@StatComments"/></xsl:if>
+                    <xsl:value-of select="@AttendanceMark"/><xsl:text> </xsl:text><xsl:value-of select="@PeriodTypeAttribute"/> (<xsl:value-of select="@IDAttribute"/>), <xsl:value-of select="@MinutesLate"/> minutes late<xsl:if test="@SubCode != ''">, <xsl:value-of select="@SubCode"/><xsl:text> </xsl:text><xsl:value-of select="@SubCodeDesc"/></xsl:if><xsl:if test="@Comments != ''">, <xsl:value-of select="@Comments"/></xsl:if><xsl:if test="@StatComments != ''">, <xsl:value-of select="@StatComments"/></xsl:if>
                   </xsl:for-each>
                 </td>
               </xsl:for-each>

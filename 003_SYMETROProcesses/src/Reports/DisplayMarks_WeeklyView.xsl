@@ -43,7 +43,7 @@
             <tr><td><xsl:value-of select="@DayOfWeek"/></td><td><xsl:value-of select="@AMPercent"/></td><td><xsl:value-of select="@PMPercent"/></td></tr>
           </xsl:for-each>
         </table>
-        <h2>Session marks</h2>
+        <h2>Session marks by week</h2>
         <table>
           <tr>
             <th>Week beginning</th>
@@ -53,6 +53,19 @@
             <tr>
               <td><xsl:value-of select="@WeekBeginning"/></td>
               <xsl:for-each select="Column"><td><xsl:value-of select="."/></td></xsl:for-each>
+            </tr>
+          </xsl:for-each>
+        </table>
+        <h2>Session marks by month</h2>
+        <table>
+          <tr>
+            <th>Month</th>
+            <xsl:for-each select="//MonthViewColumns/Month"><th><xsl:value-of select="@ColumnText"/> (<xsl:value-of select="@ColumnID"/>)</th></xsl:for-each>
+          </tr>
+          <xsl:for-each select="//MonthlyView/Row">
+            <tr>
+              <td><xsl:value-of select="@Month"/></td>
+              <xsl:for-each select="Column"><td><xsl:value-of select="@Date"/><xsl:text> </xsl:text><xsl:value-of select="@Mark"/></td></xsl:for-each>
             </tr>
           </xsl:for-each>
         </table>

@@ -81,6 +81,7 @@ namespace Tests
 				Assert.Equal("75.0", page.Value(ben + "/SessionSummary/Row/@Percent"));
 				Assert.Equal("More than one mark", page.Value("//KeyToCodes/Keycode/*[@code='+']/@description"));
 				Assert.Contains("<td>7A/En1</td>", page.Html);
+				Assert.Contains("<td>+<br><small>LESSON</small></td>", page.Html);
 			}
 		}
 
@@ -97,6 +98,7 @@ namespace Tests
 				Assert.Equal("+", page.Value("//BaseGroup[@BaseGroupID='110']/StudentDetail[@PersonIDAttribute='1002']/Column[@IDAttribute='38']/@AttendanceMark"));
 				Assert.Equal("P", page.Value("//Columns/Column[@IDAttribute='37']/@PeriodColumnNameAttribute"));
 				Assert.Contains("<th colspan=\"6\">7: Tuesday 01/12</th>", page.Html);
+				Assert.Contains("<td>M<br><small>SESSION A</small></td>", page.Html);
 			}
 		}
 

@@ -50,6 +50,12 @@
               </xsl:for-each>
             </tr>
             <tr>
+              <th colspan="5">Date</th>
+              <xsl:for-each select="StudentDetail[1]/Column[position() mod $periods = 1]">
+                <th colspan="{$periods}"><xsl:value-of select="@PeriodDate"/></th>
+              </xsl:for-each>
+            </tr>
+            <tr>
               <th colspan="5">Column id</th>
               <xsl:for-each select="//Columns/Column">
                 <th><xsl:value-of select="@IDAttribute"/></th>
@@ -69,7 +75,12 @@
                 <td><xsl:value-of select="@House"/></td>
                 <td><xsl:value-of select="@Missing_Marks"/></td>
                 <xsl:for-each select="Column">
-                  <td class="{@PeriodTypeAttribute}" title="{@PeriodDate} {@PeriodColumnNameAttribute}"><xsl:value-of select="@AttendanceMark"/></td>
+                  <td>
+                    <xsl:value-of select="@AttendanceMark"/>
+                    <xsl:if test="@PeriodTypeAttribute != '' or @PeriodColumnNameAttribute != ''">
+                      <br/><small><xsl:value-of select="@PeriodTypeAttribute"/><xsl:text> </xsl:text><xsl:value-of select="@PeriodColumnNameAttribute"/></small>
+                    </xsl:if>
+                  </td>
                 </xsl:for-each>
               </tr>
             </xsl:for-each>

@@ -76,7 +76,7 @@
               <tr>
                 <td><xsl:value-of select="@WeekStart"/></td>
                 <xsl:for-each select="WeekColumn">
-                  <td class="{@PeriodTypeAttribute}"><xsl:value-of select="@AttendanceMark"/></td>
+                  <td><xsl:value-of select="@AttendanceMark"/><br/><small><xsl:value-of select="@PeriodTypeAttribute"/></small></td>
                 </xsl:for-each>
               </tr>
             </xsl:for-each>

@@ -272,6 +272,8 @@ namespace Tests
 				Assert.Equal("0", page.Value("//BaseGroup[@BaseGroupDescription='7B']/MealListData/MealList[@MealCode='PL']/@TotalPresent"));
 				Assert.Equal(3, page.Xml.SelectNodes("//BaseGroup[@BaseGroupDescription='8A']/MealListData/MealList").Count);
 				Assert.Equal("Y", page.Value("//MealListSummary[@DisplayName='Dan Dale']/@FreeSchoolMealEligibility"));
+				// The session codes whose statistical meaning is Present.
+				Assert.Equal("/ \\ L ", page.Value("//Parameter/@Codes"));
 				Assert.Contains("<td>Home for lunch</td>", page.Html);
 			}
 		}

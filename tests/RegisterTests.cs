@@ -151,7 +151,7 @@ namespace Tests
 				MissingMark missing = Assert.Single(sessions.MissingMarks.Cast<MissingMark>());
 				Assert.Equal("30/11/2026 AM", missing.MissingMarkEvent);
 				Assert.Equal("Finn Ford", missing.Attendee.DisplayName);
-				Page page = Print(sessions);
+				Page page = Reports.Print(sessions);
 				Assert.Equal("8A", page.Value("//Marks/@GroupAttribute"));
 				Assert.Contains("<td>30/11/2026 AM</td>", page.Html);
 				Assert.Equal("Finn Ford", sessions.LoadStudentDetailForErrorNavigation(1006).DisplayName);
@@ -181,7 +181,7 @@ namespace Tests
 				Assert.Equal("Finn Ford", finn.Attendee.DisplayName);
 				Assert.Equal("30/11/2026 PM", finn.FromPeriodAttribute.Value);
 				Assert.Equal("01/12/2026 AM", finn.ToPeriodAttribute.Value);
-				Page page = Print(sessions);
+				Page page = Reports.Print(sessions);
 				Assert.Equal(3, page.Xml.SelectNodes("//Marks").Count);
 				Assert.Contains("<td>30/11/2026 PM</td>", page.Html);
 				finn.Mark.Mark = "I";
@@ -212,7 +212,7 @@ namespace Tests
 				var process = new ConflictingLessonMarksProcess();
 				process.Populate(Attendance.Program.DateRange(new DateTime(2026, 11, 30), Tuesday, "CLASSES"));
 				Assert.Equal(2, process.LessonMarks.Count);
-				Page page = Print(process);
+				Page page = Reports.Print(process);
 				Assert.Equal(2, page.Xml.SelectNodes("//Marks[@PeriodNameAttribute='Period 1']").Count);
 				Assert.Contains("<td>Mr H Hughes</td>", page.Html);
 
@@ -233,7 +233,7 @@ namespace Tests
 				process.Populate();
 				// sorted by legal surname and forename, as the school's set-up asks
 				Assert.Equal(new[] { "Dan Dale", "Eve Evans" }, process.SessionMarks.Value.Cast<ConflictingSessionMark>().Select(m => m.Attendee.DisplayName));
-				Page page = Print(process);
+				Page page = Reports.Print(process);
 				Assert.Equal("M", page.Value("//Marks[@PersonIDAttribute='1004']/@NewMarkAttribute"));
 				Assert.Contains("<h1>Conflicting Session Marks</h1>", page.Html);
 
@@ -375,7 +375,7 @@ namespace Tests
 				process.ClearChangeFlags();
 				Assert.Equal(3, process.Changes.Value.Count);
 				Assert.True(process.Valid());
-				Page page = Print(process);
+				Page page = Reports.Print(process);
 				Assert.Equal("Sessions and Lessons", page.Value("//Parameter/@SessionLesson"));
 				Assert.Equal("Late information from parent", page.Value("//BaseGroup[@BaseGroupID='111']/History/@Reason"));
 				Assert.Contains("<h2>Registration group 7B (111)</h2>", page.Html);
@@ -494,25 +494,5 @@ namespace Tests
 			}
 		}
 
-		/// <summary>
-		/// The process's report as the client prints it: its XML under one root element through its
-		/// first stylesheet.
-		/// </summary>
-		private static Page Print(IXmlReport report)
-		{
-			var xml = new StringWriter();
-			var writer = new XmlTextWriter(xml);
-			writer.WriteStartElement("Report");
-			report.GenerateXml(writer);
-			writer.WriteEndElement();
-			writer.Flush();
-			var page = new Page { Xml = new XmlDocument() };
-			page.Xml.LoadXml(xml.ToString());
-			report.PredefinedReports();
-			var html = new StringWriter();
-			report.PredefinedReport(0).Transform(page.Xml, null, html, null);
-			page.Html = html.ToString();
-			return page;
-		}
 	}
 }

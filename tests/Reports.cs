@@ -4,6 +4,7 @@ using System.IO;
 using System.Xml;
 using SYMETRO.Entities;
 using SYMETRO.Processes;
+using SYMETRO.XMLServices;
 
 namespace Tests
 {
@@ -47,11 +48,18 @@ namespace Tests
 				options(process.XMLReport);
 			if (!process.Populate())
 				return null;
-			string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".html");
-			Attendance.Program.Print(process.XMLReport, file);
-			var page = new Page { Xml = new XmlDocument(), Html = File.ReadAllText(file) };
-			page.Xml.LoadXml(Attendance.Program.Xml(process.XMLReport));
-			File.Delete(file);
+			return Print(process.XMLReport);
+		}
+
+		/// <summary>
+		/// A report's (or a printable process's) page as the host prints it, with the XML it printed.
+		/// </summary>
+		public static Page Print(IXmlReport report)
+		{
+			var html = new StringWriter();
+			var page = new Page { Xml = new XmlDocument() };
+			page.Xml.LoadXml(Attendance.Program.Print(report, html));
+			page.Html = html.ToString();
 			return page;
 		}
 	}

@@ -272,7 +272,7 @@ namespace Tests
 					+ "<row event_id=\"903\" session_link=\"P\" am_pm=\"2\" linkChanged=\"0\" am_pmChanged=\"0\" />", standIn.Journal);
 				Assert.Contains("</data>' @TTModelID=1 @CurrentModel=1 @AllowNullRoom=0 @CopySessionBMark=0 @CopySessionDMark=0 @LimitCopyLessonToSession=0\nCOMMIT TRANSACTION\n", standIn.Journal);
 
-				Page page = Print(monitor);
+				Page page = Reports.Print(monitor);
 				Assert.Equal("Monday", page.Value("//Day[1]/@DayName"));
 				// the links as loaded
 				Assert.Equal("A", page.Value("//Day[1]/PeriodPattern[1]/@SessionLink"));
@@ -437,27 +437,6 @@ namespace Tests
 				Assert.True(utilities.IsArchivedYearAttribute.Value);
 				Assert.Equal(2, standIn.Journal.Split('\n').Count(line => line == "symetro.att_pix_AttendanceUtilities_Load @user_id=3"));
 			}
-		}
-
-		/// <summary>
-		/// The process's report as the client prints it: its XML under one root element through its
-		/// first stylesheet.
-		/// </summary>
-		private static Page Print(SYMETRO.XMLServices.IXmlReport report)
-		{
-			var xml = new StringWriter();
-			var writer = new XmlTextWriter(xml);
-			writer.WriteStartElement("Report");
-			report.GenerateXml(writer);
-			writer.WriteEndElement();
-			writer.Flush();
-			var page = new Page { Xml = new XmlDocument() };
-			page.Xml.LoadXml(xml.ToString());
-			report.PredefinedReports();
-			var html = new StringWriter();
-			report.PredefinedReport(0).Transform(page.Xml, null, html, null);
-			page.Html = html.ToString();
-			return page;
 		}
 
 		[Fact]
@@ -723,7 +702,7 @@ namespace Tests
 				StudentSessionMarksProcess sessions = StudentSessionMarksProcess.Instance;
 				sessions.Populate(1002, new DateTime(2026, 12, 4));
 				sessions.ViewType = "Session Week View";
-				Page week = Print(sessions);
+				Page week = Reports.Print(sessions);
 				Assert.Equal("75.0", week.Value("//Summary/Row[@Description = 'Present']/@Percent"));
 				// Wednesday morning of the first week, under its session
 				Assert.Equal("N", week.Value("//WeeklyView/Row[1]/Column[5]"));
@@ -732,7 +711,7 @@ namespace Tests
 				Assert.Contains("<td>Seen leaving the site at lunch</td>", week.Html);
 
 				sessions.ViewType = "Session Month View";
-				Page month = Print(sessions);
+				Page month = Reports.Print(sessions);
 				// Friday 4 December (AM then PM) sits under its weekday
 				Assert.Equal("ON", month.Value("//MonthlyView/Row[2]/Column[@Date = '4']/@Mark"));
 				Assert.Equal("F", month.Value("//MonthViewColumns/Month[count(//MonthlyView/Row[2]/Column[@Date = '4']/preceding-sibling::Column) + 1]/@ColumnText"));
@@ -750,7 +729,7 @@ namespace Tests
 				StudentLessonMarksProcess lessons = StudentLessonMarksProcess.Instance;
 				lessons.Populate(1002, new DateTime(2026, 12, 4));
 				lessons.ViewType = "Lesson Day View";
-				Page day = Print(lessons);
+				Page day = Reports.Print(lessons);
 				// each register sits before the lessons it is linked to
 				Assert.Equal("AM,1,2,PM,3,4", string.Join(",", day.Xml.SelectNodes("//dayCol/@PeriodColumnNameAttribute").Cast<XmlNode>().Select(n => n.Value)));
 				Assert.Equal("Session", day.Value("//LessonDayView[@RowIDAttribute = '3' and @ColumnIDAttribute = '3']/@PeriodTypeAttribute"));
@@ -759,7 +738,7 @@ namespace Tests
 				Assert.Contains("<td>Not back after lunch</td>", day.Html);
 
 				lessons.ViewType = "Lesson Week View";
-				Page week = Print(lessons);
+				Page week = Reports.Print(lessons);
 				Assert.Equal(30, week.Xml.SelectNodes("//weekCol").Count);
 				Assert.Equal("Friday", week.Value("//weekCol[@IDAttribute = '27']/@DayOfWeekNameAttribute"));
 				Assert.Equal("N", week.Value("//LessonWeekView[@ColumnIDAttribute = '27']/@AttendanceMark"));

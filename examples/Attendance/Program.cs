@@ -4,6 +4,7 @@ using System.Xml;
 using SYMETRO.Entities;
 using SYMETRO.Processes;
 using SYMETRO.Utilities;
+using SYMETRO.XMLServices;
 
 namespace Attendance
 {
@@ -33,7 +34,10 @@ namespace Attendance
 				return 1;
 			}
 			string page = Path.GetFullPath(Path.Combine(args.Length > 7 ? args[7] : ".", args[3] + ".html"));
-			Print(process.XMLReport, page);
+			using (StreamWriter output = new StreamWriter(page))
+			{
+				Print(process.XMLReport, output);
+			}
 			Console.WriteLine(page);
 			return 0;
 		}
@@ -69,32 +73,23 @@ namespace Attendance
 		}
 
 		/// <summary>
-		/// The report's XML, as GenerateXml writes it, under one root element.
+		/// The report's page: its XML, as GenerateXml writes it under one root element, through its first
+		/// predefined stylesheet. Returns that XML.
 		/// </summary>
-		public static string Xml(ATWAbstractXMLReport report)
+		public static string Print(IXmlReport report, TextWriter output)
 		{
+			report.PredefinedReports();
+			System.Xml.Xsl.XslTransform transform = report.PredefinedReport(0);
 			StringWriter xml = new StringWriter();
 			XmlTextWriter writer = new XmlTextWriter(xml);
 			writer.WriteStartElement("Report");
 			report.GenerateXml(writer);
 			writer.WriteEndElement();
 			writer.Flush();
-			return xml.ToString();
-		}
-
-		/// <summary>
-		/// The report's XML through its first predefined stylesheet into an HTML page.
-		/// </summary>
-		public static void Print(ATWAbstractXMLReport report, string page)
-		{
-			report.PredefinedReports();
-			System.Xml.Xsl.XslTransform transform = report.PredefinedReport(0);
 			XmlDocument document = new XmlDocument();
-			document.LoadXml(Xml(report));
-			using (StreamWriter output = new StreamWriter(page))
-			{
-				transform.Transform(document, null, output, null);
-			}
+			document.LoadXml(xml.ToString());
+			transform.Transform(document, null, output, null);
+			return xml.ToString();
 		}
 	}
 }

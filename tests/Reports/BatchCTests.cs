@@ -13,19 +13,6 @@ namespace Tests
 	/// </summary>
 	public class BatchCTests
 	{
-		/// <summary>
-		/// The page of a report at its next stage, printed as Reports.Run prints the first.
-		/// </summary>
-		static Page Print(ATWAbstractXMLReport report)
-		{
-			string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".html");
-			Attendance.Program.Print(report, file);
-			var page = new Page { Xml = new XmlDocument(), Html = File.ReadAllText(file) };
-			page.Xml.LoadXml(Attendance.Program.Xml(report));
-			File.Delete(file);
-			return page;
-		}
-
 		[Fact]
 		public void IndividualSummaryPutsEachPupilsMarksUnderTheirGroupInEnglishOrWelsh()
 		{
@@ -83,7 +70,7 @@ namespace Tests
 				joint.SelectedLeaders = new JointAbsDetectionLeaders();
 				joint.SelectedLeaders.Add(joint.Leaders.getLeaderByID(1002));
 				joint.CurrentPage = 4;
-				page = Print(joint);
+				page = Reports.Print(joint);
 				Assert.Equal(1, page.Xml.SelectNodes("//Leader").Count);
 				Assert.Equal("4  Absences", page.Value("//Leader/@Absences"));
 				Assert.Equal("2", page.Value("//Leader/Pair[@PersonID='1004']/@SessionsInCommon"));
@@ -93,7 +80,7 @@ namespace Tests
 				joint.SelectedFollowers = new Hashtable();
 				joint.SelectedFollowers.Add("Brown Dale", joint.Pairs.GetJointAbsDetectionMatches(1002)[0]);
 				joint.CurrentPage = 5;
-				page = Print(joint);
+				page = Reports.Print(joint);
 				Assert.Null(page.Value("//Pair[@PersonID='1006']/@Name"));
 				Assert.Equal(2, page.Xml.SelectNodes("//Pair[@PersonID='1004']/SessionDetails").Count);
 				Assert.Equal("O", page.Value("//SessionDetails[@SessionStart='25/11/2026 PM']/@FollowerMark"));
@@ -117,7 +104,7 @@ namespace Tests
 				sibling.SelectedFollowers = new Hashtable();
 				sibling.SelectedFollowers.Add("Ford Brown", sibling.Pairs.GetJointAbsDetectionMatches(1006)[0]);
 				sibling.CurrentPage = 3;
-				page = Print(sibling);
+				page = Reports.Print(sibling);
 				Assert.Equal(1, page.Xml.SelectNodes("//Leader").Count);
 				Assert.Equal("02/12/2026 AM", page.Value("//Leader[@PersonID='1006']/Pair[@PersonID='1002']/SessionDetails/@SessionStart"));
 				Assert.Contains("<td>02/12/2026 AM</td>", page.Html);
@@ -243,7 +230,7 @@ namespace Tests
 					((ManualEntryProcess)report).TypeOfReport = ManualEntryProcess.ManualEntryProcessEnum.PrintAbsenceSheet;
 					((ManualEntryAbsenceSheetParams)report.ReportParams).MultipleSessionsPerLine = true;
 				});
-				// Ben's two sessions on 02/12 make one line (counted on the page: the XML is written a second time after it).
+				// Ben's two sessions on 02/12 make one line.
 				Assert.Equal("02/12/2026 AM", page.Value("//StudentDetail[@DisplayName='Ben Brown']/Marks/Mark/@From"));
 				Assert.Equal("02/12/2026 PM", page.Value("//StudentDetail[@DisplayName='Ben Brown']/Marks/Mark/@To"));
 				Assert.Equal(1, page.Html.Split(new[] { "<td>02/12/2026 PM</td>" }, StringSplitOptions.None).Length - 1);

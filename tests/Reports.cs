@@ -28,10 +28,23 @@ namespace Tests
 		/// </summary>
 		public static void Empty(StandIn standIn, string procedure, int table)
 		{
+			Edit(standIn, procedure, table, null);
+		}
+
+		/// <summary>
+		/// Changes every row of one result set of a procedure of the stand-in's copy of the school, or
+		/// removes them all when change is null.
+		/// </summary>
+		public static void Edit(StandIn standIn, string procedure, int table, Action<DataRow> change)
+		{
 			string path = Path.Combine(standIn.DataFolder, procedure + ".xml");
 			var data = new DataSet();
 			data.ReadXml(path, XmlReadMode.ReadSchema);
-			data.Tables[table].Rows.Clear();
+			if (change == null)
+				data.Tables[table].Rows.Clear();
+			else
+				foreach (DataRow row in data.Tables[table].Rows)
+					change(row);
 			data.WriteXml(path, XmlWriteMode.WriteSchema);
 		}
 

@@ -433,7 +433,7 @@ namespace Tests
 			{
 				var utilities = new AttendanceUtilities();
 				Assert.False(utilities.IsArchivedYear);
-				Edit(standIn, "symetro.att_pix_AttendanceUtilities_Load", 0, row => row["archived_year"] = true);
+				Reports.Edit(standIn, "symetro.att_pix_AttendanceUtilities_Load", 0, row => row["archived_year"] = true);
 				Assert.True(utilities.IsArchivedYearAttribute.Value);
 				Assert.Equal(2, standIn.Journal.Split('\n').Count(line => line == "symetro.att_pix_AttendanceUtilities_Load @user_id=3"));
 			}
@@ -444,8 +444,6 @@ namespace Tests
 		{
 			using (var standIn = Reports.School())
 			{
-				// the weekly sessions, each numbered by its day as the part-time grid reads them
-				Edit(standIn, "symetro.att_pix_load_weekly_pattern", 0, row => row["sort_order"] = (int)row["dow"] - 1);
 				DateRangeAndScope dan = Scope(DRASScopeTypeEnum.UpdatePartTimeGroups, "INDIVL", 1004);
 				var partTime = new PartTimePupilsProcess();
 				partTime.Populate(dan);
@@ -484,19 +482,6 @@ namespace Tests
 			selected.Add(browser.BrowserGroups.Cast<IATWBrowserGroup>().Single(group => ((IIDCodeDescriptionEntity)group).ID == id));
 			range.SelectedBrowserGroups = selected;
 			return range;
-		}
-
-		/// <summary>
-		/// Changes every row of one result set of a procedure of the stand-in's copy of the school.
-		/// </summary>
-		private static void Edit(StandIn standIn, string procedure, int table, Action<DataRow> change)
-		{
-			string path = Path.Combine(standIn.DataFolder, procedure + ".xml");
-			var data = new DataSet();
-			data.ReadXml(path, XmlReadMode.ReadSchema);
-			foreach (DataRow row in data.Tables[table].Rows)
-				change(row);
-			data.WriteXml(path, XmlWriteMode.WriteSchema);
 		}
 
 		[Fact]

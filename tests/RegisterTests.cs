@@ -112,7 +112,7 @@ namespace Tests
 				absent.Mark = "I";
 				absent.Comments = "Phoned in: flu";
 				Assert.True(process.SaveChanges());
-				Assert.Contains("BEGIN TRANSACTION\nsymetro.att_pix_TakeRegister_SaveSessionMarks @MarksXML='<data><row AttendanceMark=\"I\" SessionStart=\"2026-12-01T09:00:00\" SessionEnd=\"2026-12-01T09:15:00\" AMPM=\"AM\" PersonID=\"1002\" MinsLate=\"0\" Comment=\"Phoned in: flu\" StatComment=\"\" SubCode=\"\" ExtraName=\"0\" PreviousMark=\"N\" PreviousComment=\"\" PreviousStatComment=\"\" Session_Event_ID=\"21\" Session_Type=\"AM\" /></data>' @MealsXML='<data />' @UserID=3\nCOMMIT TRANSACTION\n", standIn.Journal);
+				Assert.Contains("BEGIN TRANSACTION\nsymetro.att_pix_TakeRegister_SaveSessionMarks @MarksXML='<data><row AttendanceMark=\"I\" SessionStart=\"2026-12-01T09:00:00\" SessionEnd=\"2026-12-01T09:15:00\" AMPM=\"AM\" PersonID=\"1002\" MinsLate=\"0\" Comment=\"Phoned in: flu\" StatComment=\"\" SubCode=\"\" ExtraName=\"0\" PreviousMark=\"N\" PreviousComment=\"\" PreviousStatComment=\"\" Session_Event_ID=\"21\" Session_Type=\"AM\" /></data>' @MealsXML=NULL @UserID=3\nCOMMIT TRANSACTION\n", standIn.Journal);
 				Assert.False(process.SessionMarks.Changed());
 			}
 		}
@@ -165,6 +165,40 @@ namespace Tests
 				Assert.Contains("BEGIN TRANSACTION\nsymetro.att_pix_TakeRegister_SaveLessonMarks @LessonMarks='<data><row PersonID=\"1001\" EventInstanceID=\"2612014\" MarkCode=\"/\" ClassPeriodID=\"202\" ", standIn.Journal);
 				Assert.Contains("symetro.att_pix_TakeRegister_SaveSessionMarks @MarksXML='<data><row AttendanceMark=\"/\" SessionStart=\"2026-11-30T09:00:00\" SessionEnd=\"2026-11-30T09:15:00\" AMPM=\"AM\" PersonID=\"1006\" ", standIn.Journal);
 				Assert.EndsWith("@UserID=3\nCOMMIT TRANSACTION\n", standIn.Journal);
+			}
+		}
+
+		[Fact]
+		public void OnlyTheMissingMarksFilledInAreSaved()
+		{
+			using (var standIn = Reports.School())
+			{
+				DateRangeAndScope range = Attendance.Program.DateRange(new DateTime(2026, 11, 30), Tuesday, "REGGRP");
+				var sessions = new MissingMarkSessionsProcess();
+				sessions.PopulateMissingSessionMarks(range);
+				Assert.True(sessions.Save());
+				Assert.DoesNotContain("SaveSessionMarks", standIn.Journal);
+
+				// the morning register left blank, period 2 filled in
+				var lessons = new MissingMarkLessonsProcess();
+				lessons.PopulateMissingLessonMarks(range);
+				lessons.MissingMarks[1].Mark.Mark = "/";
+				Assert.Equal("", lessons.ListofInvalidcode());
+				Assert.True(lessons.Save());
+				Assert.DoesNotContain("SaveSessionMarks", standIn.Journal);
+				Assert.Contains("symetro.att_pix_TakeRegister_SaveLessonMarks @LessonMarks='<data><row PersonID=\"1001\" EventInstanceID=\"2612014\" MarkCode=\"/\" ", standIn.Journal);
+			}
+		}
+
+		[Fact]
+		public void SessionMarksSavedWithNoChangeSaveNothing()
+		{
+			using (var standIn = Reports.School())
+			{
+				var process = new EditSessionMarksProcess();
+				process.Populate(Attendance.Program.DateRange(new DateTime(2026, 11, 30), Tuesday, "REGGRP"), 0);
+				process.SaveChanges();
+				Assert.DoesNotContain("SaveSessionMarks", standIn.Journal);
 			}
 		}
 
@@ -258,11 +292,11 @@ namespace Tests
 				Assert.Contains("BEGIN TRANSACTION\nsymetro.att_pix_codr_SaveSessionMarks @mark='C' @scope_xml='", standIn.Journal);
 				Assert.Contains("<base_groups><base_group id=\"100\" code=\"Y7\" /><base_group id=\"101\" code=\"Y8\" /></base_groups></root>' @grouptype='YEARGP' @start_date='2026-12-03T00:00:00.000' @end_date='2026-12-03T00:00:00.000' @overwrite=0 @user_id=3 @subcode='C1' @statComment='Carol concert rehearsal'\nCOMMIT TRANSACTION\n", standIn.Journal);
 
-				// the lesson registers and their registration marks, guests included in the lessons only
-				Assert.True(CodeOverDateRangeLessonProcess.Instance.SaveMarks("B", Attendance.Program.DateRange(new DateTime(2026, 12, 4), new DateTime(2026, 12, 4), "CLASSES"), true, ""));
-				Assert.Contains("symetro.att_pix_codr_SaveSessionMarks @mark='B' ", standIn.Journal);
+				// the lesson registers and their registration marks (A's session code is C), guests included in the lessons only
+				Assert.True(CodeOverDateRangeLessonProcess.Instance.SaveMarks("A", Attendance.Program.DateRange(new DateTime(2026, 12, 4), new DateTime(2026, 12, 4), "CLASSES"), true, ""));
+				Assert.Contains("symetro.att_pix_codr_SaveSessionMarks @mark='C' ", standIn.Journal);
 				Assert.Contains("<include_guest_students>0</include_guest_students>", standIn.Journal);
-				Assert.Contains("@grouptype='CLASSES' @start_date='2026-12-04T00:00:00.000' @end_date='2026-12-04T00:00:00.000' @overwrite=1 @user_id=3 @statComment=''\nsymetro.att_pix_codr_SaveLessonMarks @mark='B' ", standIn.Journal);
+				Assert.Contains("@grouptype='CLASSES' @start_date='2026-12-04T00:00:00.000' @end_date='2026-12-04T00:00:00.000' @overwrite=1 @user_id=3 @statComment=''\nsymetro.att_pix_codr_SaveLessonMarks @mark='A' ", standIn.Journal);
 				Assert.Contains("<include_guest_students>1</include_guest_students>", standIn.Journal);
 				Assert.EndsWith("@overwrite=1 @user_id=3 @statComment=''\nCOMMIT TRANSACTION\n", standIn.Journal);
 			}
@@ -407,8 +441,8 @@ namespace Tests
 				var missing = new MissingMarkLessonsProcess();
 				missing.PopulateMissingLessonMarks(range);
 				missing.MissingMarks[0].Mark.Mark = "/";
-				missing.MissingMarks[1].Mark.Mark = "I";
-				Assert.Equal("I", missing.ListofInvalidcode());
+				missing.MissingMarks[1].Mark.Mark = "Y";
+				Assert.Equal("Y", missing.ListofInvalidcode());
 				Assert.False(missing.Save());
 
 				Assert.False(CodeOverDateRangeSessionProcess.Instance.SaveMarks("Z", range, false, null, ""));
@@ -417,11 +451,11 @@ namespace Tests
 				DateRangeAndScope weeks = Attendance.Program.DateRange(new DateTime(2026, 12, 7), new DateTime(2026, 12, 18), "YEARGP");
 				var pattern = new EnterWeeklyLessonPatternProcess();
 				pattern.Populate(weeks);
-				pattern.TTCells.Cast<TTCell>().First(c => c.TTPeriod != null).AttendanceMark.Value = "I";
+				pattern.TTCells.Cast<TTCell>().First(c => c.TTPeriod != null).AttendanceMark.Value = "Y";
 				var invalid = new HashSet<string>();
 				bool statCommentMissing = false;
 				Assert.False(pattern.Save(weeks, false, ref invalid, ref statCommentMissing));
-				Assert.Equal(new[] { "I" }, invalid);
+				Assert.Equal(new[] { "Y" }, invalid);
 
 				Assert.DoesNotContain("Save", standIn.Journal.Replace("BEGIN TRANSACTION\nCOMMIT TRANSACTION\n", ""));
 			}

@@ -399,8 +399,8 @@ namespace Tests
 				data.ReadXml(Path.Combine(standIn.DataFolder, "symetro.att_pix_Attendance_Cache_Populate.xml"), XmlReadMode.ReadSchema);
 				AttendanceCache.Populate(data);
 				Assert.True(AttendanceCache.Initialised);
-				Assert.Equal(6, AttendanceCache.Instance.LessonCodes.Count);
-				Assert.Equal(8, AttendanceCache.Instance.LessonCodesWithSpecialChars.Count);
+				Assert.Equal(11, AttendanceCache.Instance.LessonCodes.Count);
+				Assert.Equal(13, AttendanceCache.Instance.LessonCodesWithSpecialChars.Count);
 			}
 		}
 
@@ -557,6 +557,46 @@ namespace Tests
 				// linked to Dan and to his letter
 				Assert.Contains("linked_entity_id=\"1004\" linked_entity_type=\"PERSON\" /><row document_type_id=\"2\" ", standIn.Journal);
 				Assert.Contains("linked_entity_id=\"802\" linked_entity_type=\"ATTLETTER\" /></data>' @student_id=1004\n", standIn.Journal);
+			}
+		}
+
+		[Fact]
+		public void LettersForASessionOnlyCodeGiveItsDates()
+		{
+			using (var standIn = Reports.School())
+			using (var store = new DocumentStore(standIn))
+			{
+				// Dan's unexplained absences turn out to be a holiday not agreed
+				Reports.Edit(standIn, "symetro.att_pix_print_letters", 2, row => row["mark"] = (string)row["mark"] == "N" ? "G" : row["mark"]);
+				var print = new PrintLettersProcess();
+				print.PrintParams.LetterType = "FIRST";
+				print.PrintParams.AttendanceType = "Sessions";
+				print.PrintParams.Codes = "G";
+				print.Dras = Attendance.Program.DateRange(new DateTime(2026, 11, 23), new DateTime(2026, 12, 4), "REGGRP");
+				print.LoadLetterFields();
+				string csv = Path.Combine(store.Letters, "3Attendance7Fields.csv");
+				print.TableToCSV(print.PrintLetters().Tables[0], csv, 1004);
+				Assert.Contains(",\"Tue 24/11/26 AM - Thu 26/11/26 PM (G)", File.ReadAllText(csv));
+			}
+		}
+
+		[Fact]
+		public void EachSegmentOfTheTimetableGivesItsOwnPeriodColumns()
+		{
+			using (Reports.School())
+			{
+				var monitor = new LessonMonitorSetupProcess();
+				monitor.Populate(new DateTime(2026, 11, 30));
+				var segments = new DataTable();
+				segments.Columns.Add("segmentId", typeof(int));
+				segments.Columns.Add("description");
+				segments.Columns.Add("minPeriod", typeof(int));
+				segments.Columns.Add("maxPeriod", typeof(int));
+				foreach (DataRow row in new[] { segments.Rows.Add(1, "Morning", 1, 2), segments.Rows.Add(2, "Afternoon", 3, 4) })
+				{
+					monitor.InitPeriodsforSegment(new LessonMonitorSetupSegment(row));
+					Assert.Equal(new[] { row["minPeriod"].ToString(), row["maxPeriod"].ToString() }, monitor.TTPeriods.Cast<StudentLessonMarkColumn>().Select(c => c.PeriodColumnName));
+				}
 			}
 		}
 

@@ -89,8 +89,9 @@ namespace SYMETRO.Entities
                 // PeriodNameAttribute must already hold the period name.
                 this.mark = value;
                 // Marks listed as missing are always editable, whatever the mark's own read-only
-                // state was; a null value throws here.
+                // state was, and that is not a change of the user's; a null value throws here.
                 mark.ReadOnlyAttribute.Value = false;
+                mark.CommitChanges();
                 mark.BaseGroupNameAttribute.Description = "Group";
                 mark.TeacherNameAttribute.Description = "Teacher";
                 // For any other mark type the event text keeps whatever value it had before.

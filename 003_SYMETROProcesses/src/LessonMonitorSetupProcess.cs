@@ -369,7 +369,7 @@ namespace SYMETRO.Processes
 				string periodColumnName = columnNumber.ToString();
 				
 				// Find the correct rowpattern from the list we've built
-				RegAndPeriodsPattern rowPattern = tmp[periodNumber-1]; 
+				RegAndPeriodsPattern rowPattern = tmp[periodNumber]; 
 
 				// Try to extract a descriptive element
 				int index = rowPattern.PeriodName.IndexOf(':');

@@ -104,6 +104,12 @@ namespace BehaviourExample
 			incident.ReferredToAttribute.Assign(incident.StaffLinks[0].PersonSummary);
 			incident.Followup_Comments = "Please speak to Amy's parents.";
 			Check("incident", incident.Valid(), incident.ValidationErrors);
+			// Amy's written statement is attached to it.
+			Document statement = ((IDocumentLinkedEntity)incident).CreateNewDocument();
+			statement.Summary = "Amy's statement";
+			statement.AttachmentName = "statement.txt";
+			incident.Documents.Add(statement);
+			Check("incident with a document", incident.Valid(), incident.ValidationErrors);
 
 			DatabaseXMLParameter behaviours = new DatabaseXMLParameter();
 			incident.GetSaveXMLContent(true, behaviours);

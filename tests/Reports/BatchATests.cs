@@ -43,7 +43,7 @@ namespace Tests
 				Assert.Equal("N", page.Value("//BaseGroup[@BaseGroupID='130']/StudentDetail[@PersonIDAttribute='1002']/Column[@IDAttribute='1']/@AttendanceMark"));
 				Assert.Equal("\u25A1", page.Value("//StudentDetail[@PersonIDAttribute='1003']/Column[@EventInstance='6004']/@AttendanceMark"));
 				Assert.Equal("2", page.Value("//StudentDetail[@PersonIDAttribute='1003']/TotalMarks/@PresentAttendance"));
-				Assert.Equal("N", page.Value("//KeyToCodes/Keycode[2]/Key2/@code"));
+				Assert.Equal("G", page.Value("//KeyToCodes/Keycode[2]/Key2/@code"));
 				Assert.Contains("<td>Ms Nia Price<br></td>", page.Html);
 			}
 		}

@@ -42,17 +42,21 @@ namespace SYMETRO.Entities.DinnerMoney
 
 		/// <summary>
 		/// The save XML of the changed meals, with the columns person_id, meal_date and
-		/// meal_type_id.
+		/// meal_type_id; null when no meal changed.
 		/// </summary>
 		public string GetStudentMealTakenSaveXMLContent()
 		{
 			DatabaseXMLParameter param = new DatabaseXMLParameter();
+			bool changed = false;
 			foreach (StudentMealTaken meal in this)
 			{
 				if (meal.Changed())
+				{
 					meal.WriteXMLSaveParameter(param);
+					changed = true;
+				}
 			}
-			return param.XMLContent("person_id", "meal_date", "meal_type_id");
+			return changed ? param.XMLContent("person_id", "meal_date", "meal_type_id") : null;
 		}
 	}
 }

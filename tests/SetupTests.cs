@@ -528,7 +528,7 @@ namespace Tests
 				print.PrintParams.LetterType = "FIRST";
 				print.PrintParams.AttendanceType = "Sessions";
 				print.PrintParams.Codes = "N, O";
-				print.PrintParams.ValueRange = ReportValueRangeEnum.Atleast;
+				print.PrintParams.ValueRange = ReportValueRangeEnum.AtLeast;
 				print.PrintParams.ValueRangeMin = 3;
 				print.Dras = Attendance.Program.DateRange(new DateTime(2026, 11, 23), new DateTime(2026, 12, 4), "REGGRP");
 				Assert.Equal("dates_of_specified_codes", print.LoadLetterFields().Rows[4][0]);
@@ -757,7 +757,7 @@ namespace Tests
 				Page day = Reports.Print(lessons);
 				// each register sits before the lessons it is linked to
 				Assert.Equal("AM,1,2,PM,3,4", string.Join(",", day.Xml.SelectNodes("//dayCol/@PeriodColumnNameAttribute").Cast<XmlNode>().Select(n => n.Value)));
-				Assert.Equal("Session", day.Value("//LessonDayView[@RowIDAttribute = '3' and @ColumnIDAttribute = '3']/@PeriodTypeAttribute"));
+				Assert.Equal("SESSION", day.Value("//LessonDayView[@RowIDAttribute = '3' and @ColumnIDAttribute = '3']/@PeriodTypeAttribute"));
 				Assert.Equal("O", day.Value("//LessonDayView[@RowIDAttribute = '3' and @ColumnIDAttribute = '4']/@AttendanceMark"));
 				Assert.Equal("70.0", day.Value("//Summary/Row[@Description = 'Present']/@Percent"));
 				Assert.Contains("<td>Not back after lunch</td>", day.Html);

@@ -10,10 +10,6 @@ namespace SYMETRO.Entities
 		/// </summary>
 		Session,
 		Lesson,
-		SESSION = Session,
-		LESSON = Lesson,
-		SESSION_MARK = Session,
-		LESSON_MARK = Lesson,
 		DayAbsence
 	}
 }

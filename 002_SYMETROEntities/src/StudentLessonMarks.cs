@@ -544,7 +544,7 @@ namespace SYMETRO.Entities
 
         #region PeriodType enum
 
-        public enum PeriodType { SESSION, LESSON, Session = SESSION, Lesson = LESSON }
+        public enum PeriodType { SESSION, LESSON }
 
         public PeriodType PerType { get { return perType; } }
 

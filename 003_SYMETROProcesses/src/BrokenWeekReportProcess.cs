@@ -205,7 +205,7 @@ namespace SYMETRO.Processes
                     else
                         sValueRange = m_ReportParams.ValueRange.ToString() + BrokenWeekReportProcess.SPACE_CHAR + m_ReportParams.ValueRangeMin.ToString() + BrokenWeekReportProcess.BROKEN_WEEK;
                     break;
-                case ReportValueRangeEnum.Less_Than:
+                case ReportValueRangeEnum.LessThan:
                     if (m_ReportParams.ValueRangeMin > 1)
                         sValueRange = "Less than " + m_ReportParams.ValueRangeMin.ToString() + BrokenWeekReportProcess.BROKEN_WEEKS;
                     else

@@ -260,7 +260,7 @@ namespace SYMETRO.Processes
 			bool saved = false;
 			foreach (TTCell ttCell in ttCells)
 			{
-				if (ttCell.PeriodType == PeriodEventType.SESSION)
+				if (ttCell.PeriodType == PeriodEventType.Session)
 				{
 					if (!ttCell.ValidForDateRange(dras.StartDate, dras.EndDate))
 					{	
@@ -284,7 +284,7 @@ namespace SYMETRO.Processes
 						xmlSessionMarks.DocumentElement.AppendChild(ttCell.ToSessionXml(xmlSessionMarks));
 					}
 				}
-				else if (ttCell.PeriodType == PeriodEventType.LESSON)
+				else if (ttCell.PeriodType == PeriodEventType.Lesson)
 				{
 					if (!ttCell.ValidForDateRange(dras.StartDate, dras.EndDate))
 					{	

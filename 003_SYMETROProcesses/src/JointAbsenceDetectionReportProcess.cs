@@ -438,7 +438,7 @@ namespace SYMETRO.Processes
 						vr.Append(parameters.ValueRangeMin.ToString());
 						vr.Append(" sessions");
 						break;
-					case ReportValueRangeEnum.ExactlyAt :
+					case ReportValueRangeEnum.Exactly :
 						vr.Append("Exactly ");
 						vr.Append(parameters.ValueRangeMin.ToString());
 						vr.Append(" sessions");

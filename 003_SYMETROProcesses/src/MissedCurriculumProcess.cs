@@ -246,11 +246,11 @@ namespace SYMETRO.Processes
             // Reset for every call because displayRange is a field whose value goes into the
             // Parameter element at the end.
             displayRange = string.Empty;
-            if (m_ReportParams.ValueRange == ReportValueRangeEnum.All)
+            if (m_ReportParams.ValueRange == ReportValueRangeEnum.Any)
             {
                 displayRange = "Any sessions";
             }
-            else if (m_ReportParams.ValueRange == ReportValueRangeEnum.GreaterThan)
+            else if (m_ReportParams.ValueRange == ReportValueRangeEnum.AtLeast)
             {
                 displayRange = string.Empty;
                 displayRange = "At least ";
@@ -265,7 +265,7 @@ namespace SYMETRO.Processes
                     displayRange += m_ReportParams.Count + " session";                  
                 }
             }
-            else if (m_ReportParams.ValueRange == ReportValueRangeEnum.EqualTo)
+            else if (m_ReportParams.ValueRange == ReportValueRangeEnum.Exactly)
             {
                 displayRange = string.Empty;
                 displayRange = "Exactly ";

@@ -346,7 +346,7 @@ namespace SYMETRO.Processes
 			// group writer reads it.
 			switch (this._reportParams.ValueRange)
 			{
-				case ReportValueRangeEnum.AnyMark:
+				case ReportValueRangeEnum.Any:
 					sValueRange = "Any " + sPercent;
 					break;
 				case ReportValueRangeEnum.AtLeast:

@@ -181,7 +181,7 @@ namespace SYMETRO.Processes
 			// an earlier run or null is written.
 			switch(m_ReportParams.ValueRange)
 			{
-				case ReportValueRangeEnum.AllValues:
+				case ReportValueRangeEnum.Any:
 					m_ValueRange = ANY_SESSIONS;
 					break;
 

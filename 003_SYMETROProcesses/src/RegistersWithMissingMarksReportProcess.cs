@@ -206,21 +206,21 @@ namespace SYMETRO.Processes
             // it was, which is empty on a fresh instance.
             switch (this._reportParams.ValueRange)
             {
-                case ReportValueRangeEnum.reportValueRangEnum_Any:
+                case ReportValueRangeEnum.Any:
                     sValueRange = "Any";
                     break;
-                case ReportValueRangeEnum.reportValueRangEnum_AtLeast:
+                case ReportValueRangeEnum.AtLeast:
                     // With ValueRangeMin 3 this gives "At Least 3 marks". ValueRangeMax is only
                     // shown for Between.
                     sValueRange = "At Least " + this._reportParams.ValueRangeMin.ToString() + sParamValue;
                     break;
-                case ReportValueRangeEnum.reportValueRangEnum_Exactly:
+                case ReportValueRangeEnum.Exactly:
                     sValueRange = "Exactly " + this._reportParams.ValueRangeMin.ToString() + sParamValue;
                     break;
-                case ReportValueRangeEnum.reportValueRangEnum_LessThan:
+                case ReportValueRangeEnum.LessThan:
                     sValueRange = "Less Than " + this._reportParams.ValueRangeMin.ToString() + sParamValue;
                     break;
-                case ReportValueRangeEnum.reportValueRangEnum_Between:
+                case ReportValueRangeEnum.Between:
                     // With min 2 and max 5 this gives "Between 2 and 5 marks".
                     sValueRange = "Between " + this._reportParams.ValueRangeMin.ToString() + " and " + this._reportParams.ValueRangeMax.ToString() + sParamValue;
                     break;

@@ -225,8 +225,8 @@ namespace SYMETRO.Processes
 						{
 							if( this.currentLessonMark.ReqdToAttend)
 							{
-								this.studentLessonDayViewMarks.Add(currentLessonMark,StudentLessonViewMark.PeriodType.Lesson, calendarDate, colDay, InformationDomainEnum.ATTENDANCE | InformationDomainEnum.PERSON | InformationDomainEnum.EVENT);
-								this.studentLessonWeekViewMarks.Add(currentLessonMark,StudentLessonViewMark.PeriodType.Lesson, currentMarksRow, colWeek, InformationDomainEnum.ATTENDANCE | InformationDomainEnum.PERSON | InformationDomainEnum.EVENT);
+								this.studentLessonDayViewMarks.Add(currentLessonMark,StudentLessonViewMark.PeriodType.LESSON, calendarDate, colDay, InformationDomainEnum.ATTENDANCE | InformationDomainEnum.PERSON | InformationDomainEnum.EVENT);
+								this.studentLessonWeekViewMarks.Add(currentLessonMark,StudentLessonViewMark.PeriodType.LESSON, currentMarksRow, colWeek, InformationDomainEnum.ATTENDANCE | InformationDomainEnum.PERSON | InformationDomainEnum.EVENT);
 							}
 
 							// Only the first description set for a column is kept, so each header
@@ -257,8 +257,8 @@ namespace SYMETRO.Processes
 								colWeek = weekCols[dow, currentMarksRow.dayOfWeeks.IncCount(dow).ToString()];
 								if( sessionMark.SessionInUse)
 								{
-									this.studentLessonDayViewMarks.Add(sessionMark, StudentLessonViewMark.PeriodType.Session, calendarDate, colDay, InformationDomainEnum.ATTENDANCE | InformationDomainEnum.PERSON | InformationDomainEnum.EVENT);
-									this.studentLessonWeekViewMarks.Add(sessionMark, StudentLessonViewMark.PeriodType.Session, currentMarksRow, colWeek, InformationDomainEnum.ATTENDANCE | InformationDomainEnum.PERSON | InformationDomainEnum.EVENT);
+									this.studentLessonDayViewMarks.Add(sessionMark, StudentLessonViewMark.PeriodType.SESSION, calendarDate, colDay, InformationDomainEnum.ATTENDANCE | InformationDomainEnum.PERSON | InformationDomainEnum.EVENT);
+									this.studentLessonWeekViewMarks.Add(sessionMark, StudentLessonViewMark.PeriodType.SESSION, currentMarksRow, colWeek, InformationDomainEnum.ATTENDANCE | InformationDomainEnum.PERSON | InformationDomainEnum.EVENT);
 								}
 							}
 						}
@@ -270,8 +270,8 @@ namespace SYMETRO.Processes
 								htDay.Add(htKeyValue, null);
 								if( sessionMark.SessionInUse)
 								{
-									this.studentLessonDayViewMarks.Add(sessionMark, StudentLessonViewMark.PeriodType.Session, calendarDate, colDay, InformationDomainEnum.ATTENDANCE | InformationDomainEnum.PERSON | InformationDomainEnum.EVENT);
-									this.studentLessonWeekViewMarks.Add(sessionMark, StudentLessonViewMark.PeriodType.Session, currentMarksRow, colWeek, InformationDomainEnum.ATTENDANCE | InformationDomainEnum.PERSON | InformationDomainEnum.EVENT);
+									this.studentLessonDayViewMarks.Add(sessionMark, StudentLessonViewMark.PeriodType.SESSION, calendarDate, colDay, InformationDomainEnum.ATTENDANCE | InformationDomainEnum.PERSON | InformationDomainEnum.EVENT);
+									this.studentLessonWeekViewMarks.Add(sessionMark, StudentLessonViewMark.PeriodType.SESSION, currentMarksRow, colWeek, InformationDomainEnum.ATTENDANCE | InformationDomainEnum.PERSON | InformationDomainEnum.EVENT);
 								}
 
 								if ( colDay != null && !htAMPMcol.Contains(colDay))
@@ -291,8 +291,8 @@ namespace SYMETRO.Processes
 
 							if( this.currentLessonMark.ReqdToAttend)
 							{
-								this.studentLessonDayViewMarks.Add(currentLessonMark,StudentLessonViewMark.PeriodType.Lesson, calendarDate, colDay, InformationDomainEnum.ATTENDANCE | InformationDomainEnum.PERSON | InformationDomainEnum.EVENT);
-								this.studentLessonWeekViewMarks.Add(currentLessonMark,StudentLessonViewMark.PeriodType.Lesson, currentMarksRow, colWeek, InformationDomainEnum.ATTENDANCE | InformationDomainEnum.PERSON | InformationDomainEnum.EVENT);
+								this.studentLessonDayViewMarks.Add(currentLessonMark,StudentLessonViewMark.PeriodType.LESSON, calendarDate, colDay, InformationDomainEnum.ATTENDANCE | InformationDomainEnum.PERSON | InformationDomainEnum.EVENT);
+								this.studentLessonWeekViewMarks.Add(currentLessonMark,StudentLessonViewMark.PeriodType.LESSON, currentMarksRow, colWeek, InformationDomainEnum.ATTENDANCE | InformationDomainEnum.PERSON | InformationDomainEnum.EVENT);
 							}
 							if ( colDay != null && !htAMPMcol.Contains(colDay))
 							{
@@ -308,8 +308,8 @@ namespace SYMETRO.Processes
 					{
 						if( this.currentLessonMark.ReqdToAttend)
 						{
-							this.studentLessonDayViewMarks.Add(currentLessonMark,StudentLessonViewMark.PeriodType.Lesson, calendarDate, colDay, InformationDomainEnum.ATTENDANCE | InformationDomainEnum.PERSON | InformationDomainEnum.EVENT);
-							this.studentLessonWeekViewMarks.Add(currentLessonMark,StudentLessonViewMark.PeriodType.Lesson, currentMarksRow, colWeek, InformationDomainEnum.ATTENDANCE | InformationDomainEnum.PERSON | InformationDomainEnum.EVENT);
+							this.studentLessonDayViewMarks.Add(currentLessonMark,StudentLessonViewMark.PeriodType.LESSON, calendarDate, colDay, InformationDomainEnum.ATTENDANCE | InformationDomainEnum.PERSON | InformationDomainEnum.EVENT);
+							this.studentLessonWeekViewMarks.Add(currentLessonMark,StudentLessonViewMark.PeriodType.LESSON, currentMarksRow, colWeek, InformationDomainEnum.ATTENDANCE | InformationDomainEnum.PERSON | InformationDomainEnum.EVENT);
 						}
 						if ( colDay != null && !htAMPMcol.Contains(colDay))
 						{

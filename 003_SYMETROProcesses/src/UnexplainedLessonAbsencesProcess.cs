@@ -534,10 +534,10 @@ namespace SYMETRO.Processes
                 bool markExist = sessionMark != null ? true : false;
                 bool lessonMarkExists = lessonMark != null ? true : false;
                 bool sessionExist = period.SessionExists.Value;
-                PeriodEventType _typeOfMark = PeriodEventType.LESSON_MARK;
+                PeriodEventType _typeOfMark = PeriodEventType.Lesson;
                 if (markExist)
                 {
-                    _typeOfMark = PeriodEventType.SESSION_MARK;
+                    _typeOfMark = PeriodEventType.Session;
                 }
 
                 if (
@@ -709,10 +709,10 @@ namespace SYMETRO.Processes
                     bool markExist = sessionMark != null ? true : false;
                     bool lessonMarkExists = lessonMark != null ? true : false;
                     bool sessionExist = period.SessionExists.Value;
-                    PeriodEventType _typeOfMark = PeriodEventType.LESSON_MARK;
+                    PeriodEventType _typeOfMark = PeriodEventType.Lesson;
                     if (markExist)
                     {
-                        _typeOfMark = PeriodEventType.SESSION_MARK;
+                        _typeOfMark = PeriodEventType.Session;
                     }
 
                     // starts the Unexplained absence instance if the period was supposed to be attended and inserts a valid time & date

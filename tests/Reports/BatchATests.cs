@@ -83,7 +83,7 @@ namespace Tests
 					((SessionAbsencesReportParams)report.ReportParams).ValueRange = mode;
 					((SessionAbsencesReportParams)report.ReportParams).ValueRangeMin = sessions;
 				};
-				Page page = Reports.Run(ATWReportEnum.ContinuousAbsence, "2026-11-23", "2026-12-06", "REGGRP", range(ReportValueRangeEnum.Atleast, 3));
+				Page page = Reports.Run(ATWReportEnum.ContinuousAbsence, "2026-11-23", "2026-12-06", "REGGRP", range(ReportValueRangeEnum.AtLeast, 3));
 				Assert.Equal("3", page.Value("//StudentDetails[@PersonIDAttribute='1002']/@SessionCount"));
 				Assert.Equal("5", page.Value("//StudentDetails[@PersonIDAttribute='1004']/@SessionCount"));
 				Assert.Equal(2, page.Xml.SelectNodes("//StudentDetails").Count);

@@ -25,7 +25,7 @@ namespace Tests
 					page = Reports.Run(ATWReportEnum.MissedCurriculum, "2026-11-23", "2026-12-06", "REGGRP", report =>
 					{
 						var options = (SessionMissingMarksParams)report.ReportParams;
-						options.ValueRange = ReportValueRangeEnum.Atleast;
+						options.ValueRange = ReportValueRangeEnum.AtLeast;
 						options.Count = 1;
 					});
 				}

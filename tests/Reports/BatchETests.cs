@@ -334,6 +334,7 @@ namespace Tests
 					options.DateRange.EndSessionTypeAttribute.Value = AttendanceCache.SessionTypes.ItemByCode("PM");
 				});
 				Assert.Null(pupils.Value("//Header/Count"));
+				Assert.Equal("Any", pupils.Value("//Header/ValueRange"));
 				Assert.Null(pupils.Value("//Groups"));
 				Assert.Equal("1", pupils.Value("//Header/PupilInformation/TotalMissingMarks"));
 			}

@@ -142,6 +142,7 @@ namespace Tests
 				};
 				Page page = Reports.Run(ATWReportEnum.TakeRegisterPrint, "2026-11-30", "2026-11-30", "REGGRP", print);
 				Assert.Equal("Mrs. T Hill", page.Value("//Parameters/@Teacher"));
+				Assert.Equal("Session", page.Value("//@Type"));
 				Assert.Equal("N -", Texts(page, "//Mark[@PersonID='1002']/@Mark"));
 				Assert.Null(page.Value("//Bands"));
 				Assert.Contains("<td>Ben Brown</td>", page.Html);

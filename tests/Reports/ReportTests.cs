@@ -26,6 +26,21 @@ namespace Tests
 		}
 
 		[Fact]
+		public void TheBrokenWeeksRangeIsPrintedUnderItsOwnName()
+		{
+			using (Reports.School())
+			{
+				Page page = Reports.Run(ATWReportEnum.BrokenWeekReport, "2026-11-23", "2026-12-06", "REGGRP", report =>
+				{
+					((SessionAbsencesReportParams)report.ReportParams).ValueRange = ReportValueRangeEnum.Exactly;
+					((SessionAbsencesReportParams)report.ReportParams).ValueRangeMin = 1;
+				});
+				Assert.Equal("Exactly 1 broken week", page.Value("//BaseGroup[@BaseGroupID='110']/@ValueRange"));
+				Assert.Contains("Exactly 1 broken week", page.Html);
+			}
+		}
+
+		[Fact]
 		public void AReportWithNothingToShowSaysSoAndAUserWithoutRightsIsRefused()
 		{
 			using (var school = Reports.School())

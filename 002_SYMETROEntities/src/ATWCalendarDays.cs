@@ -159,6 +159,7 @@ DayName
 			{
 				ATWCalendarDay dSummaryRow = new ATWCalendarDay(row, lastID++, informationDomain);
 				InnerList.Add(dSummaryRow);
+				hashTableATWCalendarDays[dSummaryRow.DayOfWeek] = dSummaryRow;
 			}
 		} //Populate
 		// - - - - - - - - - - - - - - - - - - - - - - - - - - - - - - - - - - -
@@ -180,11 +181,11 @@ DayName
 		/// </summary>
 		public ATWCalendarDay this[DateTime findDate] 
 		{
-			// Hashtable lookup by exact DateTime key. It returns null when there is no entry for
+			// Hashtable lookup by the date's day of the week. It returns null when there is no entry for
 			// that value.
 			get {
 				ATWCalendarDay dSummaryRow = null;
-				dSummaryRow = (ATWCalendarDay)hashTableATWCalendarDays[findDate];
+				dSummaryRow = (ATWCalendarDay)hashTableATWCalendarDays[findDate.DayOfWeek];
 				return dSummaryRow;
 			}
 		}// getter

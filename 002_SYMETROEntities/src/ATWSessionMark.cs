@@ -226,7 +226,7 @@ namespace SYMETRO.Entities
 
                 // The cell is read-only if the base marks it so, or if the mark itself is locked
                 // for the locale.
-                return base.IsCellReadOnly || this.IsMarkSpecificReadOnly;
+                return base.IsCellReadOnly || (val.Length != 0 && this.IsMarkSpecificReadOnly);
             }
         }
 

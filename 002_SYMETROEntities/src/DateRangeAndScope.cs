@@ -400,7 +400,9 @@ namespace SYMETRO.Entities
 				cloned.startPeriod = (ATWPeriod)startPeriod.Clone();
 			if (endPeriod != null) 
 				cloned.endPeriod = (ATWPeriod)endPeriod.Clone();
+			cloned.startSessionType = new EntityAttribute(infoDomain, new AbstractCollectionReference(AttendanceCache.GetSessionTypes));
 			cloned.startSessionType.Value = (SessionType) startSessionType.Value;
+            cloned.endSessionType = new EntityAttribute(infoDomain, new AbstractCollectionReference(AttendanceCache.GetSessionTypes));
             cloned.endSessionType.Value = (SessionType)endSessionType.Value;
             cloned.sessionsOnly = sessionsOnly.MemberwiseClone();
 			return cloned;

@@ -212,7 +212,7 @@ namespace SYMETRO.Entities
 			ArrayList list = new ArrayList();
 			foreach (LessonCode lessonCodeInstance in this)
 			{
-				if ((GetCountByExternalCode(lessonCodeInstance.ExternalCode.ToString()) > 1) && (lessonCodeInstance.ExternalCode == lessonCodeInstance.Code))
+				if (lessonCodeInstance.ExternalCode != null && (GetCountByExternalCode(lessonCodeInstance.ExternalCode.ToString()) > 1) && (lessonCodeInstance.ExternalCode == lessonCodeInstance.Code))
 				{
 					list.Add(lessonCodeInstance);
 				}

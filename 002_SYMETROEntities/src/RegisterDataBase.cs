@@ -415,11 +415,6 @@ namespace SYMETRO.Entities
 			futureEvents.Changes.Undo();
 			historyEvents.Changes.Undo();
 
-			// All blank sets end up empty after an undo, whatever the loop above re-added.
-			blankMarks[(int)RegisterView.History].Clear();
-			blankMarks[(int)RegisterView.Future].Clear();
-			blankMarks[(int)RegisterView.Current].Clear();
-
 			changed = false;
 		}
 

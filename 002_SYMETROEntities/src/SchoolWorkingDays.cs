@@ -130,7 +130,7 @@ namespace SYMETRO.Entities
 					return false;
 				}
 			}
-			return true;
+			return result;
 		}
 
 		/// <summary>

@@ -38,6 +38,8 @@ namespace SYMETRO.Entities
 			_sessionsandlessons =  new BoolAttribute(informationDomain);
 			// TeacherID starts at 0.
 			teacher_id = new IntegerAttribute(0,informationDomain);			
+			m_StartDate = new DateAttribute(informationDomain);
+			m_EndDate = new DateAttribute(informationDomain);
 		}
 
         public string CodesXml

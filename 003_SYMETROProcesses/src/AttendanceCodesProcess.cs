@@ -123,7 +123,10 @@ namespace SYMETRO.Processes
                     AttendanceCache.Instance.SessionCodes.Populate(results.Tables[0], ATWConstants.INFORMATION_FIELD_ID);
 
                     //Clear any changes that are flagged from the above population.
-                    ClearChangeFlags();
+                    if ( maintainCodesList != null )
+                    {
+                        ClearChangeFlags();
+                    }
                 }
             }
         }

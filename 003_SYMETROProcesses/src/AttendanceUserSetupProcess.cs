@@ -74,11 +74,15 @@ namespace SYMETRO.Processes
             using (DatabaseTransaction dt = new DatabaseTransaction(Cache.CurrentDatabase))
             {
                 string userUDFs = "";
-                // Each pass overwrites the string, so only the last field's ID is sent; with no
-                // fields an empty string is sent.
+                // Each pass appends the field's ID, so every chosen field's ID is sent as a
+                // comma separated list; with no fields an empty string is sent.
                 foreach (UserDefinedField field in aTWUserSetup.UDFs)
                 {
-                    userUDFs = field.FieldIDAttribute.Value.ToString();
+                    if (userUDFs.Length > 0)
+                    {
+                        userUDFs += ",";
+                    }
+                    userUDFs += field.FieldIDAttribute.Value.ToString();
                 }
 
                 using (IDbCommand databaseCommand = createDatabaseCommandFromAttribute())

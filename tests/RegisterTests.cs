@@ -299,6 +299,10 @@ namespace Tests
 				Assert.Contains("@grouptype='CLASSES' @start_date='2026-12-04T00:00:00.000' @end_date='2026-12-04T00:00:00.000' @overwrite=1 @user_id=3 @statComment=''\nsymetro.att_pix_codr_SaveLessonMarks @mark='A' ", standIn.Journal);
 				Assert.Contains("<include_guest_students>1</include_guest_students>", standIn.Journal);
 				Assert.EndsWith("@overwrite=1 @user_id=3 @statComment=''\nCOMMIT TRANSACTION\n", standIn.Journal);
+
+				// Y is a session code only: the lesson registers refuse it, so the session registers keep their marks too
+				Assert.False(CodeOverDateRangeLessonProcess.Instance.SaveMarks("Y", Attendance.Program.DateRange(new DateTime(2026, 12, 4), new DateTime(2026, 12, 4), "CLASSES"), true, ""));
+				Assert.Matches("BEGIN TRANSACTION\nsymetro.att_pix_codr_SaveSessionMarks @mark='Y' [^\n]*\nROLLBACK TRANSACTION\n$", standIn.Journal);
 			}
 		}
 

@@ -158,8 +158,8 @@ namespace SYMETRO.Processes
 				}
 			}
 			
-			// Both registers are written in one transaction. Commit is reached even when either
-			// save returns false, so one register can be updated while the result is false.
+			// Both registers are written in one transaction. Commit is reached only when both
+			// saves return true, so a false result leaves neither register updated.
 			using(DatabaseTransaction trans = new DatabaseTransaction(Cache.CurrentDatabase))
 			{    
 				bSaved = this.SaveSessionMarks(sLsnRegMark,dras,overwrite,statComment);
@@ -167,7 +167,7 @@ namespace SYMETRO.Processes
 				// session save returned false.
 				bSaved = this.SaveLessonMarks(mark,dras,overwrite,statComment) && bSaved;
 
-				trans.Commit();
+				if (bSaved) trans.Commit();
 			}
 
 			return bSaved;

@@ -191,22 +191,27 @@ namespace SYMETRO.Processes
         /// <returns>Returns true when the periods are in sync</returns>
         private bool isTTPeriodsStateEqual()
         {
-            // The sync flag ends up reflecting only the last previous period checked: it is true
-            // if that description appears among the new periods. For example, with previous
+            // The sync flag is true only if every previous period's description appears among
+            // the new periods. For example, with previous
             // periods A and B and new periods A and C, the result is false because B is missing.
             if (previousTTPeriods != null)
             {
+                repParams.IsPeriodsinSync = true;
                 foreach (TTPeriod periodItem in previousTTPeriods)
                 {
+                    bool found = false;
                     foreach (TTPeriod timetableItem in repParams.TTPeriods)
                     {
                         if (periodItem.Description == timetableItem.Description)
                         {
-                            repParams.IsPeriodsinSync = true;
+                            found = true;
                             break;
                         }
-                        else
-                            repParams.IsPeriodsinSync = false;
+                    }
+                    if (!found)
+                    {
+                        repParams.IsPeriodsinSync = false;
+                        break;
                     }
                 }
             }

@@ -385,6 +385,7 @@ namespace SYMETRO.Processes
                     //
                     if (!isClash())
                     {
+                        clashOccured = false;
                         if (previousLessonMark == null)
                         {
                             column = dayCols.GetFirstColumn();

@@ -258,6 +258,7 @@ namespace SYMETRO.Processes
 			attendeesWithN = new ATWAttendees();
 			exceptionalCircumstances = new ExceptionalCircumstances(AttendanceCache.CODE_DOMAIN);
 			studentsWithEC = new ExceptionalCircumstanceByStudents(AttendanceCache.CODE_DOMAIN);
+			mealTakens = new StudentMealTakens();
 		}
 
 		//---------------------------------------------------------------------

@@ -120,8 +120,8 @@ namespace SYMETRO.Processes
 			xmlSessionMarks.AppendChild(xmlSessionMarksNode);
 
 			// The studentSessionMark field keeps the last mark created in Populate. If no AM or PM
-			// session was found, it is null, and this line throws.
-			if (studentSessionMark.GetType() == typeof(StudentSessionMark))
+			// session was found, it is null, and the mark checks are skipped.
+			if (studentSessionMark != null && studentSessionMark.GetType() == typeof(StudentSessionMark))
 			{
 				foreach (StudentSessionMark studentSessionMark in Marks)
 				{	

@@ -192,7 +192,7 @@ namespace SYMETRO.Processes
             foreach (ATWAttendee attendee in dras.SelectedBrowserGroups)
             {
                 writer.WriteStartElement("StudentDetail");
-                writer.WriteAttributeString("PersonIDAttribute", baseGroupID.ToString());
+                writer.WriteAttributeString("PersonIDAttribute", attendee.StudentIDAttribute.Value.ToString());
                 writer.WriteAttributeString("ChosenNameAttribute", attendee.DisplayName);
                 writer.WriteAttributeString("ForenameAttribute", attendee.Forename);
                 writer.WriteAttributeString("SurnameAttribute", attendee.Surname);
@@ -237,6 +237,10 @@ namespace SYMETRO.Processes
             // loop never runs, so the empty default is never compared.
             string banding = allCols.Count == 0 ? "" : allCols[0].BandingAttribute.Value;
             System.DateTime periodDate = calendarDates[0].Date;
+            while (allCols.Count > 0 && !daysReqdToAttends.IsDayRequired(periodDate.DayOfWeek))
+            {
+                periodDate = getNextCalendarDate(periodDate);
+            }
             DataRowView[] lessonRows = lessonMarks.FindRows(periodDate);
             DataRowView[] sessionRows = sessionMarks.FindRows(periodDate);
             ArrayList marks = getMarks(lessonRows, sessionRows);
@@ -248,9 +252,12 @@ namespace SYMETRO.Processes
                 // and the index is reset, so the Nth column of a day takes that day's Nth mark.
                 if (col.BandingAttribute.Value != banding)
                 {
-                    // Steps to the next date present in calendarDates. This relies on allCols
+                    // Steps to the next required date present in calendarDates. This relies on allCols
                     // running in the same date order as the calendar.
-                    periodDate = getNextCalendarDate(periodDate);
+                    do
+                    {
+                        periodDate = getNextCalendarDate(periodDate);
+                    } while (!daysReqdToAttends.IsDayRequired(periodDate.DayOfWeek));
                     banding = col.BandingAttribute.Value;
                     lessonRows = lessonMarks.FindRows(periodDate);
                     sessionRows = sessionMarks.FindRows(periodDate);

@@ -99,6 +99,10 @@ namespace Tests
 				Assert.Equal("P", page.Value("//Columns/Column[@IDAttribute='37']/@PeriodColumnNameAttribute"));
 				Assert.Contains("<th colspan=\"6\">7: Tuesday 01/12</th>", page.Html);
 				Assert.Contains("<td>M<br><small>SESSION A</small></td>", page.Html);
+
+				// pupils chosen one by one stand under group 0, each under their own id
+				page = Reports.Run(ATWReportEnum.FullRegisterReport, "2026-11-23", "2026-12-06", "INDIVL");
+				Assert.Equal("Ben Brown", page.Value("//BaseGroup[@BaseGroupID='0']/StudentDetail[@PersonIDAttribute='1002']/@ChosenNameAttribute"));
 			}
 		}
 

@@ -216,8 +216,8 @@ namespace SYMETRO.Processes
 					if (ds.Tables[TABLE_REGPATTERN].Rows.Count > 0)
 					{
 						// The weekly pattern is left unset when the table is empty.
-						// generateDaysAndPossibleSessions and generateDayDetails read its
-						// WeeklyPattern without a null check.
+						// generateDaysAndPossibleSessions, generateDayDetails and isDayWorking
+						// check for that before reading its WeeklyPattern.
 						m_WeeklyPattern = new CompositeWeeklyPattern(ds.Tables[TABLE_REGPATTERN], InformationDomainEnum.Live);
 					} // end of if
 					
@@ -953,7 +953,7 @@ namespace SYMETRO.Processes
 
 			// create the attribute which holds the days
 			// only do this if we have an expected pattern returned - should always be the case
-			if (m_WeeklyPattern.WeeklyPattern.Length == 14)
+			if (m_WeeklyPattern != null && m_WeeklyPattern.WeeklyPattern.Length == 14)
 			{
 				// Days is written only for a 14-character pattern, with two sessions for each of
 				// seven days. Otherwise isDayWorking's Substring calls could run past the end of
@@ -1211,7 +1211,7 @@ namespace SYMETRO.Processes
 		private void generateDayDetails(XmlTextWriter writer)
 		{
 			// only do this if we have an expected pattern returned - should always be the case
-			if (m_WeeklyPattern.WeeklyPattern.Length == 14)
+			if (m_WeeklyPattern != null && m_WeeklyPattern.WeeklyPattern.Length == 14)
 			{
 				// There is one Day element per working day plus a final one for the All Week
 				// column. The count must equal the Day elements under Days.
@@ -1339,7 +1339,7 @@ namespace SYMETRO.Processes
 			// if either session AM or session PM is working then a day is working
 			// MA | MP | TA | TP | WA | WP | HA | HP | FA | FP | SA | SP | UA | UP |
 			//  0    1    2    3    4    5    6    7    8    9   10   11   12   13
-			if (m_WeeklyPattern.WeeklyPattern.Substring(dayofweek, 1) == "S" || m_WeeklyPattern.WeeklyPattern.Substring(dayofweek + 1, 1) == "S")
+			if (m_WeeklyPattern != null && (m_WeeklyPattern.WeeklyPattern.Substring(dayofweek, 1) == "S" || m_WeeklyPattern.WeeklyPattern.Substring(dayofweek + 1, 1) == "S"))
 			{
 				// dayofweek must be the even AM index (0, 2, … 12), because index + 1 is read as
 				// the PM session. An odd value would pair PM with the next day's AM.

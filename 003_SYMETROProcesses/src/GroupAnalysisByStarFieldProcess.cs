@@ -343,6 +343,7 @@ namespace SYMETRO.Processes
 			// to its detail rows by BaseGroupID.
 			foreach (ATWReportGroup group in this.m_PastoralGroups)
 			{
+				missingMarks = 0;
 				writer.WriteStartElement("Group");
 				writer.WriteStartElement("GroupName");
 				writer.WriteString(group.BaseGroupName);
@@ -527,6 +528,7 @@ namespace SYMETRO.Processes
 					writer.WriteStartElement("GirlsMissingMarks");
 					writer.WriteString(missingMarks.ToString());
 					writer.WriteEndElement();
+					missingMarks = 0;
 					foreach (GroupAnalysisByStarFieldDetail detail in m_GroupAnalysisByStarFieldDetailCollectionBoys)
 					{
 						if (detail.BaseGroupID == group.ID)

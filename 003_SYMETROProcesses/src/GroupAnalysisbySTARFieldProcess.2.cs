@@ -385,6 +385,7 @@ namespace SYMETRO.Processes
 			// Loop through the pastoral groups
 			foreach ( ATWReportGroup group in m_PastoralGroups )
 			{
+				iMissingMarks = 0 ;
 				writer.WriteStartElement( "Group" ) ;
 				writer.WriteStartElement( "GroupName" ) ;
 				writer.WriteString(group.BaseGroupName) ;
@@ -443,8 +444,8 @@ namespace SYMETRO.Processes
 								writer.WriteEndElement() ;// end PupilCount
 
 								// iMissingMarks takes the MissingMarks of the last WholeDay row
-								// written. It is declared outside the group loop, so a group with
-								// no WholeDay row writes the value left by an earlier row.
+								// written. It is reset at the start of each group, so a group with
+								// no WholeDay row writes 0.
 								if(gStarField.StarTypeID == (int)StarField.WholeDay)
 								{
 									iMissingMarks = gStarField.MissingMarks;
@@ -600,11 +601,12 @@ namespace SYMETRO.Processes
 							writer.WriteEndElement() ; // end GirlsInformation
 						}
 					}	
-					// Written after the girls rows using the same iMissingMarks, which then
-					// carries into the boys section below.
+					// Written after the girls rows using the same iMissingMarks, which is then
+					// reset before the boys section below.
 					writer.WriteStartElement( "GirlsMissingMarks" ) ;
 					writer.WriteString(iMissingMarks.ToString()) ;
 					writer.WriteEndElement() ;// end GirlsMissingMarks
+					iMissingMarks = 0 ;
 					////////////////////Boys Data
 					foreach ( GroupAnalysisByStarFieldDetail gStarField in m_GroupAnalysisByStarFieldDetailCollectionBoys )
 					{
@@ -700,8 +702,8 @@ namespace SYMETRO.Processes
 							writer.WriteEndElement() ; // end BoysInformation
 						}
 					}	
-					// Uses the value left by the last WholeDay row seen so far, which may come
-					// from the girls rows or from an earlier group.
+					// Uses the value left by the last WholeDay boys row of this group, or 0 if
+					// there is none.
 					writer.WriteStartElement( "BoysMissingMarks" ) ;
 					writer.WriteString(iMissingMarks.ToString()) ;
 					writer.WriteEndElement() ;// end BoysMissingMarks

@@ -291,17 +291,17 @@ namespace SYMETRO.Processes
 					else
 					{
 						groupMarkAnalysissGirls = new GroupMarkAnalysiss();
-						groupMarkAnalysissGirls.Populate(dataset.Tables[TABLE_BOYS_GROUP_TOTALS],InformationDomainEnum.ATW);
+						groupMarkAnalysissGirls.Populate(dataset.Tables[TABLE_GIRLS_GROUP_TOTALS],InformationDomainEnum.ATW);
 						groupMarkAnalysissBoys = new GroupMarkAnalysiss();
-						groupMarkAnalysissBoys.Populate(dataset.Tables[TABLE_GIRLS_GROUP_TOTALS],InformationDomainEnum.ATW);
+						groupMarkAnalysissBoys.Populate(dataset.Tables[TABLE_BOYS_GROUP_TOTALS],InformationDomainEnum.ATW);
 						missingMarksGirls = new ATWReportGroups();
-						missingMarksGirls.Populate(dataset.Tables[TABLE_BOYS_MISSING_MARK_COUNT],InformationDomainEnum.ATW);
+						missingMarksGirls.Populate(dataset.Tables[TABLE_GIRLS_MISSING_MARK_COUNT],InformationDomainEnum.ATW);
 						missingMarksBoys = new ATWReportGroups();
-						missingMarksBoys.Populate(dataset.Tables[TABLE_GIRLS_MISSING_MARK_COUNT],InformationDomainEnum.ATW);
+						missingMarksBoys.Populate(dataset.Tables[TABLE_BOYS_MISSING_MARK_COUNT],InformationDomainEnum.ATW);
 						grandTotalGirls = new GroupMarkAnalysiss();
-						grandTotalGirls.Populate(dataset.Tables[TABLE_BOYS_GRAND_TOTAL],InformationDomainEnum.ATW );
+						grandTotalGirls.Populate(dataset.Tables[TABLE_GIRLS_GRAND_TOTAL],InformationDomainEnum.ATW );
 						grandTotalBoys = new GroupMarkAnalysiss();
-						grandTotalBoys.Populate(dataset.Tables[TABLE_GIRLS_GRAND_TOTAL],InformationDomainEnum.ATW );
+						grandTotalBoys.Populate(dataset.Tables[TABLE_BOYS_GRAND_TOTAL],InformationDomainEnum.ATW );
 
 						// Whether the report counts as loaded depends only on the first group
 						// table.
@@ -580,6 +580,8 @@ namespace SYMETRO.Processes
 			writer.WriteStartElement("MissingMarks");
 			for (int i = 0; i <  this.missingMarksBoys.Count; i++) 
 			{
+				writer.WriteStartElement("MissingMark");
+				writer.WriteAttributeString("BaseGroupID", this.missingMarksBoys[i].ID.ToString());
 				if (this.missingMarksBoys[i].MissingMarkCount > 0)
 				{
 					writer.WriteAttributeString("MissingMarkCount", MISSING_MARKS_IGNORED);
@@ -588,6 +590,7 @@ namespace SYMETRO.Processes
 				{
 					writer.WriteAttributeString("MissingMarkCount", String.Empty);
 				}
+				writer.WriteEndElement();
 			}
 			writer.WriteEndElement();
 
@@ -659,6 +662,8 @@ namespace SYMETRO.Processes
 			writer.WriteStartElement("MissingMarks");
 			for (int i = 0; i <  this.missingMarksGirls.Count; i++) 
 			{
+				writer.WriteStartElement("MissingMark");
+				writer.WriteAttributeString("BaseGroupID", this.missingMarksGirls[i].ID.ToString());
 				if (this.missingMarksGirls[i].MissingMarkCount > 0)
 				{
 					writer.WriteAttributeString("MissingMarkCount", MISSING_MARKS_IGNORED);
@@ -667,6 +672,7 @@ namespace SYMETRO.Processes
 				{
 					writer.WriteAttributeString("MissingMarkCount", String.Empty);
 				}
+				writer.WriteEndElement();
 			}
 			writer.WriteEndElement();
 

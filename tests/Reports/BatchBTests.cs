@@ -200,7 +200,7 @@ namespace Tests
 				Assert.Equal("7A+7B+8A", page.Value("//SelectedBrowserGroups/@BrowserGroups"));
 				Assert.Equal("86.8", page.Value("//GroupType[@Type='Girls']/Group[@BaseGroupID='112']/@PercentAttend"));
 				Assert.Equal("88.1", page.Value("//GroupType/GrandTotals/@TotalPercentPresent"));
-				Assert.Equal("Missing marks have been ignored", page.Value("//GroupType/MissingMarks/@MissingMarkCount"));
+				Assert.Equal("Missing marks have been ignored", page.Value("//GroupType/MissingMarks/MissingMark/@MissingMarkCount"));
 				Assert.Contains("<h2>All pupils</h2>", page.Html);
 
 				Action<ATWAbstractXMLReport> lessons = report => ((GroupLessonMarksByCategoryParams)report.ReportParams).ViewType = ViewTypeEnum.Lesson;
@@ -215,8 +215,8 @@ namespace Tests
 				page = Reports.Run(ATWReportEnum.GroupLessonReportByCategory, "2026-11-23", "2026-12-06", "REGGRP",
 					report => ((GroupLessonMarksByCategoryParams)report.ReportParams).ShowBoysGirlsSeparate = true);
 				Assert.Equal("15.8", page.Value("//GroupType[@Type='Boys']/Group[@BaseGroupID='112']/@PercentUnauthorised"));
-				Assert.Equal("Missing marks have been ignored", page.Value("//GroupType[@Type='Boys']/MissingMarks/@MissingMarkCount"));
-				Assert.Equal("", page.Value("//GroupType[@Type='Girls']/MissingMarks/@MissingMarkCount"));
+				Assert.Equal("Missing marks have been ignored", page.Value("//GroupType[@Type='Boys']/MissingMarks/MissingMark/@MissingMarkCount"));
+				Assert.Equal("", page.Value("//GroupType[@Type='Girls']/MissingMarks/MissingMark/@MissingMarkCount"));
 				Assert.Contains("<h2>Boys</h2>", page.Html);
 			}
 		}

@@ -77,7 +77,7 @@
               </tr>
             </xsl:for-each>
           </table>
-          <p><xsl:value-of select="MissingMarks/@MissingMarkCount"/></p>
+          <p><xsl:value-of select="MissingMarks/MissingMark/@MissingMarkCount[. != '']"/></p>
         </xsl:for-each>
       </body>
     </html>

@@ -274,14 +274,19 @@ namespace SYMETRO.Processes
             writer.WriteAttributeString("CountAEAas" , repParams.CountAEAasPresent.ToString());
             writer.WriteAttributeString("ShowTotals" , repParams.ShowTotalsAs.ToString());
 
-            //Outputs the missing marks for each selected group.
+            //Outputs the total missing marks across the selected groups.
             //This is a part of the sql database recodset
+            long totalMissingMarks = 0;
+            bool hasMissingMarks = false;
             foreach (ATWReportGroup missingMarks in atwReportGroups)
             {
-                        // Each pass writes the same attribute name on one element. XmlWriter does
-                        // not allow duplicate attributes, so more than one missing-mark row can
-                        // throw.
-                        writer.WriteAttributeString("MissingMarks" ,missingMarks.MissingMarkCount.ToString());
+                        // The counts are added up so the attribute is written once on the element.
+                        totalMissingMarks += Convert.ToInt64(missingMarks.MissingMarkCount);
+                        hasMissingMarks = true;
+            }
+            if (hasMissingMarks)
+            {
+                writer.WriteAttributeString("MissingMarks" ,totalMissingMarks.ToString());
             }
             writer.WriteEndElement();
         }

@@ -183,8 +183,8 @@ namespace SYMETRO.Processes
 
         /// <summary>
         /// Finds the session mark row that belongs with a lesson period, using the
-        /// period-to-session link for its event instance. It can return the last row checked even
-        /// when none matched, and it returns null only when there are no session rows.
+        /// period-to-session link for its event instance. It returns null when no session row
+        /// matches.
         /// </summary>
         protected DataRow getSessionMark(int eventInstanceID, int personId, DataRowView[] arrSessionMarks, out bool isAfterLesson, ref string colName)
         {
@@ -214,6 +214,10 @@ namespace SYMETRO.Processes
 					    isAfterLesson = false; //PM then L
                         colName = "A";
 					    break;
+                    }
+                    else
+                    {
+                        marksRow = null;
                     }
                 }
 		    }

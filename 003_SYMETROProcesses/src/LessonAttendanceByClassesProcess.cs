@@ -346,9 +346,9 @@ namespace SYMETRO.Processes
 			// Predefined report 1 header
 			writer.WriteStartElement("Header");
 
-			// The group ID is taken from whatever ItemByID(0) gives when converted to an integer,
+			// The group ID is taken from the first attendee's GroupID,
 			// and WriteAttendees then keeps only attendees whose GroupID equals that value.
-			int baseGroupID = System.Convert.ToInt32(reportAttendees.ItemByID(0));
+			int baseGroupID = reportAttendees.Count > 0 ? reportAttendees[0].GroupID : 0;
 
 			writer.WriteStartElement("BaseGroup");
 			

@@ -942,11 +942,12 @@ namespace SYMETRO.Processes
 				 
 					foreach(ATWReportAttendee atw in m_ReportAttendees)
 					{
-						// Matching is by person only, so several attendee rows for one pupil add
-						// the same attribute more than once.
+						// Matching is by person only, so the first attendee row for the pupil
+						// supplies the name.
 						if(atw.StudentIDAttribute.Value == historyOfChange.PersonID)
 						{
 							writer.WriteAttributeString("DisplayNameAttribute",atw.DisplayName.ToString());
+							break;
 						}
 					}
 					writer.WriteAttributeString("HistoryDate",historyOfChange.HistoryDate.ToString("dd/MM/yyyy"));

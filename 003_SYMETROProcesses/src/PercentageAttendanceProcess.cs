@@ -202,6 +202,7 @@ namespace SYMETRO.Processes
 
                     // The index comes from the branch above, so the table read here depends on the
                     // chosen scope.
+                    this.attendeeGroupMarkAnalysiss = new AttendeeGroupMarkAnalysiss();
                     if (attendanceResults.Tables[TABLE_TOTAL].Rows.Count > 0)
                     {
                         this.attendeeGroupMarkAnalysiss = new AttendeeGroupMarkAnalysiss();

@@ -188,7 +188,8 @@ namespace SYMETRO.Processes
         /// <summary>
         /// Returns the end of the last range that finishes before the range containing endDate.
         /// Example: with ranges ending 27 Oct, 20 Dec and 14 Feb and endDate 5 Jan, the result is
-        /// 20 Dec. If no range contains endDate, the end of the final range is returned.
+        /// 20 Dec. If no range contains endDate, the end of the last range finishing before it is
+        /// returned.
         /// </summary>
         private System.DateTime setEndDate(System.DateTime endDate, EventInstances terms) 
         {
@@ -201,6 +202,10 @@ namespace SYMETRO.Processes
                     {
                         break;
                     }
+                }
+                else
+                {
+                    break;
                 }
                 newEndDate = term;
             }
@@ -1071,8 +1076,8 @@ namespace SYMETRO.Processes
                 {
                     break;
                 }
-                // Groups open at ranges 1, 3 and 5 and close at 2, 4 and 6, or at 5 when there are
-                // exactly five ranges.
+                // Groups open at ranges 1, 3 and 5 and close at 2, 4 and 6, or at the last range
+                // when there are fewer than six.
                 if (termColumn == 1 || termColumn == 3 || termColumn == 5)
                 {
                     writer.WriteStartElement("Group");
@@ -1122,7 +1127,7 @@ namespace SYMETRO.Processes
                     writer.WriteEndElement();
                 }
                 writer.WriteEndElement();
-                if (termColumn == 2 || termColumn == 4 || termColumn == 6 || (this.atwTerms.Count == 5 && termColumn == 5))
+                if (termColumn == 2 || termColumn == 4 || termColumn == 6 || (termColumn <= 5 && this.atwTerms.Count == termColumn))
                 {
                     writer.WriteEndElement();
                 }

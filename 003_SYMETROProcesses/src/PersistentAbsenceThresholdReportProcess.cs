@@ -340,6 +340,7 @@ namespace SYMETRO.Processes
                 }
                 catch (Exception ex)
                 {
+                    _persistentAbsences = null;
                     Cache.StatusMessage(ex.Message, UserMessageEventEnum.Error);
                 }
             }

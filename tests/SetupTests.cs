@@ -545,6 +545,9 @@ namespace Tests
 					+ "\"dates_of_specified_codes\",\"total_of_specified_codes\"", lines[0]);
 				Assert.Equal("802,111,\"Dale\",\"Dan\",\"Dan\",\"Dale\",\"7B\",\"A1004 First letter.doc\", ,\"07 December 2026\",\"Tue 24/11/26 AM - Thu 26/11/26 PM (N)", lines[1]);
 				Assert.Equal("\",\"Total for N = 5", lines[2]);
+				// Ben's last N stands alone at the end of his marks and still takes its code
+				print.TableToCSV(letters.Tables[0], csv, 1002);
+				Assert.Contains("Fri 04/12/26 PM (N)\r\nThu 03/12/26 PM - Fri 04/12/26 AM (O)", File.ReadAllText(csv));
 
 				// the letter the mail merge made is uploaded and recorded against Dan
 				var dan = (ATWStudentLetter)print.StudentLetters.Value[1];

@@ -702,6 +702,10 @@ namespace SYMETRO.Processes
 					{
 						sb.Append(" - " + lastDate + " (" + ((SessionCode)lessonCode).ExternalCode.ToString() + ")\r\n");
 					}
+					else if (startNewSequence == false)
+					{
+						sb.Append(" (" + ((SessionCode)lessonCode).ExternalCode.ToString() + ")\r\n");
+					}
 				}
 			}
 			return sb.ToString();
@@ -731,6 +735,8 @@ namespace SYMETRO.Processes
 							//if we have sessions, delimit the old one.
 							if (sessions != string.Empty)
 							{ sb.Append(" - " + sessions + "\r\n"); sessions = string.Empty; }
+							else if (sessionNo != -1)
+							{ sb.Append("\r\n"); }
 
 							date = formatDate(sm.EventStart, welsh) + " p" + sm.SessionORperiodNo;
 							sb.Append(date);

@@ -40,6 +40,7 @@ namespace SYMETRO.Processes
         private OMRSessionColumns sessionColumns;
         private DataTable omrPrintStructureTable;
 		private static bool showPrintDialog;
+		private static bool printConfirmed;
 		private Recordset recordSetOmr = null;
 		private AbsenceSheets absenceSheets;
 		private const int iSaturdayAM = 6;
@@ -1484,8 +1485,8 @@ namespace SYMETRO.Processes
                 if (alErrorMsg.Count == 0)
                 {
                     // showPrintDialog is static, so the printer dialog appears once per Generate
-                    // call across all instances. Each later sheet prints with bPrompt true and no
-                    // prompt. ResetPrintDialog at the start of each Generate method re-arms it.
+                    // call across all instances. Each later sheet reuses the answer given there,
+                    // with no prompt. ResetPrintDialog at the start of each Generate method re-arms it.
                     if (!showPrintDialog)
                     {
                         showPrintDialog = true;
@@ -1499,14 +1500,19 @@ namespace SYMETRO.Processes
                             // nothing prints for this sheet.
                             bPrompt = false;
                         }
+                        printConfirmed = bPrompt;
                     }
                     else
                     {
-                        bPrompt = true;
+                        bPrompt = printConfirmed;
                     }
                     if (bPrompt)
                     {
                         iPrintStatus = objOMRPrint.PrintSheet(uniqueID, omrSheetID, recordSetOmr);
+                    }
+                    else
+                    {
+                        sErrMess = "Printing cancelled";
                     }
                 }
                 else

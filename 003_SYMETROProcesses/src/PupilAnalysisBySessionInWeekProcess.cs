@@ -168,6 +168,7 @@ namespace SYMETRO.Processes
 					}
 					
 					// Assemble combined week pattern
+					m_CompositeWeekPattern = null;
 					if (dataset.Tables[TABLE_REGPATTERN].Rows.Count > 0)
 					{
 						m_CompositeWeekPattern = new CompositeWeeklyPattern(dataset.Tables[TABLE_REGPATTERN],InformationDomainEnum.ATW);
@@ -768,7 +769,7 @@ namespace SYMETRO.Processes
 
             // Days are written only for a full 14-character pattern, two sessions for each of
             // seven days. With any other length the Days element is left out completely.
-            if (m_CompositeWeekPattern.WeeklyPattern.Length == 14)
+            if (m_CompositeWeekPattern != null && m_CompositeWeekPattern.WeeklyPattern.Length == 14)
 			{
 				writer.WriteStartElement("Days");
                 
@@ -990,7 +991,7 @@ namespace SYMETRO.Processes
 		{
 		    // Must test the same pattern length as generateDaysAndPossibleSessions, so that header
 		    // columns and day columns appear or disappear together.
-		    if (m_CompositeWeekPattern.WeeklyPattern.Length == 14)
+		    if (m_CompositeWeekPattern != null && m_CompositeWeekPattern.WeeklyPattern.Length == 14)
 			{
 				// Create "DayDetails" node.
 				writer.WriteStartElement("DayDetails");
@@ -1096,7 +1097,7 @@ namespace SYMETRO.Processes
             // working if either session is "S", so the argument must be the day's even AM index
             // (0, 2 … 12). For example, with "-S" at index 4–5, Wednesday is working, its AM cell
             // is blank and its PM cell is filled.
-            if (m_CompositeWeekPattern.WeeklyPattern.Substring(dayofweek,1) == "S" || m_CompositeWeekPattern.WeeklyPattern.Substring(dayofweek + 1, 1) == "S")
+            if (m_CompositeWeekPattern != null && (m_CompositeWeekPattern.WeeklyPattern.Substring(dayofweek,1) == "S" || m_CompositeWeekPattern.WeeklyPattern.Substring(dayofweek + 1, 1) == "S"))
                 return true;
             else
                 return false;
@@ -1109,7 +1110,7 @@ namespace SYMETRO.Processes
         {
             // Takes the raw pattern index: even indexes are AM and odd indexes are PM. It tests
             // only the one character at that index.
-            if (m_CompositeWeekPattern.WeeklyPattern.Substring(session, 1) == "S")
+            if (m_CompositeWeekPattern != null && m_CompositeWeekPattern.WeeklyPattern.Substring(session, 1) == "S")
                 return true;
             else
                 return false;

@@ -28,8 +28,8 @@ namespace SYMETRO.Processes
         private const int TABLE_EXCEPTIONAL_CIRCUMSTANCES = 3;
         
         /// <summary>
-        /// This stays null when the summary table is empty, and writeSchoolDetailsToXML then
-        /// dereferences it.
+        /// This stays null when the summary table is empty, and PopulateSummary then
+        /// returns false.
         /// </summary>
         SchoolHolidayAndClosurePlanner school;
         /// <summary>
@@ -101,7 +101,7 @@ namespace SYMETRO.Processes
                         {
                             exceptionalcircumstances.Populate(ds.Tables[TABLE_EXCEPTIONAL_CIRCUMSTANCES]);
                         }
-                       return true;
+                       return school != null;
                     }
                     return false;
                 }

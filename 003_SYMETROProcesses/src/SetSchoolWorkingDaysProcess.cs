@@ -16,8 +16,8 @@ namespace SYMETRO.Processes
             private SchoolWorkingDays m_schoolWorkingDays = new SchoolWorkingDays();
 
             /// <summary>
-            /// The public field and the private field are separate objects until a load finds rows,
-            /// after which both refer to the same instance.
+            /// The public field and the private field refer to the same instance from construction
+            /// and after each load.
             /// </summary>
             public SchoolWorkingDays schoolWorkingDays = new SchoolWorkingDays();
             
@@ -28,6 +28,7 @@ namespace SYMETRO.Processes
 
                 // Construction queries the database and fills AcademicYearCache using today's date
                 // and the user's academic year event option.
+                schoolWorkingDays = m_schoolWorkingDays;
                 loadAcademicYears();
             }
 
@@ -59,13 +60,17 @@ namespace SYMETRO.Processes
                 System.Data.DataSet dataSet = new DataSet();
                 dataSet = Cache.CurrentDatabase.RetrieveDataSet(cmd);
 
-                    // When no rows are found, both fields keep their previous values, so the
-                    // working days from an earlier year remain in place.
+                    // When no rows are found, both fields are reset to empty working days.
                     if (dataSet.Tables[0].Rows.Count > 0)
                     {
                         m_schoolWorkingDays = new SchoolWorkingDays(dataSet.Tables[0]);
                         schoolWorkingDays = m_schoolWorkingDays;
                         
+                    }
+                    else
+                    {
+                        m_schoolWorkingDays = new SchoolWorkingDays();
+                        schoolWorkingDays = m_schoolWorkingDays;
                     }
 
             }

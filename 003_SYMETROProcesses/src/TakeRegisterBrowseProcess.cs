@@ -19,7 +19,8 @@ namespace SYMETRO.Processes
 		public static readonly string CONST_LESSON_PROCESSNAME = "TakeRegisterLessonBrowseProcess";
 		public static readonly string CONST_SESSION_PROCESSNAME = "TakeRegisterSessionBrowseProcess";
 
-		private static TakeRegisterBrowseProcess instance = new TakeRegisterBrowseProcess();
+		private static TakeRegisterBrowseProcess instance;
+		private static readonly object instanceLock = new object();
 
 		#endregion
 
@@ -50,6 +51,11 @@ namespace SYMETRO.Processes
 		{
 			get
 			{
+				lock( instanceLock )
+				{
+					if( instance == null )
+						instance = new TakeRegisterBrowseProcess();
+				}
 				return instance;
 			}
 		}

@@ -202,6 +202,7 @@ namespace SYMETRO.Processes
                     {
 
                         AbstractAttribute[] attributes = a.Attributes;
+                        List<string> writtenNames = new List<string>();
 
                         writer.WriteStartElement("Attendee");
                         {
@@ -228,9 +229,9 @@ namespace SYMETRO.Processes
                                             displayName = "AdNo";
                                             break;
                                         // "Gifted & Talented", "G&T" and "More Able" all map to
-                                        // "GT". If an attendee has more than one of them, the same
-                                        // XML attribute is written twice, which the writer
-                                        // rejects.
+                                        // "GT". If an attendee has more than one of them, only
+                                        // the first is written, because an XML attribute name
+                                        // may appear only once on an element.
                                         case "Gifted & Talented":
                                         case "G&T":
                                             displayName = "GT";
@@ -264,6 +265,9 @@ namespace SYMETRO.Processes
                                             displayName = udf ? "UDF" : att.Description;
                                             break;
                                     }
+                                    if (writtenNames.Contains(displayName))
+                                        continue;
+                                    writtenNames.Add(displayName);
                                     if (!att.IsNull)
                                     {
                                         // Attribute types not listed here write nothing when they

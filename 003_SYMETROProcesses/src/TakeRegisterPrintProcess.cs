@@ -100,7 +100,7 @@ namespace SYMETRO.Processes
             // ToShortDateString formats the date using the current culture.
             writer.WriteAttributeString("Date", (_reportParams.RegisterData.TimelineEvent != null ? _reportParams.RegisterData.TimelineEvent.StartDateTime.ToShortDateString() : ""));
             writer.WriteAttributeString("View", _reportParams.ViewStyle.ToString());
-            writer.WriteAttributeString("Type", _reportParams.RegisterData.TimelineEvent.EventType.ToString());
+            writer.WriteAttributeString("Type", (_reportParams.RegisterData.TimelineEvent != null ? _reportParams.RegisterData.TimelineEvent.EventType.ToString() : ""));
             writer.WriteEndElement();
         }
 

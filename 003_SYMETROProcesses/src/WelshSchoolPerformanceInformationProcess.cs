@@ -80,7 +80,8 @@ namespace SYMETRO.Processes
             DateRangeAndScope scope = m_ReportParams.DateRange;
             // This limits the figures to session marks only, so possible sessions and absences are
             // counted per session.
-            scope.SessionsOnly = true;
+            if (scope != null)
+                scope.SessionsOnly = true;
 
             if (scope != null)
             {

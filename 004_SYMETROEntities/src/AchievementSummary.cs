@@ -112,11 +112,11 @@ namespace SYMETRO.Entities
 		{
 			get
 			{
-				return code.Value;
+				return description.Value;
 			}
 			set
 			{
-				code.Value = value;
+				description.Value = value;
 			}
 		}		
 		public string Comments
@@ -248,7 +248,7 @@ namespace SYMETRO.Entities
 		{
 			get
 			{
-				return code;
+				return description;
 			}
 		}
 

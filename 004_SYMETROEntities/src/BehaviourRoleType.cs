@@ -289,6 +289,8 @@ namespace SYMETRO.Entities
             description.IsNull = behaviourRoleType.description.IsNull;
             active.Value = behaviourRoleType.active.Value;
             active.IsNull = behaviourRoleType.active.IsNull;
+            system.Value = behaviourRoleType.system.Value;
+            system.IsNull = behaviourRoleType.system.IsNull;
             // Status is copied as is, so a copy of a Deleted type is also Deleted.
             m_Status = behaviourRoleType.Status;
             DisplayTypeOrder.IsNull = behaviourRoleType.DisplayTypeOrder.IsNull;

@@ -40,7 +40,7 @@ namespace SYMETRO.Entities
 
         protected override System.Collections.IList createEmptyList()
         {
-            // The backing list is a generic List, so Sort's cast to ArrayList fails at run time.
+            // The backing list is a generic List, so Sort goes through an ArrayList adapter.
             return new System.Collections.Generic.List<BehaviourRoleType>();
         }
 
@@ -208,7 +208,7 @@ namespace SYMETRO.Entities
         /// </summary>
         public void Sort()
         {
-            ((ArrayList)(object)Value).Sort(this);
+            ArrayList.Adapter((IList)(object)Value).Sort(this);
         }
 
         /// <summary>

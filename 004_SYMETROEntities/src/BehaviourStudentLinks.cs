@@ -183,6 +183,7 @@ namespace SYMETRO.Entities
                     return;
                 }
             }
+            this.Add(studentLink);
         }
         public void AppendStudents(BehaviourStudentLink studentLink)
         {

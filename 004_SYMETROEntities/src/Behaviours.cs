@@ -65,6 +65,10 @@ namespace SYMETRO.Entities
             {
                 item.ID = getNextId();
             }
+            else
+            {
+                this.removedList.Remove(item.ID);
+            }
 
             return List.Add(item);
         }
@@ -74,6 +78,10 @@ namespace SYMETRO.Entities
             if (item.IdAttribute.IsNull)
             {
                 item.ID = getNextId();
+            }
+            else
+            {
+                this.removedList.Remove(item.ID);
             }
             List.Insert(index, item);
         }

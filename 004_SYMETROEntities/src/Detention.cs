@@ -88,6 +88,7 @@ namespace SYMETRO.Entities
 		public Detention( DataRow dataRow, DataColumnCollection dataColumns ) 
 		{
 			initialiseAttributes();
+			staffLinks = new BehaviourStaffLinks();
 			Populate( dataRow );
 		}
 		#endregion
@@ -150,7 +151,7 @@ namespace SYMETRO.Entities
                 }
             
 			}
-			else if ( 0 == tabs.Count )
+			else if ( 1 == tabs.Count )
 			{
 				Populate( tabs[TABLE_DETENTION].Rows[ 0 ] );
 			}

@@ -153,16 +153,18 @@ namespace SYMETRO.Entities
 				this.ValidationErrors.Clear();
 				foreach (DetentionLinkedActivity item in this.Value)
 				{
+					bool itemValid = true;
 					if ( null != item && EntityStatusEnum.Deleted != item.Status) 
 					{
-						// Deleted and null entries are not checked, but isValid still keeps the
-						// result of the entry before, so the errors are added for them too.
-						isValid = item.Valid();
+						// Deleted and null entries are not checked, so no errors are added for
+						// them.
+						itemValid = item.Valid();
 					}
 
-					if (! isValid)
+					if (! itemValid)
 					{
 						// Adds the entry's own errors to this list's error list.
+						isValid = false;
 						this.ValidationErrors += item.ValidationErrors;
 					}
 				}

@@ -387,8 +387,8 @@ namespace SYMETRO.Entities
 				, status != EntityStatusEnum.Deleted ? this.personID : null
 				, status != EntityStatusEnum.Deleted ? this.attendedFlag : null
 				, status != EntityStatusEnum.Deleted ? this.reasonForDetention : null
-				, status != EntityStatusEnum.Deleted ? ((this.AttendedFlag.CodeAttribute.Value == "NAT")?(object)this.reasonForNonAttendance:String.Empty) : null
-				, status != EntityStatusEnum.Deleted ? (object)((this.AttendedFlag.CodeAttribute.Value == "NAT")?(this.attendNextSession.Value ? 1 : 0):0) : null
+				, status != EntityStatusEnum.Deleted ? ((this.AttendedFlag != null && this.AttendedFlag.CodeAttribute.Value == "NAT")?(object)this.reasonForNonAttendance:String.Empty) : null
+				, status != EntityStatusEnum.Deleted ? (object)((this.AttendedFlag != null && this.AttendedFlag.CodeAttribute.Value == "NAT")?(this.attendNextSession.Value ? 1 : 0):0) : null
 				, status != EntityStatusEnum.Deleted ? this.behaviourID : null
 				, status != EntityStatusEnum.Deleted ? this.m_StaffID : null
 				, status != EntityStatusEnum.Deleted ? this.m_StaffFullName : null

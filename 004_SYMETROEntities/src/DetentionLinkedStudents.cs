@@ -221,7 +221,8 @@ namespace SYMETRO.Entities
 		/// </summary>
 		public override bool Valid()
 		{
-			bool ok = base.Valid();
+			bool baseOk = base.Valid();
+			bool ok = baseOk;
 
 			if (ok)
 			{
@@ -242,7 +243,7 @@ namespace SYMETRO.Entities
 			{
 				this.ValidationFailureDescription = this.ValidationErrors.Item(0).Message;
 			}
-			return this.ValidationErrors.Count == 0;
+			return baseOk && this.ValidationErrors.Count == 0;
 		}
 
 		public void ClearChangeFlag()

@@ -37,10 +37,10 @@ namespace SYMETRO.Entities
 		{
 			SqlBinding.BindAttribute(dataRow,"event_instance_id",iD);
 			SqlBinding.BindAttribute(dataRow,"description",description);
-			// Start date, end date and start date-time are all read from "event_start", so EndDate
-			// always equals the start day. Only EndDateTime comes from "event_end".
+			// Start date and start date-time are read from "event_start"; end date and
+			// end date-time are read from "event_end".
 			SqlBinding.BindAttribute(dataRow,"event_start",startDate);
-			SqlBinding.BindAttribute(dataRow, "event_start", endDate);
+			SqlBinding.BindAttribute(dataRow, "event_end", endDate);
 			SqlBinding.BindAttribute(dataRow, "event_start", startDateTime);
 			SqlBinding.BindAttribute(dataRow, "event_end", endDateTime);
 			SqlBinding.BindAttribute(dataRow, "initials", m_initials);

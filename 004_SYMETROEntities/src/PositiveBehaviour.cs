@@ -56,10 +56,11 @@ namespace SYMETRO.Entities
 
 
 		/// <summary>
-		/// This constructor has no argument for the base constructor, so the base class's
-		/// parameterless constructor runs instead of base(true).
+		/// This constructor passes true to the base constructor, like the other constructors,
+		/// so the base is set up as positive behaviour.
 		/// </summary>
 		public PositiveBehaviour(DataSet dataSet)
+            : base(true)
         {
             initialiseAttributes();
             Populate(dataSet.Tables[TABLE_ACH_DETAILS].Rows[0], dataSet.Tables[TABLE_ACH_DETAILS].Columns);

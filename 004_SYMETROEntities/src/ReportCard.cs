@@ -149,13 +149,13 @@ namespace SYMETRO.Entities
 			bool valid = AbstractAttribute.Valid(this, errors);
 			if (this.student == null || this.student.PersonID <= 0)
 				errors.Add(new ValidationError("Please select a Student", "", null));
-			valid = valid || this.Targets.Valid();
+			valid = this.Targets.Valid() && valid;
 			this.errors += this.Targets.Errors;
-			valid = valid || this.ReportClasses.Valid();
+			valid = this.ReportClasses.Valid() && valid;
             this.errors += this.ReportClasses.Errors;
-			valid = valid || this.TargetClasses.Valid();
+			valid = this.TargetClasses.Valid() && valid;
 			this.errors += this.TargetClasses.Errors;
-			valid = valid || this.Behaviours.Valid();
+			valid = this.Behaviours.Valid() && valid;
 			this.errors += this.Behaviours.Errors;
 			// The result rests only on the collected error count; a child that fails adds its
 			// errors and so makes the card invalid.
@@ -325,7 +325,8 @@ namespace SYMETRO.Entities
 					TargetClass tgtClass = new TargetClass(target, evntClass.ID, false);
 					TargetClasses.Add(tgtClass);
 					ReportCardClass repCardClass = ReportClasses.GetClassForEvent(evntClass.ID);
-					repCardClass.AddTarget(tgtClass);
+					if (repCardClass != null)
+						repCardClass.AddTarget(tgtClass);
 				}
             }
 		}

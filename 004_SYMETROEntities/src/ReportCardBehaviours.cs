@@ -79,6 +79,11 @@ namespace SYMETRO.Entities
 		public override void ClearChangeFlag()
 		{
 			base.ClearChangeFlag ();
+			for( int i = Value.Count - 1; i >= 0; i-- )
+			{
+				if( ((ReportCardBehaviour)Value[i]).State == EntityStatusEnum.Deleted )
+					Value.RemoveAt( i );
+			}
 			foreach(ReportCardBehaviour behaviour in Value)
 			{
 				behaviour.ClearChangeFlags();

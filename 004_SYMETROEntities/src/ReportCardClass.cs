@@ -100,6 +100,9 @@ namespace SYMETRO.Entities
 			targets = trgts;
 			eventClass = evntcls;
 			this.ReportCardID = cardid;
+			// Comments and initials are loaded from the event class here.
+			comments.Value = eventClass.Comments;
+			initials.Value = eventClass.Initials;
 			// The attribute list is built from the current targets, so it must be rebuilt whenever
 			// targets change.
 			generateAttributes();
@@ -131,6 +134,10 @@ namespace SYMETRO.Entities
 			this.Populate( dataRow );
 			// Only the links for this class's event are kept from the card-wide list.
 			targets = tcs.GetLinksForClass( eventClass.ID );
+			// Comments and initials are loaded from the event class here, overwriting any value
+			// bound from the row.
+			comments.Value = eventClass.Comments;
+			initials.Value = eventClass.Initials;
 			generateAttributes();
 		}
 
@@ -162,13 +169,9 @@ namespace SYMETRO.Entities
 			}
 
 			comments.Description = "Comments";
-			// Comments and initials are loaded from the event class here, overwriting any value
-			// bound from the row.
-			comments.Value = eventClass.Comments;
 			attributes.Add( comments );
 
 			initials.Description = "Initials";
-			initials.Value = eventClass.Initials;
 			attributes.Add( initials );
 
 		}

@@ -369,6 +369,10 @@ namespace SYMETRO.Entities
 			this.EndDate = copyof.EndDate ;
 			this.Comments = copyof.Comments ;
 			this.BehaviourType = copyof.BehaviourType ;
+			this.TemplateId = copyof.TemplateId ;
+			this.DateofAdmission = copyof.DateofAdmission ;
+			this.CommentsIncluded = copyof.CommentsIncluded ;
+			this.InitialsIncluded = copyof.InitialsIncluded ;
 			// Active has no public setter, so the copy writes the attribute directly.
 			this.active.Value = copyof.Active ;
 

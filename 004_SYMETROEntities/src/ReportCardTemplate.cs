@@ -170,6 +170,7 @@ namespace SYMETRO.Entities
         /// </summary>
         public ReportCardTemplate(ReportCardTemplate template):base()
         {
+            initialiseAttributes();
             Assign(template);
         }
 

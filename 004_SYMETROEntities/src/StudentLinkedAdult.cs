@@ -196,8 +196,8 @@ namespace SYMETRO.Entities
         /// </summary>
         public override bool Changed()
         {
-            // Reports a change only when the base and this object's attributes have both changed.
-            return base.Changed() && AbstractAttribute.Changed(this);
+            // Reports a change when either the base or this object's attributes have changed.
+            return base.Changed() || AbstractAttribute.Changed(this);
         }
 
         /// <summary>
@@ -205,9 +205,8 @@ namespace SYMETRO.Entities
         /// </summary>
         public override void ClearChangeFlags()
         {
-            // This calls Changed rather than ClearChangeFlags, so the base person flags are not
-            // cleared here.
-            base.Changed();
+            // Clears the base person flags as well as this object's attribute flags.
+            base.ClearChangeFlags();
             AbstractAttribute.ClearChangeFlags(this);
         }
         #endregion

@@ -29,11 +29,12 @@ namespace ThirdPartyCommands
         }
 
         /// <summary>
-        /// Without a date the field stays DateTime.MinValue, which the override treats as meaning
+        /// Without a date the field is set to DateTime.MinValue, which the override treats as meaning
         /// no date.
         /// </summary>
         public XmlDocument ExecuteCommand()
         {
+            this._effectiveDate = DateTime.MinValue;
             if (this.CanExecute())
             {
                 return Execute();

@@ -58,6 +58,10 @@ namespace SYMETRO.Entities
 				// real one.
 				item.ID = getNextId();
 			}
+			else
+			{
+				removedList.Remove(item.ID);
+			}
 
 			return List.Add(item);
 		}
@@ -106,6 +110,10 @@ namespace SYMETRO.Entities
 			if (item.IdAttribute.IsNull)
 			{
 				item.ID = getNextId();
+			}
+			else
+			{
+				removedList.Remove(item.ID);
 			}
 			List.Insert(index, item);
 		}

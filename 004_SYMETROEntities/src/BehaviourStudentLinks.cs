@@ -59,12 +59,14 @@ namespace SYMETRO.Entities
         public int Add(BehaviourStudentLink item)
         {
             if (item.IdAttribute.IsNull) item.ID = getNextId();
+            else removedList.Remove(item.ID);
             return Value.Add(item);
         }
 
         public void Insert(int index, BehaviourStudentLink item)
         {
             if (item.IdAttribute.IsNull) item.ID = getNextId();
+            else removedList.Remove(item.ID);
             Value.Insert(index, item);
         }
 

@@ -485,7 +485,7 @@ namespace SYMETRO.Processes
 			// Loop through number of event instances
 			for (int i=0; i < distinctEventInstanceCollection.Count; i++) 
 			{
-				// As per issue 46820 default mark to be assigned should be CHARACTER_NO_LESSON_TIMETABLED, the unicode 25A1
+				// The default mark to be assigned should be CHARACTER_NO_LESSON_TIMETABLED, the unicode 25A1
 				string sAttendanceMark = CHARACTER_NO_LESSON_TIMETABLED;
 
 				writer.WriteStartElement("Column");

@@ -64,7 +64,7 @@ namespace SYMETRO.Processes
 				cmd.CommandType = CommandType.StoredProcedure;
 				// Timeout in seconds for the bulk update.
 				cmd.CommandTimeout = 120;
-				// Needs to be set to true as per issue 34107
+				// Needs to be set to true
 				dras.IncludeGuestStudents = true;
                 
 				DatabaseCommandCreator.addCommandParameter(cmd,"@mark", code.Code.ToString());
@@ -109,7 +109,7 @@ namespace SYMETRO.Processes
 			{
 				cmd.CommandType = CommandType.StoredProcedure;
 				cmd.CommandTimeout = 120;
-				// Needs to be set to false as per issue 34107
+				// Needs to be set to false
 				dras.IncludeGuestStudents = false;
                 
 				DatabaseCommandCreator.addCommandParameter(cmd,"@mark", code.Code.ToString());

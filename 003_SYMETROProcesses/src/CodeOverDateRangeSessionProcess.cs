@@ -75,7 +75,7 @@ namespace SYMETRO.Processes
 				// No timeout is set here, so the provider default applies, unlike the 120 seconds
 				// used by the lesson process.
 				cmd.CommandType = CommandType.StoredProcedure;
-				// Needs to be set to false as per issue 34107
+				// Needs to be set to false
 				dras.IncludeGuestStudents = false;
                 
 				DatabaseCommandCreator.addCommandParameter(cmd,"@mark", code.Code.ToString());

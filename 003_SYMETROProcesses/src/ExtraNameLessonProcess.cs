@@ -7,7 +7,7 @@ using SYMETRO.Entities;
 
 namespace SYMETRO.Processes
 {
-	// TFS15042: Retrieve/Delete extra names for lesson
+	// Retrieve/Delete extra names for lesson
 	public sealed class ExtraNameLessonProcess : AbstractProcess
 	{
         /// <summary>

@@ -461,7 +461,7 @@ namespace SYMETRO.Entities
             ReviewParticipants.AddRange(studentAdults);
             ReviewParticipants.AddRange(studentAgencies);
             
-            // Need to cache any existing documents since they have been associated with the review before the review exists (Issue 78265)
+            // Need to cache any existing documents since they have been associated with the review before the review exists
             documents.Clear();
             Documents existingDocuments = new Documents();
             existingDocuments.AddRange(documents);

@@ -48,7 +48,7 @@ namespace ThirdPartyCommands
                 using (var command = connection.CreateCommand())
                 {
                     command.CommandType = CommandType.StoredProcedure;
-                    command.CommandText = "symetro.tpa_exam_pix_reports_timetabled_components_exw640"; //EXW-640
+                    command.CommandText = "symetro.tpa_exam_pix_reports_timetabled_components_exw640";
                     command.Parameters.AddWithValue("@season_id", _seasonId);
                     command.Parameters.AddWithValue("@SelectBy", _selectBy.ToString());
                     // The XML string is sent as text without any checks here, so the procedure has

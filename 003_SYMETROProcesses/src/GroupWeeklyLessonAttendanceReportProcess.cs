@@ -276,15 +276,13 @@ namespace SYMETRO.Processes
 
             //Outputs the total missing marks across the selected groups.
             //This is a part of the sql database recodset
-            long totalMissingMarks = 0;
-            bool hasMissingMarks = false;
+            int totalMissingMarks = 0;
             foreach (ATWReportGroup missingMarks in atwReportGroups)
             {
                         // The counts are added up so the attribute is written once on the element.
-                        totalMissingMarks += Convert.ToInt64(missingMarks.MissingMarkCount);
-                        hasMissingMarks = true;
+                        totalMissingMarks += missingMarks.MissingMarkCount;
             }
-            if (hasMissingMarks)
+            if (atwReportGroups.Count > 0)
             {
                 writer.WriteAttributeString("MissingMarks" ,totalMissingMarks.ToString());
             }

@@ -460,6 +460,11 @@ namespace Tests
 				bool statCommentMissing = false;
 				Assert.False(pattern.Save(weeks, false, ref invalid, ref statCommentMissing));
 				Assert.Equal(new[] { "Y" }, invalid);
+				// a mark that is none of the school's codes makes a cell invalid, a session cell as a lesson cell
+				Assert.False(pattern.TTCells.Cast<TTCell>().First(c => c.TTPeriod != null).Valid());
+				TTCell session = pattern.TTCells.Cast<TTCell>().First(c => c.PeriodType == PeriodEventType.Session);
+				session.AttendanceMark.Value = "Q";
+				Assert.False(session.Valid());
 
 				Assert.DoesNotContain("Save", standIn.Journal.Replace("BEGIN TRANSACTION\nCOMMIT TRANSACTION\n", ""));
 			}

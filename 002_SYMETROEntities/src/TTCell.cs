@@ -279,7 +279,7 @@ namespace SYMETRO.Entities
             {
                 SessionCodes codes = AttendanceCache.Instance.SessionCodes;
                 SessionCode code = codes.GetCodeByExternalCode(this.AttendanceMark.Value, null);
-                return blankmark || AttendanceCache.Instance.SessionCodes.ExistsCode(code.Code.ToString());          
+                return blankmark || (code != null && AttendanceCache.Instance.SessionCodes.ExistsCode(code.Code.ToString()));          
             }
             else
             {
@@ -287,7 +287,7 @@ namespace SYMETRO.Entities
                 {
                     LessonCodes lsncodes = AttendanceCache.Instance.LessonCodes;
                     LessonCode lsncode = lsncodes.GetCodeByExternalCode(this.AttendanceMark.Value, null);
-                    return blankmark || AttendanceCache.Instance.LessonCodes.ExistsCode(lsncode.Code.ToString());
+                    return blankmark || (lsncode != null && AttendanceCache.Instance.LessonCodes.ExistsCode(lsncode.Code.ToString()));
                 }
             }
             // Any other cell type is invalid.

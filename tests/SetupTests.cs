@@ -53,6 +53,8 @@ namespace Tests
 				var userSetup = new AttendanceUserSetupProcess();
 				userSetup.Populate();
 				userSetup.ClearChangeFlags();
+				// a field that the school no longer uses stays inactive
+				Assert.False(((IIDCodeDescriptionInactiveEntity)AttendanceCache.UDFs.ItemByID(1)).Active);
 				// no weeks stored: the first week display
 				Assert.Equal(1, userSetup.ATWUserSetup.NumberofWeeksToDisplayAttribute.Value.ID);
 				userSetup.ATWUserSetup.NumberofWeeksToDisplayAttribute.Value = AttendanceUserSetup.GetWeekDisplays().ItemByID(3);

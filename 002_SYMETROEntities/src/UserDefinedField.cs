@@ -51,10 +51,9 @@ namespace SYMETRO.Entities
 		/// <returns></returns>
 		public UserDefinedField(DataRow row) 
 		{
-			PopulateWithRow(row);
-			// Active is set after binding, so any Active value read from the row is overwritten
-			// and every loaded field counts as active.
+			// Active unless the row's Active column says otherwise.
 			active.Value = "A";
+			PopulateWithRow(row);
 		}
 
 		/// <summary>

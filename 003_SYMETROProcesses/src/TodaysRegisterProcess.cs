@@ -168,13 +168,12 @@ namespace SYMETRO.Processes
             // to allow access to the view type
             m_ReportParams = ReportParams as TodaysRegisterReportParams;
 
-            // The sessions view writes straight into this scope, so the scope must not be null
-            // when the view type is Sessions.
+            // The sessions view writes straight into this scope, when there is one.
             DateRangeAndScope scope = m_ReportParams.DateRange;
 
             // Only the scope is flagged here; the stored procedure receives the flag through the
             // scope XML.
-            if (m_ReportParams.ViewType == ViewTypeEnum.Sessions)
+            if (scope != null && m_ReportParams.ViewType == ViewTypeEnum.Sessions)
                 scope.SessionsOnly = true;
 
             if (scope != null)

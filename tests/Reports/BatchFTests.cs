@@ -39,6 +39,10 @@ namespace Tests
 				Assert.Equal("N", page.Value("//Attendee[@StudentID='1002']/@AM"));
 				Assert.Null(page.Value("//Attendee[@StudentID='1002']/@PM"));
 				Assert.Contains("<td>O Price</td>", page.Html);
+				// a host that sets no date range still has the sessions view
+				var unscoped = new ATWXMLReportProcess(ATWReportEnum.TodaysRegisterReport);
+				unscoped.XMLReport.ReportParams.DateRange = null;
+				Assert.True(unscoped.Populate());
 
 				File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "todays_lessons", "symetro.att_pix_todays_register_report.xml"),
 					Path.Combine(school.DataFolder, "symetro.att_pix_todays_register_report.xml"), true);

@@ -462,9 +462,9 @@ namespace SYMETRO.Entities
             ReviewParticipants.AddRange(studentAgencies);
             
             // Need to cache any existing documents since they have been associated with the review before the review exists
-            documents.Clear();
             Documents existingDocuments = new Documents();
             existingDocuments.AddRange(documents);
+            documents.Clear();
 
             // Loads the documents already stored against this review.
             documents.Populate(data.Tables[TABLE_REVIEW_DOCUMENTS]);

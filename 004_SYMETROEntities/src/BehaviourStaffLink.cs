@@ -200,7 +200,7 @@ namespace SYMETRO.Entities
 		}
 
 		/// <summary>
-		/// The deleted flag is not written; a removed link goes out with its current status value.
+		/// A removed link (deleted) goes out with the status Deleted.
 		/// </summary>
 		public void GenerateStaffLinkXML(DatabaseXMLParameter xmlParameter, bool deleted)
 		{
@@ -210,7 +210,7 @@ namespace SYMETRO.Entities
 			Data.Add(PersonSummary.PersonIDAttribute);
 			// A missing role is written as null rather than dereferencing an empty Role.
 			Data.Add(RoleAttribute.IsNull ? null : (object)Role.IDAttribute.Value);
-			Data.Add((int)this.status);
+			Data.Add(deleted ? (int)StaffLinkStatus.Deleted : (int)this.status);
 			xmlParameter.AppendData((object[])Data.ToArray(typeof(object)));
 		}
 

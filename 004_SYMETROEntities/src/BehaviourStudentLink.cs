@@ -585,7 +585,7 @@ namespace SYMETRO.Entities
 			Data.Add(communication);
 			Data.Add(eventPoints);
 			Data.Add(deleteDetention.Value ? 1 : 0);
-			Data.Add((int)this.Status);
+			Data.Add(deleted ? (int)StudentLinkStatus.Deleted : (int)this.Status);
 			Data.Add(reportCardId);
 			Data.Add(Roles);
 			Data.Add(this.OutcomeAttribute);

@@ -78,6 +78,16 @@ namespace Tests
 			Assert.False(incident.Changed());
 			Assert.Equal("Bullying", incident.BehaviourType.Description);
 			Assert.Equal(2, incident.StudentLinks.Value.Count);
+
+			// saved links taken off the incident are sent as deleted
+			incident.StaffLinks.Remove(incident.StaffLinks[0]);
+			incident.StudentLinks.Remove(incident.StudentLinks[1]);
+			xml = new DatabaseXMLParameter();
+			incident.StaffLinks.GetSaveXMLContent(xml);
+			Assert.Equal("<data><row linkId=\"6001\" id=\"5001\" personId=\"205\" roleId=\"1\" status=\"2\" /></data>", xml.XMLContent(BehaviourStaffLink.GetStaffLinkXMLColumnNames()));
+			xml = new DatabaseXMLParameter();
+			incident.StudentLinks.GetSaveXMLContent(xml);
+			Assert.EndsWith("<row linkId=\"6102\" id=\"5001\" studentId=\"1002\" eventPoints=\"0\" deleteDetention=\"0\" status=\"2\" followup=\"0\" actioned_by_person_id=\"0\" /></data>", xml.XMLContent(BehaviourStudentLink.GetStudentLinkXMLColumnNames()));
 		}
 
 		[Fact]
@@ -198,7 +208,8 @@ namespace Tests
 			Assert.False(type.Changed());
 
 			type.Day = BehaviourCache.DaysOfWeek.Item("Thu");
-			Assert.Equal("<data><row lookup_value_id=\"2\" code=\"AFT\" description=\"After school\" location_id=\"401\" frequency_id=\"1\" start_time=\"1900-01-01T15:30:00\" end_time=\"1900-01-01T16:30:00\" day_of_week_id=\"5\" active=\"1\" include_holidays=\"0\" restrict_user_groups=\"1\" /></data>",
+			type.MaxGroupSize = 12;
+			Assert.Equal("<data><row lookup_value_id=\"2\" code=\"AFT\" description=\"After school\" location_id=\"401\" max_group_size=\"12\" frequency_id=\"1\" start_time=\"1900-01-01T15:30:00\" end_time=\"1900-01-01T16:30:00\" day_of_week_id=\"5\" active=\"1\" include_holidays=\"0\" restrict_user_groups=\"1\" /></data>",
 				type.GetSaveXML());
 
 			Detentions types = new Detentions(DetentionTypeTable().Rows);
@@ -246,11 +257,15 @@ namespace Tests
 			BehaviourReviews reviews = new BehaviourReviews(InformationDomainEnum.SchoolBehaviour);
 			reviews.Populate(5001, ReviewTable());
 			BehaviourReview review = reviews.ItemByLinkID(6101);
+			// a document attached before the review's own documents are loaded stays attached
+			Document minutes = new Document(Table("document_id summary", 9101, "Meeting minutes").Rows[0]);
+			review.Documents.Add(minutes);
 			review.PopulateFurther(DataSet(
 				Table(Person + " attended link_type", 3001, "Adams", "Sarah", "Mrs", true, "Mother"),
 				Table("id attended link_type agency_name", 3101, false, "Agency", "Northshire Youth Service"),
 				Table("document_id")));
 			Assert.Equal(new[] { "Sarah Adams", "Northshire Youth Service" }, review.ReviewParticipants.Value.Cast<IBehaviourReviewParticipant>().Select(participant => participant.Name));
+			Assert.Same(minutes, review.Documents.Cast<Document>().Single());
 			Assert.False(review.Changed());
 			IBehaviourReviewParticipant agency = review.ReviewParticipants.Item(1);
 			agency.Status = BehaviourReviewParticipantStatus.Deleted;

@@ -106,8 +106,6 @@ namespace SYMETRO.Entities
 			SqlBinding.BindAttribute(dataRow,"Description",description);
 			SqlBinding.BindAttribute(dataRow,"location_id",locationID);
 			SqlBinding.BindAttribute(dataRow,"location_name",locationName);
-			// Loaded from the row but left out of GetSaveXML, so edits to the maximum group size
-			// are not written through that XML.
 			SqlBinding.BindAttribute(dataRow,"max_group_size",maxGroupSize);
 			SqlBinding.BindAttribute(dataRow,"frequency_id",frequency);
 			SqlBinding.BindAttribute(dataRow,"start_time",startTime);
@@ -721,7 +719,7 @@ namespace SYMETRO.Entities
 			// are matched to values by position. The booleans are written as 1 or 0, so
 			// active=true is saved as "1".
 			DatabaseXMLParameter constraints = new DatabaseXMLParameter();
-			constraints.AppendData(iD, code, description, locationID,
+			constraints.AppendData(iD, code, description, locationID, maxGroupSize,
 				frequency,startTime, endTime, day, yearGroup, active.Value?1:0, 
 				startDate, endDate, recurrence, holidays.Value?1:0, 
 				restrictusergroups.Value?1:0);
@@ -735,8 +733,8 @@ namespace SYMETRO.Entities
 		static private string[] GetXMLColumnNames()
 		{
 			// The ID is saved under "lookup_value_id", while Populate reads it from "ID". Staff,
-			// location name, max group size and the optimum settings have no entry here.
-			return new string[] {"lookup_value_id","code","description","location_id",
+			// location name and the optimum settings have no entry here.
+			return new string[] {"lookup_value_id","code","description","location_id","max_group_size",
 									"frequency_id","start_time","end_time",
 									"day_of_week_id","year_group_id", "active",
 									"start_date","end_date","recurrence","include_holidays",
